@@ -1,0 +1,5 @@
+using DataContracts;
+using UnityEngine;
+
+public class AppleEventListener : MonoBehaviour {
+}
