@@ -219,10 +219,13 @@ namespace UnityEngine
 
 		// ---- objects --------------------------------------------------------------------
 
-		internal static GameObject Find(string path) {
+		/// <summary>Finds an object by name or path, inactive ones too (GameObject.Find sees active ones only).</summary>
+		public static GameObject Lookup(string path) { return Find(path, true); }
+
+		internal static GameObject Find(string path, bool inactiveToo = false) {
 			string[] parts = path.TrimStart('/').Split('/');
 			foreach (GameObject go in objects) {
-				if (go.destroyed || !go.isActive || go.name != parts[parts.Length - 1]) continue;
+				if (go.destroyed || !go.isActive && !inactiveToo || go.name != parts[parts.Length - 1]) continue;
 				Transform t = go.transform;
 				bool match = true;
 				for (int i = parts.Length - 2; i >= 0 && match; i--) {

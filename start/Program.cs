@@ -1,0 +1,94 @@
+// The start: stands in for the Unity player. It builds the objects the scene would hold, runs frames and reads typed
+// lines from standard input until they end:
+//   send <object path> <method> [argument]   what a button does: calls the method by name on the object's scripts
+//   tap <x> <y>                              a tap on the screen (the board) at that screen point
+//   tap <object path>                        a tap on that object: a UI control is clicked, a board object tapped
+//   drag <x> <y> <x> <y> ...                 a finger drawn through those screen points
+//   wait <seconds>                           lets that much game time pass
+//   show <object path>                       prints the text of a label
+using System;
+using System.Globalization;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+	public static class Program
+	{
+		public static void Main(string[] args) {
+			Scene.Build();
+			Player.Run(0.5f);
+			Console.WriteLine("ready");
+			string line;
+			while ((line = Console.ReadLine()) != null) {
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				Console.WriteLine("> " + line);
+				try { Console.WriteLine(Run(line)); }
+				catch (Exception e) { Console.WriteLine("error: " + e.Message); }
+			}
+			Scene.Stop();
+		}
+
+		static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+		/// <summary>Runs one typed line and says what it did.</summary>
+		public static string Run(string line) {
+			string[] w = line.Split(new[] { ' ' }, 2);
+			string rest = w.Length > 1 ? w[1].Trim() : "";
+			switch (w[0]) {
+			case "wait":
+				Player.Run(F(rest));
+				return "time " + Time.time.ToString("F1", CultureInfo.InvariantCulture);
+			case "send": {
+				string[] p = SplitPath(rest);
+				GameObject go = Need(p[0]);
+				bool found = Player.Send(go, p[1], p[2]);
+				Player.Frame();
+				return found ? "sent " + p[1] + " to " + go.name : "no " + p[1] + " on " + go.name;
+			}
+			case "tap": {
+				string[] xy = rest.Split(' ');
+				float x, y;
+				if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x) && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y)) {
+					Scene.Tap(new Vector3(x, y, 0));
+					return "tapped " + x + " " + y;
+				}
+				GameObject go = Need(rest);
+				if (!Scene.Click(go)) {
+					Scene.Tap(Camera.main.WorldToScreenPoint(go.transform.position));
+				}
+				return "tapped " + go.name;
+			}
+			case "drag": {
+				string[] n = rest.Split(' ');
+				Vector3[] points = new Vector3[n.Length / 2];
+				for (int i = 0; i < points.Length; i++) points[i] = new Vector3(F(n[2 * i]), F(n[2 * i + 1]), 0);
+				Scene.Drag(points);
+				return "dragged through " + points.Length + " points";
+			}
+			case "show":
+				return Scene.Text(Need(rest)) ?? "(no text)";
+			}
+			return "unknown command " + w[0];
+		}
+
+		// "send a/b c/d Method arg": the path is the longest prefix that names an object.
+		static string[] SplitPath(string rest) {
+			string[] words = rest.Split(' ');
+			for (int n = words.Length - 1; n >= 1; n--) {
+				string path = string.Join(" ", words, 0, n);
+				if (Player.Lookup(path) != null) {
+					return new[] { path, words[n], n + 1 < words.Length ? string.Join(" ", words, n + 1, words.Length - n - 1) : null };
+				}
+			}
+			throw new ArgumentException("no object in: " + rest);
+		}
+
+		static GameObject Need(string path) {
+			GameObject go = Player.Lookup(path);
+			if (go == null) throw new ArgumentException("no object " + path);
+			return go;
+		}
+	}
+}

@@ -1,0 +1,69 @@
+// The start's scene: the objects the scene would hold, named as the code finds them, with the game's own scripts on
+// them. Inspector references are blank placeholders. Each part of the game adds its objects in a Scene.*.cs file.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+	public static partial class Scene
+	{
+		/// <summary>Builds the whole scene anew (PlayerPrefs stay, as on a device).</summary>
+		public static void Build() {
+			Player.Reset();
+			GameObject cam = Object("GameCamPrefab", null);
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			cam.transform.position = new Vector3(0, 0, -10);
+			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
+		}
+
+		/// <summary>Stops what the scene started outside the player (servers).</summary>
+		public static void Stop() { }
+
+		/// <summary>A scene object under a parent.</summary>
+		public static GameObject Object(string name, GameObject parent) {
+			GameObject go = new GameObject(name);
+			if (parent != null) go.transform.parent = parent.transform;
+			return go;
+		}
+
+		/// <summary>Clicks a UI control; false when nothing on it answers a click.</summary>
+		public static bool Click(GameObject go) {
+			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) {
+				if (b.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) {
+					Player.Click(go);
+					Player.Frame();
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public static void Tap(Vector3 screen) { Drag(new[] { screen }); }
+
+		/// <summary>A finger put down on the first point, drawn through the others, lifted.</summary>
+		public static void Drag(Vector3[] points) {
+			foreach (Vector3 p in points) {
+				Input.SetMouse(p, true);
+				Player.Frame();
+				Player.Frame();
+			}
+			Input.SetMouse(points[points.Length - 1], false);
+			Player.Frame();
+		}
+
+		/// <summary>The text of a label on the object (NGUI text or EZ GUI Text).</summary>
+		public static string Text(GameObject go) {
+			foreach (Component c in go.GetComponents<Component>()) {
+				foreach (string member in new[] { "text", "Text" }) {
+					PropertyInfo p = c.GetType().GetProperty(member);
+					if (p != null) return (string)p.GetValue(c);
+					FieldInfo f = c.GetType().GetField(member);
+					if (f != null) return (string)f.GetValue(c);
+				}
+			}
+			return null;
+		}
+	}
+}
