@@ -144,7 +144,7 @@ public class EndOfGameBehaviours : MonoBehaviour
             }
         }
 
-        if (GameState.CurrentGameMode == GameState.GameMode.TimeTrial) {
+        if (GameState.CurrentGameMode == GameState.GameMode.Timed) {
             _displayText.ShowGameOverTimedText();
             _soundController.SoundVoiceTimesUp();
         } else {

@@ -250,8 +250,6 @@ public class GameSummaryLoad : MonoBehaviour
 		_scoreScript.ArcadeLevelMultiplierReset();
 		
 		GetStats();
-		// Each call to CalculateCoinReward runs AddCoins again.
-		CalculateCoinReward();
 		GameObject.Find ("Achievements").GetComponentInChildren<AchievementSaveAndLoad>().SaveAchList();
 		
 		//If the game is freeplay on arcade show relevant panel stuff

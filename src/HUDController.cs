@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Drives the in-game HUD and pause menu: play-time tracking, the countdown bar in Tactics, the
+/// Drives the in-game HUD and pause menu: play-time tracking, the countdown bar in Timed, the
 /// goal bar in Arcade, sound state, and pause, resume, retry and quit.
 /// </summary>
 public class HUDController : MonoBehaviour 
@@ -241,7 +241,7 @@ public class HUDController : MonoBehaviour
 			}
 		}
 		
-		if (GameState.CurrentGameMode == GameState.GameMode.Tactics)
+		if (GameState.CurrentGameMode == GameState.GameMode.Timed)
 		{
 			if (!timeCheck3)
 			{
@@ -492,9 +492,9 @@ public class HUDController : MonoBehaviour
 		
 		PositionHUD();
 		
-		// Tactics counts play time inside DecreaseTimeBar; every other mode uses
+		// Timed counts play time inside DecreaseTimeBar; every other mode uses
 		// TrackElapsedGameTime, so the two never run together.
-		if (GameState.CurrentGameMode == GameState.GameMode.Tactics)
+		if (GameState.CurrentGameMode == GameState.GameMode.Timed)
 		{
 			StartCoroutine(DecreaseTimeBar());
 		}
@@ -842,9 +842,9 @@ public class HUDController : MonoBehaviour
 		_timeBarPos = new Vector3(0f, _pauseBtnPos.y, 45);
 		_arcadeBarPos =  new Vector3(0f, _pauseBtnPos.y, 45);
 		
-		if (GameState.CurrentGameMode == GameState.GameMode.Tactics)
+		if (GameState.CurrentGameMode == GameState.GameMode.Timed)
 		{
-			// In Tactics and Arcade, the score is offset sideways by the bar's width so it doesn't
+			// In Timed and Arcade, the score is offset sideways by the bar's width so it doesn't
 			// overlap the bar.
 			_scorePos = new Vector3(_timeBarSize.x-0.5f/_worldUnitsPerScreenPixel , _pauseBtnPos.y, 45);
 		}

@@ -216,7 +216,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 				_displayText.ShowPUpTextMystery();
                 GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach25Mystery.Value++;
                 GameObject.Find("Achievements").GetComponentInChildren<Stats>()._powerupsUsed++;	// used for quests.   
-			if(GameState.CurrentGameMode == GameState.GameMode.Standard)
+			if(GameState.CurrentGameMode == GameState.GameMode.Timed)
 				{
 				// Random.Range with ints excludes the upper bound, so this gives 1 to 9 and every
 				// case below can be hit.
@@ -254,7 +254,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 				}
 				else
 				{
-					// Gives 1 to 8 because outside Standard mode the time bonus is left out of the
+					// Gives 1 to 8 because outside Timed mode the time bonus is left out of the
 					// list.
 					int mysteryBlockOptions = Random.Range(1,9);
 					switch(mysteryBlockOptions)

@@ -386,7 +386,7 @@ public class RunGameBoardFunctions : MonoBehaviour {
         {
             _gamePieceToCreate = RunGameBoardObjects.bombGamePiecePrefab1;
             
-            if(GameState.CurrentMovementSituation == GameState.MovementSituation.NoMovement)
+            if(GameState.CurrentMovementSituation == GameState.MovementSituation.None)
             {
                 _tutorialPopup.StartCoroutine("BombTutorial");
             }
@@ -406,7 +406,7 @@ public class RunGameBoardFunctions : MonoBehaviour {
         
         if(RunGameBoardObjects.CreateMysteryBox == true)
         {
-            if(GameState.CurrentMovementSituation == GameState.MovementSituation.NoMovement)
+            if(GameState.CurrentMovementSituation == GameState.MovementSituation.None)
             {
                   _tutorialPopup.StartCoroutine("MysteryTutorial");
             }

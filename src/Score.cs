@@ -179,7 +179,7 @@ public class Score : MonoBehaviour
 			}
 		}
 		
-		if(GameState.CurrentGameMode == GameState.GameMode.Timetrial)
+		if(GameState.CurrentGameMode == GameState.GameMode.Timed)
 		{
 			// Check score achievements
 			if(!_scoreCheck50Time)
