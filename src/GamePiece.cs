@@ -20,3 +20,13 @@ public class GamePiece
 	public bool RandomizePowerupPositionReached;
 	public Vector3 StartPosition;
 }
+
+/// <summary>
+/// A piece paired with a free slot and their distance, to seat the piece after an explosion.
+/// </summary>
+public class GamePieceSnappingBoxRealignment
+{
+	public GamePiece GP;
+	public SnappingBoxCollider SB;
+	public float Distance;
+}

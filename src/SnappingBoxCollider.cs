@@ -12,13 +12,3 @@ public class SnappingBoxCollider
 	public Transform SnappingBox;
 	public bool HoldingGamePiece;
 }
-
-/// <summary>
-/// A piece paired with a free slot and their distance, to seat the piece after an explosion.
-/// </summary>
-public class GamePieceSnappingBoxRealignment
-{
-	public GamePiece GP;
-	public SnappingBoxCollider SB;
-	public float Distance;
-}
