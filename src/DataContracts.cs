@@ -111,6 +111,7 @@ namespace DataContracts {
 
 	public class Consumable {
 		public string Name { get; set; }
+		public string DisplayName { get; set; }
 		public int Count { get; set; }
 	}
 
