@@ -38,7 +38,7 @@ public class AnimatePosition : MonoBehaviour {
 
 	void Update() {
 		float t = Time.time - mStart;
-		if (t >= mDuration) {
+		if (Time.time >= mStart + mDuration - 1e-5f) {
 			transform.localPosition = mTo;
 			enabled = false;
 			return;

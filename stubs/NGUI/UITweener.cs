@@ -7,7 +7,8 @@ namespace AnimationOrTween {
 	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 }
 
-// Runs from 0 (start) to 1 (end) over duration while enabled, then disables itself and reports.
+// Runs from 0 (start) to 1 (end) over duration seconds of real time (menus tween while the game
+// is paused) while enabled, then disables itself and reports.
 public abstract class UITweener : MonoBehaviour {
 	public delegate void OnFinished(UITweener tween);
 
@@ -19,9 +20,16 @@ public abstract class UITweener : MonoBehaviour {
 
 	float mFactor = 0f;
 	float mDirection = 1f;
+	float mLastTime;
+
+	void OnEnable() {
+		mLastTime = Time.realtimeSinceStartup;
+	}
 
 	void Update() {
-		mFactor += duration > 0f ? mDirection * Time.deltaTime / duration : mDirection;
+		float delta = Time.realtimeSinceStartup - mLastTime;
+		mLastTime = Time.realtimeSinceStartup;
+		mFactor += duration > 0f ? mDirection * delta / duration : mDirection;
 		if (mFactor > 0f && mFactor < 1f) {
 			Sample(mFactor);
 			return;
