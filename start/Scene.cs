@@ -16,6 +16,7 @@ namespace Start
 			cam.AddComponent<Camera>();
 			cam.transform.position = new Vector3(0, 0, -10);
 			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
+			Achievements();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
