@@ -7,7 +7,7 @@ namespace DataContracts {
 
 	public enum RequestType { CreatePlayer, GetPlayerGUID, UpdatePlayer, CreateChallenge, RetrieveChallengeList, CompleteChallenge, NudgeFriend, AddEmailFriendToFriendList, RemoveEmailFriendFromFriendList, UpdateFacebookFriendList, RetrieveFriendList, RequestPurchasedConsumables, UpdatePurchasedConsumables, UpdatePurchasedConsumable, RequestPurchasedUnlockables, UpdatePurchasedUnlockables, RequestCoinCount, UpdateCoinCount }
 
-	public enum ErrorType { NONE, Success, Failure, NoDataReturned, PlayerUpdated, FacebookIDNotFound }
+	public enum ErrorType { NONE, Success = NONE, Failure, NoDataReturned, PlayerUpdated, FacebookIDNotFound }
 
 	public enum ConsumePowerUpState { Waiting, Complete, Cancel, Consume }
 

@@ -687,7 +687,7 @@ public class WebInteractions:MonoBehaviour
 				PlayerPrefs.SetString("UnlockableItems", JsonSerializer.SerializeToString(PurchaseItems.UnlockableItems));
 				
 				// Rebuilds the menu buttons so they show the new unlock state.
-				GameObject.Find("Panel (Parent)").GetComponent<ButtonEvents>().ButtonSetup();
+				mInstance.StartCoroutine(GameObject.Find("Panel (Parent)").GetComponent<ButtonEvents>().ButtonSetup());
 				
 				Debug.Log("ReplaceLocalPurchasedUnlockables - Unlockables Recieved");
 			}
@@ -845,6 +845,7 @@ public class WebInteractions:MonoBehaviour
 		if((ServerInteractions.CreatePlayerReturn==DataContracts.ErrorType.NONE) || 
 			(ServerInteractions.CreatePlayerReturn==DataContracts.ErrorType.PlayerUpdated))
 		{
+			_facebookIDFound=true;
 		
 			// Before we leave, make sure we create new server friend lists for new player			
 			PlayerPrefs.SetString("AllFriendsWithGame", string.Empty);
@@ -881,9 +882,6 @@ public class WebInteractions:MonoBehaviour
 				yield return StartCoroutine(BackupToServerPurchasedUnlockables());
 				yield return StartCoroutine(BackupToServerCoinCount());
 			}			
-			// This is set after the backups, which check _facebookIDFound, so a brand-new player's
-			// backups are skipped when the flag was false before this call.
-			_facebookIDFound=true;
 		}
 	}
 	
