@@ -50,7 +50,7 @@ public class PlayerDataInitialization : MonoBehaviour
 	void PlayerGUIDStart()
 	{
 		if (ServerInteractions.LocalUserInfo.Email != null &&
-			ServerInteractions.LocalUserInfo.Email != string.Empty)
+			ServerInteractions.LocalUserInfo.Email != string.Empty && ServerInteractions.LocalUserInfo.Email != "0")
 		{
 				SendData playerGUIDReq = new SendData();
 			playerGUIDReq.RequestType = RequestType.GetPlayerGUID;
