@@ -1,0 +1,248 @@
+// The start's game board and what its code finds by name: the board with its holder, slots, walls and ray start, the
+// camera's sound, music and message effects, the HUD, the in-game pause panel, the game summary and the mode buttons,
+// with the game's scripts on them. Pieces and effects are blank placeholder prefabs with what the code reads: a Block
+// whose looks are named by colour and shape, a BoxCollider (layer 12 on the piece, a smaller one on layer 13 for
+// pieces a chain can take), a Rigidbody and the "Lightning Anchor". Objects other parts also build are shared.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+namespace Start
+{
+	public static partial class Scene
+	{
+		static partial void Board() {
+			Restart();
+			GameObject cam = GameObject.Find("GameCamPrefab");
+			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen
+			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", "Button (FaceBookLogin)" }) Place(name);
+			GameObject parent = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)");
+			Part<SoundController>(cam);
+			Part<AudioSource>(Place("GameCamPrefab/BlockHumEffect"));
+			Part<HumSoundEffect>(Place("GameCamPrefab/BlockHumEffect"));
+			Part<AudioSource>(Place("GameCamPrefab/CoinRepeatSound"));
+			ChangeMusic music = Part<ChangeMusic>(cam);
+			music.mainMenuMusic = Music("MainMenuMusic");
+			music.gameMusicIntro = Music("GameMusicIntro");
+			music.gameMusicLoop = Music("GameMusicLoop");
+			music.puzzleMusicLoop = Music("PuzzleMusicLoop");
+			Part<CammeraMover>(cam).MenuPos = Part<CammeraMover>(cam).GamePos = -10;
+			Part<ParticleSystem>(Place("GameCamPrefab/LightningEffects"));
+			Part<SpriteText>(Place("GameCamPrefab/AccomplishmentText"));
+			Part<DisplayAccomplishmentText>(Place("GameCamPrefab/AccomplishmentText")).textPanel = Place("GameCamPrefab/TextPanel");
+			Part<UIPanel>(Place("GameCamPrefab/TextPanel"));
+			LightGridColor grid = Part<LightGridColor>(Place("BackGround"));
+			grid.lightGrid1 = Grid("1"); grid.lightGrid2 = Grid("2"); grid.lightGrid3 = Grid("3"); grid.lightGrid4 = Grid("4");
+			grid.lightGridBlue = new Material { name = "blue" };
+			grid.lightGridGreen = new Material { name = "green" };
+			grid.lightGridRed = new Material { name = "red" };
+			grid.lightGridPurple = new Material { name = "purple" };
+
+			// Achievements: counters, tips and their popup.
+			GameObject ach = Place("Achievements");
+			Place("Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock");
+			Part<UIAchievementPopup>(Place("Achievements/nGuiRoot/AchCamera/Anchor/Popup"));
+			Part<AchievementTracker>(ach);
+			Part<TutorialPopup>(ach);
+			Part<Stats>(Place("Achievements/LevelStats"));
+
+			// The board: slots are laid out by RunGameBoardFunctions around the holder, 4 x 4 each, pieces under the container.
+			Place("Game Board Holder/SnappingBoxContainer");
+			Place("RayStartPoint").transform.position = new Vector3(0, 0, -10);
+			Wall("Top", new Vector3(0, 16.5f, 0), new Vector3(20, 1, 2));
+			Wall("Bottom", new Vector3(0, -16.5f, 0), new Vector3(20, 1, 2));
+			Wall("Left", new Vector3(-10.5f, 0, 0), new Vector3(1, 32, 2));
+			Wall("Right", new Vector3(10.5f, 0, 0), new Vector3(1, 32, 2));
+			GameObject board = Place("Game Board Holder/Game Board");
+			Place("Game Board Holder/Game Board/GamePieceContainer");
+			board.active = false; // the prefabs are set before RunGameBoardObjects wakes, as the inspector's are
+			RunGameBoardObjects prefabs = Part<RunGameBoardObjects>(board);
+			prefabs.snappingBoxColliderP = Player.Asset(() => Object("SnappingBox", null));
+			prefabs.snappingBoxColliderP.transform.localScale = new Vector3(4, 4, 1);
+			string[] looks = new string[16];
+			for (int i = 0; i < 16; i++) looks[i] = new[] { "green", "red", "purple", "yellow" }[i / 4] + new[] { "Circle", "Moon", "Swirl", "Triangle" }[i % 4];
+			prefabs.gamePiecePrefabP = Piece("gamePiece", true, looks);
+			prefabs.deadGamePiecePrefabP = Piece("deadBlock", false, "deadBlock");
+			prefabs.burntGamePiecePrefabP = Piece("burntBlock", false, "Burnt");
+			prefabs.mysteryGamePiecePrefabP = Piece("mysteryBlock", false, "mystery");
+			prefabs.bombGamePiecePrefab1P = Bomb("1");
+			prefabs.bombGamePiecePrefab2P = Bomb("2");
+			prefabs.bombGamePiecePrefab3P = Bomb("3");
+			prefabs.anchorPointPrefabP = Player.Asset(() => Object("AnchorPoint", null));
+			prefabs.explosionPrefabP = Player.Asset(() => Object("Explosion", null));
+			prefabs.twoXExplosionPrefabP = Player.Asset(() => Object("TwoXExplosion", null));
+			prefabs.bombBlockExplosionPrefabP = Player.Asset(() => Object("BombBlockExplosion", null));
+			Part<ForceApplication>(prefabs.bombBlockExplosionPrefabP);
+			prefabs.blackHolePrefabP = Player.Asset(() => Object("BlackHole", null));
+			foreach (System.Type t in new[] { typeof(RunGameBoard), typeof(RunGameBoardFunctions), typeof(RunGameBoardUserFunctions),
+				typeof(RunGameBoardPuzzle), typeof(BombBlock), typeof(SurroundedBlocks), typeof(EndOfGameBehaviours) })
+				if (board.GetComponent(t) == null) board.AddComponent(t);
+			Part<PreSpawnObjects>(board).powerUpScoreMultiplierHUDPopPrefab = Player.Asset(() => Object("ScoreMultiplierPop", null));
+			board.active = true;
+
+			// The HUD: score, multiplier, time and goal bars, pause and power-up buttons placed on its own camera.
+			GameObject hud = Place("HUD");
+			Part<Camera>(Place("HUD/HUDCamera"));
+			Part<SpriteText>(Place("HUD/Score"));
+			Part<SpriteText>(Place("HUD/Multiplier"));
+			Part<SpriteText>(Place("HUD/ArcadeProgress"));
+			Place("HUD/Powerups/PowerUpBlockMysteryFlyInHolder");
+			HUDController hc = Part<HUDController>(hud);
+			hc.score = Placed("HUD/Score");
+			Part<Score>(hc.score);
+			hc.pauseBtn = Placed("HUD/PauseButton");
+			UIActionBtn pause = Part<UIActionBtn>(hc.pauseBtn);
+			pause.methodToInvoke = "PauseGame";
+			pause.scriptWithMethodToInvoke = hc;
+			hc.timedModeBar = Part<UIProgressBar>(Placed("HUD/TimedModeBar"));
+			hc.timedBarGlow = Place("HUD/TimedModeBar/Glow");
+			hc.arcadeModeBar = Part<UIProgressBar>(Placed("HUD/ArcadeModeBar"));
+			hc.arcadeProgress = Place("HUD/ArcadeProgress");
+			hc.puzzleTime = Placed("HUD/PuzzleTime");
+			Placed("HUD/PuzzleMoves");
+			hc.hudBackground = Place("HUD/Background");
+			for (int i = 0; i < 3; i++) Part<UIActionBtn>(hc.powerupBtn[i] = Placed("HUD/Powerups/PowerUpHUDController/Powerup" + (i + 1)));
+
+			// The in-game pause panel and its tactics help.
+			string inGame = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/";
+			foreach (string name in new[] { "Button (Sound On)", "Button (Sound Off)", "Button (Retry)" }) Place(inGame + "Panel (Pause)/" + name);
+			Part<UILabel>(Place(inGame + "Panel (Pause)/Label (Coins)"));
+			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Draw Pause Menu)"));
+			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Tap Pause Menu)"));
+			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Resume from Tactics)");
+			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Back)");
+			Place(inGame + "Panel (Splash InGame)");
+			hc.pauseTutorialButton = Place(inGame + "Panel (Pause)/Button (Tactics)");
+			Part<UIButtonTween>(hc.pauseTutorialButton).tweenTarget = Place(inGame + "Panel (Tactics In Game)");
+
+			// The menu's high score, mode buttons (Arcade is a button its gate can switch off) and the game summary.
+			Part<UILabel>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Label (Player Score)"));
+			foreach (string name in new[] { "Timed", "Freeplay", "Arcade", "Puzzle" }) Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (" + name + ")");
+			Part<UICheckbox>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Selection Mode/Checkbox (Draw)"));
+			Part<UICheckbox>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Selection Mode/Checkbox (Tap)"));
+			Part<BoxCollider>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (Arcade)"));
+			Part<NGUIButton>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (Arcade)"));
+			Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (ChallengeCoOp)");
+			string sum = "nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Summary)/";
+			GameObject summary = Place(sum.TrimEnd('/'));
+			Part<UIButtonScaleOnEnablePanel>(summary);
+			Part<TweenPosition>(summary).tweenGroup = 2;
+			Place(sum + "FacebookPopupPosition");
+			foreach (string name in new[] { "Bomb Block", "Coin Block", "Dead Block", "Mystery Block", "Encircle Block" })
+				Part<UILabel>(Place(sum + "Button (" + name + ")/Label"));
+			Part<TweenPosition>(Place(sum + "Button (Dead Block)"));
+			foreach (string name in new[] { "Chains10Label", "Chains10", "Chains20Label", "Chains20", "Chains30Label", "Chains30", "PuzzleWin", "Time", "Mode", "Powerups", "Score" })
+				Part<UILabel>(Place(sum + "Label (" + name + ")"));
+			foreach (string name in new[] { "Sprite (GlowingLine_GameSummary)", "Button (Retry)", "Button (PuzzleNext)", "Button (Main)" }) Place(sum + name);
+			Part<UIButtonTween>(Place(sum + "Button (Next)")).tweenGroup = 2;
+			foreach (UITweener tween in summary.GetComponentsInChildren<UITweener>()) tween.enabled = false;
+			GameSummaryLoad summaryLoad = Part<GameSummaryLoad>(parent);
+			summaryLoad.tweenTarget = summary;
+			summaryLoad.tweenGroup = 2;
+			summaryLoad.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
+			summaryLoad.soundOnButton = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Button (Sound On)");
+			summaryLoad.soundOffButton = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Button (Sound Off)");
+			Part<ButtonEvents>(parent);
+
+			GameObject state = Place("Game State Object");
+			Part<PurchaseItems>(state);
+			Part<GameState>(state);
+		}
+
+		static readonly Dictionary<FieldInfo, object> firstRun = new Dictionary<FieldInfo, object>();
+
+		/// <summary>A new scene is a new run of the game: the game's statics go back to their values at the first build.</summary>
+		static void Restart() {
+			bool first = firstRun.Count == 0;
+			foreach (Type t in typeof(GameState).Assembly.GetTypes()) {
+				if (t.IsGenericTypeDefinition) continue;
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.IsLiteral || f.IsInitOnly) continue;
+					if (first) firstRun[f] = Copy(f.GetValue(null));
+					else f.SetValue(null, Copy(firstRun[f]));
+				}
+			}
+		}
+
+		static object Copy(object v) {
+			return v is Array ? ((Array)v).Clone() : v is ICollection ? Activator.CreateInstance(v.GetType(), v) : v;
+		}
+
+		/// <summary>The object at this path, made (with any missing parents) when the scene has none.</summary>
+		static GameObject Place(string path) {
+			GameObject go = null;
+			foreach (string part in path.Split('/')) {
+				Transform t = go == null ? (Player.Lookup("/" + part) ?? Object(part, null)).transform : go.transform.Find(part);
+				go = t != null ? t.gameObject : Object(part, go);
+			}
+			return go;
+		}
+
+		/// <summary>A HUD control, placed on the screen by EZ GUI.</summary>
+		static GameObject Placed(string path) {
+			GameObject go = Place(path);
+			Part<EZScreenPlacement>(go);
+			return go;
+		}
+
+		/// <summary>The object's component of this type, added when it has none.</summary>
+		static T Part<T>(GameObject go) where T : Component, new() {
+			T c = go.GetComponent<T>();
+			return c != null ? c : go.AddComponent<T>();
+		}
+
+		static AudioSource Music(string name) {
+			AudioSource source = Part<AudioSource>(Place("GameCamPrefab/" + name));
+			source.clip = new AudioClip { name = name, length = 60 };
+			return source;
+		}
+
+		static GameObject Grid(string n) {
+			GameObject go = Place("BackGround/LightGrid" + n);
+			Part<Animation>(go);
+			Part<MeshRenderer>(go);
+			return go;
+		}
+
+		static void Wall(string side, Vector3 position, Vector3 scale) {
+			GameObject go = Place("BoundriesGameBoard/Boundary " + side);
+			go.transform.position = position;
+			go.transform.localScale = scale;
+		}
+
+		/// <summary>A piece prefab: its looks (Block picks one), collider, body and, for pieces a chain can take, the anchor of the bolt.</summary>
+		static GameObject Piece(string name, bool chained, params string[] looks) {
+			return Player.Asset(() => {
+				GameObject piece = Object(name, null);
+				piece.tag = "Game Piece";
+				piece.AddComponent<BoxCollider>().size = new Vector3(4, 4, 2);
+				piece.AddComponent<Rigidbody>().isKinematic = true;
+				piece.AddComponent<ForceApplication>();
+				Block block = piece.AddComponent<Block>();
+				block.BlockPrefabs = new Transform[looks.Length];
+				for (int i = 0; i < looks.Length; i++) block.BlockPrefabs[i] = Object(looks[i], null).transform;
+				if (chained) {
+					piece.layer = 12;
+					GameObject small = Object("SmallCollider", piece);
+					small.layer = 13;
+					small.AddComponent<BoxCollider>().size = new Vector3(2.5f, 2.5f, 2);
+					GameObject anchor = Object("Lightning Anchor", piece);
+					anchor.transform.localPosition = new Vector3(0, 0, -1);
+					Object("Line1", anchor).AddComponent<LineRenderer>().gameObject.AddComponent<SimpleLightningBoltSin>();
+					Object("Line2", anchor).AddComponent<LineRenderer>().gameObject.AddComponent<SimpleLightningBolt>();
+					Object("Spot", anchor).AddComponent<MeshRenderer>();
+					anchor.AddComponent<SimpleLightningBoltMaster>();
+				}
+				return piece;
+			});
+		}
+
+		static GameObject Bomb(string stage) {
+			GameObject bomb = Piece("bombBlock" + stage, false, "bomb" + stage);
+			bomb.AddComponent<BombTimer>();
+			return bomb;
+		}
+	}
+}
