@@ -14,14 +14,13 @@ public class BoardTests
 	static Vector3 Screen(GamePiece g) { return Camera.main.WorldToScreenPoint(g.Piece.position); }
 	static void Tap(params GamePiece[] pieces) { foreach (GamePiece g in pieces) Scene.Tap(Screen(g)); }
 
-	/// <summary>A returning player starts a game from the mode's button (pieces in the given looks only) and the board fills.</summary>
-	static void Play(string mode, params string[] looks) {
+	/// <summary>A returning player starts a game from the mode's button, the scene arranged first, and 12 s pass.</summary>
+	static void Play(string mode, System.Action arrange = null) {
 		Player.Reset(true);
 		PlayerPrefs.SetInt("FirstTime", 1);
 		Random.Seed(3);
 		Scene.Build();
-		Block block = RunGameBoardObjects.gamePiecePrefab.GetComponent<Block>();
-		if (looks.Length > 0) block.BlockPrefabs = block.BlockPrefabs.Where(t => looks.Contains(t.name)).ToArray();
+		if (arrange != null) arrange();
 		Player.Frame();
 		Player.Send(Menu, "UpdateSelectionModeToggle"); // a new player's selection: tap
 		Player.Send(Menu, mode + "Button");
@@ -29,25 +28,31 @@ public class BoardTests
 		Player.Run(12);
 	}
 
+	/// <summary>Pieces come only in these looks.</summary>
+	static void Looks(params string[] looks) {
+		Block block = RunGameBoardObjects.gamePiecePrefab.GetComponent<Block>();
+		block.BlockPrefabs = block.BlockPrefabs.Where(t => looks.Contains(t.name)).ToArray();
+	}
+
 	/// <summary>Seated pieces a chain can take, each linking to the one before: same colour or shape, next to it.</summary>
 	static List<GamePiece> Chain(int n, List<GamePiece> chain = null) {
 		chain = chain ?? new List<GamePiece>();
+		if (chain.Count == n) return chain;
 		GamePiece last = chain.LastOrDefault();
-		foreach (GamePiece g in RunGameBoardObjects.GamePieces.Where(g => g.LightningAnchor != null && !chain.Contains(g)).ToList()) {
-			if (chain.Count == n) return chain;
+		foreach (GamePiece g in RunGameBoardObjects.GamePieces.Where(g => g.LightningAnchor != null && g.Piece.position == g.SnappingBox.Position && !chain.Contains(g)).ToList()) {
 			if (last != null && (Vector3.Distance(g.Piece.position, last.Piece.position) > 6
 				|| g.TheBlock.TheBlockColor != last.TheBlock.TheBlockColor && g.TheBlock.TheBlockShape != last.TheBlock.TheBlockShape)) continue;
 			chain.Add(g);
 			if (Chain(n, chain) != null) return chain;
 			chain.Remove(g);
 		}
-		return chain.Count == n ? chain : null;
+		return null;
 	}
 
 	[Fact]
 	public void TimedGameFillsCountsDownAndEndsInTheSummary() {
 		PlayerPrefs.SetInt("highScore", 100);
-		Play("Timed", "greenCircle", "greenMoon");
+		Play("Timed", () => Looks("greenCircle", "greenMoon"));
 		float start = Time.time - 12;
 		Assert.Equal(40, RunGameBoardObjects.GamePieces.Count(g => g.SnappingBoxName != "Wait"));
 		Tap(Chain(10).ToArray());
@@ -65,6 +70,115 @@ public class BoardTests
 		Assert.Equal(10000, PlayerPrefs.GetInt("highScore"));
 		Assert.Equal("COIN BONUS  " + (PurchaseItems.Coins - coins), Text("Button (Coin Block)/Label"));
 		Assert.True(Player.Lookup("Button (Next)").active);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void FreeplayEndsWhenTheFullBoardHasNoMoveLeft() {
+		Play("Freeplay", () => RunGameBoardObjects.gamePiecePrefab = RunGameBoardObjects.deadGamePiecePrefab);
+		Player.Run(5);
+		Assert.Equal("NO MOVES", Text("GameCamPrefab/AccomplishmentText"));
+		Player.Run(12);
+		Assert.Equal("FREEPLAY MODE", Text("Label (Mode)"));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ArcadeIsLockedUntilUnlockedAndLevelsUpOnItsGoal() {
+		Play("Arcade", () => {
+			Looks("greenCircle");
+			NGUIButton arcade = Player.Lookup("Button (Arcade)").GetComponent<NGUIButton>();
+			Player.Run(1);
+			Assert.False(arcade.isEnabled);
+			PurchaseItems.UnlockUnlockable("arcademode");
+			Player.Send(Menu, "OnEnable");
+			Player.Run(1);
+			Assert.True(arcade.isEnabled);
+		});
+		Assert.Equal("0/15", Text("HUD/ArcadeProgress"));
+		Player.Run(10);
+		Player.Send(Player.Lookup("Game State Object"), "ChangeTapMode"); // to draw
+		Scene.Drag(Chain(15).Select(Screen).ToArray());
+		Player.Run(3);
+		Assert.Equal(2, RunGameBoardObjects.LevelArcadeMode);
+		Assert.Equal("LEVEL 2", Text("GameCamPrefab/AccomplishmentText"));
+		Assert.Equal("0/30", Text("HUD/ArcadeProgress"));
+		Assert.Equal(0.8f, RunGameBoardObjects.TimeBetweenGamePieceSpawns, 3);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ChainsClearByTapAndByDrawAndAWrongLinkLeavesADeadBlock() {
+		Play("Timed", () => Looks("greenCircle", "greenMoon", "redMoon", "redSwirl"));
+		List<GamePiece> chain = Chain(4);
+		Tap(chain.ToArray());
+		Player.Run(3);
+		Assert.Equal(1000, GameState.CurrentScore);
+		Assert.DoesNotContain(chain[0], RunGameBoardObjects.GamePieces);
+		Player.Send(Player.Lookup("Game State Object"), "ChangeTapMode"); // to draw
+		Scene.Drag(Chain(5).Select(Screen).ToArray());
+		Player.Run(3);
+		Assert.Equal(1000 + 5 * 250 * 2, GameState.CurrentScore);
+		GamePiece a = Chain(1)[0];
+		GamePiece b = RunGameBoardObjects.GamePieces.First(g => Vector3.Distance(g.Piece.position, a.Piece.position) == 4
+			&& g.TheBlock.TheBlockColor != a.TheBlock.TheBlockColor && g.TheBlock.TheBlockShape != a.TheBlock.TheBlockShape);
+		Scene.Drag(new[] { Screen(a), Screen(b) });
+		Player.Run(1);
+		Assert.Equal(Block.BlockShape.Dead, b.TheBlock.TheBlockShape);
+		Assert.Equal(1000 + 2500, GameState.CurrentScore);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void EncirclingCapturesTheBombInside() {
+		Play("Timed", () => Looks("greenCircle"));
+		GamePiece c = RunGameBoardObjects.GamePieces.First(g => new[] { At(g.SnappingBox.Row + 1, g.SnappingBox.Column), At(g.SnappingBox.Row, g.SnappingBox.Column + 1),
+			At(g.SnappingBox.Row - 1, g.SnappingBox.Column), At(g.SnappingBox.Row, g.SnappingBox.Column - 1) }.All(n => n != null && n.LightningAnchor != null));
+		GamePiece up = At(c.SnappingBox.Row + 1, c.SnappingBox.Column);
+		Board.GetComponent<BombBlock>().ReplaceWithBombBlock2(c);
+		Player.Run(1);
+		Tap(up, At(c.SnappingBox.Row, c.SnappingBox.Column + 1), At(c.SnappingBox.Row - 1, c.SnappingBox.Column), At(c.SnappingBox.Row, c.SnappingBox.Column - 1), up);
+		Player.Run(3);
+		Stats stats = Player.Lookup("Achievements/LevelStats").GetComponent<Stats>();
+		Assert.Equal(5, stats._blocksCircled);
+		Assert.Equal(1, stats._bombsDestroyed);
+		Assert.Equal("bombblock", GameState.MysteryBlocksSurrounded.Single().PowerUpName);
+		Assert.Equal(5 * 100 + 5000 + 4 * 250, GameState.CurrentScore);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void ABombCountsDownInThreeStagesThenLeavesDeadBlocksAroundIt() {
+		Play("Timed");
+		GameObject normal = RunGameBoardObjects.gamePiecePrefab;
+		RunGameBoardObjects.gamePiecePrefab = RunGameBoardObjects.bombGamePiecePrefab1;
+		Board.GetComponent<RunGameBoardUserFunctions>().DestroyGamePiece(At(8, 3));
+		Player.Frame();
+		RunGameBoardObjects.gamePiecePrefab = normal;
+		Player.Run(1);
+		Assert.Equal("bomb1", At(8, 3).TheBlock.BlockPrefabs[0].name);
+		Player.Run(15);
+		Assert.StartsWith("bombBlock2", At(8, 3).Piece.name);
+		Player.Run(15);
+		Assert.StartsWith("bombBlock3", At(8, 3).Piece.name);
+		Player.Run(15);
+		Assert.Equal(6, RunGameBoardObjects.GamePieces.Count(g => g.SnappingBox.Row >= 7 && g.SnappingBox.Column >= 2 && g.SnappingBox.Column <= 4
+			&& g.TheBlock.TheBlockShape == Block.BlockShape.Dead && g.LightningAnchor == null));
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
+	public void TheHudShowsScoreMultiplierAndRewardText() {
+		Play("Freeplay", () => Looks("greenCircle"));
+		Assert.True(Player.Lookup("HUD/PauseButton").active);
+		Assert.False(Player.Lookup("HUD/TimedModeBar").active);
+		List<GamePiece> chain = Chain(10);
+		Tap(chain.Take(6).ToArray());
+		Assert.Equal("x2", Text("Multiplier"));
+		Tap(chain.Skip(6).ToArray());
+		Player.Run(5);
+		Assert.Equal("VEXCELLENT", Text("GameCamPrefab/AccomplishmentText"));
+		Assert.Equal("10000", Text("HUD/Score"));
 		Assert.Empty(Player.Errors);
 	}
 }
