@@ -153,11 +153,10 @@ namespace Start
 
 		static readonly Dictionary<FieldInfo, object> firstRun = new Dictionary<FieldInfo, object>();
 
-		/// <summary>A new scene is a new run of the game: the game's statics go back to their values at the first build.</summary>
+		/// <summary>A new scene is a new run of the game: the board's statics go back to their values at the first build.</summary>
 		static void Restart() {
 			bool first = firstRun.Count == 0;
-			foreach (Type t in typeof(GameState).Assembly.GetTypes()) {
-				if (t.IsGenericTypeDefinition) continue;
+			foreach (Type t in new[] { typeof(RunGameBoardObjects), typeof(GameState), typeof(HUDController), typeof(DisplayAccomplishmentText) }) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (f.IsLiteral || f.IsInitOnly) continue;
 					if (first) firstRun[f] = Copy(f.GetValue(null));
