@@ -3,6 +3,7 @@
 // with the game's scripts on them. Pieces and effects are blank placeholder prefabs with what the code reads: a Block
 // whose looks are named by colour and shape, a BoxCollider (layer 12 on the piece, a smaller one on layer 13 for
 // pieces a chain can take), a Rigidbody and the "Lightning Anchor". Objects other parts also build are shared.
+// On the 480 x 800 screen the slot in row r, column c (from the bottom left, 1 up) is at (80 c, 40 + 80 r).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -18,7 +19,8 @@ namespace Start
 			GameObject cam = GameObject.Find("GameCamPrefab");
 			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen
 			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", "Button (FaceBookLogin)" }) Place(name);
-			GameObject parent = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)");
+			string menu = "nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/";
+			GameObject parent = Place(menu.TrimEnd('/'));
 			Part<SoundController>(cam);
 			Part<AudioSource>(Place("GameCamPrefab/BlockHumEffect"));
 			Part<HumSoundEffect>(Place("GameCamPrefab/BlockHumEffect"));
@@ -105,27 +107,15 @@ namespace Start
 			hc.hudBackground = Place("HUD/Background");
 			for (int i = 0; i < 3; i++) Part<UIActionBtn>(hc.powerupBtn[i] = Placed("HUD/Powerups/PowerUpHUDController/Powerup" + (i + 1)));
 
-			// The in-game pause panel and its tactics help.
-			string inGame = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/";
-			foreach (string name in new[] { "Button (Sound On)", "Button (Sound Off)", "Button (Retry)" }) Place(inGame + "Panel (Pause)/" + name);
-			Part<UILabel>(Place(inGame + "Panel (Pause)/Label (Coins)"));
-			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Draw Pause Menu)"));
-			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Tap Pause Menu)"));
-			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Resume from Tactics)");
-			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Back)");
-			Place(inGame + "Panel (Splash InGame)");
-			hc.pauseTutorialButton = Place(inGame + "Panel (Pause)/Button (Tactics)");
-			Part<UIButtonTween>(hc.pauseTutorialButton).tweenTarget = Place(inGame + "Panel (Tactics In Game)");
-
 			// The menu's high score, mode buttons (Arcade is a button its gate can switch off) and the game summary.
-			Part<UILabel>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Label (Player Score)"));
-			foreach (string name in new[] { "Timed", "Freeplay", "Arcade", "Puzzle" }) Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (" + name + ")");
-			Part<UICheckbox>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Selection Mode/Checkbox (Draw)"));
-			Part<UICheckbox>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Selection Mode/Checkbox (Tap)"));
-			Part<BoxCollider>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (Arcade)"));
-			Part<NGUIButton>(Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Modes)/Button (Arcade)"));
-			Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (ChallengeCoOp)");
-			string sum = "nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Game Summary)/";
+			Part<UILabel>(Place(menu + "Panel (Main Menu)/Label (Player Score)"));
+			foreach (string name in new[] { "Timed", "Freeplay", "Arcade", "Puzzle" }) Place(menu + "Panel (Game Modes)/Button (" + name + ")");
+			Part<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Draw)"));
+			Part<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Tap)"));
+			Part<BoxCollider>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
+			Part<NGUIButton>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
+			Place(menu + "Panel (ChallengeCoOp)");
+			string sum = menu + "Panel (Game Summary)/";
 			GameObject summary = Place(sum.TrimEnd('/'));
 			Part<UIButtonScaleOnEnablePanel>(summary);
 			Part<TweenPosition>(summary).tweenGroup = 2;
@@ -142,9 +132,21 @@ namespace Start
 			summaryLoad.tweenTarget = summary;
 			summaryLoad.tweenGroup = 2;
 			summaryLoad.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
-			summaryLoad.soundOnButton = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Button (Sound On)");
-			summaryLoad.soundOffButton = Place("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/Panel (Main Menu)/Button (Sound Off)");
+			summaryLoad.soundOnButton = Place(menu + "Panel (Main Menu)/Button (Sound On)");
+			summaryLoad.soundOffButton = Place(menu + "Panel (Main Menu)/Button (Sound Off)");
 			Part<ButtonEvents>(parent);
+
+			// The in-game pause panel and its tactics help.
+			string inGame = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/";
+			foreach (string name in new[] { "Button (Sound On)", "Button (Sound Off)", "Button (Retry)" }) Place(inGame + "Panel (Pause)/" + name);
+			Part<UILabel>(Place(inGame + "Panel (Pause)/Label (Coins)"));
+			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Draw Pause Menu)"));
+			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Tap Pause Menu)"));
+			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Resume from Tactics)");
+			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Back)");
+			Place(inGame + "Panel (Splash InGame)");
+			hc.pauseTutorialButton = Place(inGame + "Panel (Pause)/Button (Tactics)");
+			Part<UIButtonTween>(hc.pauseTutorialButton).tweenTarget = Place(inGame + "Panel (Tactics In Game)");
 
 			GameObject state = Place("Game State Object");
 			Part<PurchaseItems>(state);

@@ -69,7 +69,8 @@ public class BoardTests
 		Assert.Equal("Score  10000", Text("Label (Score)"));
 		Assert.Equal(10000, PlayerPrefs.GetInt("highScore"));
 		Assert.Equal("COIN BONUS  " + (PurchaseItems.Coins - coins), Text("Button (Coin Block)/Label"));
-		Assert.True(Player.Lookup("Button (Next)").active);
+		Assert.True(Player.Lookup("Panel (Game Summary)/Button (Next)").active);
+		Assert.False(Player.Lookup("Panel (Game Summary)/Button (Retry)").active);
 		Assert.Empty(Player.Errors);
 	}
 
