@@ -10,7 +10,11 @@ namespace Start
 		static void Achievements() {
 			AchievementManager.Reset();
 			GameObject ach = Object("Achievements", null);
+			GameObject popup = Object("Popup", Object("Anchor", Object("AchCamera", Object("nGuiRoot", ach))));
+			Object("Label", Object("AchBlock", popup)).AddComponent<UILabel>();
+			popup.AddComponent<UIAchievementPopup>();
 			ach.AddComponent<AchievementSaveAndLoad>();
+			ach.AddComponent<AchievementTracker>();
 		}
 	}
 }
