@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Achievement;
 using Start;
 using UnityEngine;
@@ -38,5 +39,27 @@ public class AchievementTests
 		Assert.False(Block.active);
 		tracker._ach50Bomb.Value++;
 		Assert.Equal(11, AchievementManager.Instance.GetAchievementState("Ach50Bomb").progressValue);
+	}
+
+	[Fact]
+	public void ThePanelListsEachWithProgressAndCompletion() {
+		AchievementTracker tracker = Start(true);
+		for (int i = 0; i < 10; i++) tracker._ach10Bomb.Value++;
+		tracker._ach50Bomb.Value += 10;
+		GameObject panel = Player.Lookup("Panel (Achievements)");
+		panel.GetComponent<UIButtonScaleOnEnablePanel>().PanelEnable();
+		Player.Run(0.1f);
+		Transform list = panel.transform.Find("List");
+		Assert.Equal(46, list.childCount);
+		List<string> texts = new List<string>();
+		int icons = 0;
+		foreach (Transform row in list) {
+			texts.Add(row.Find("Label").GetComponent<UILabel>().text);
+			icons += row.Find("AchMenuBlock").childCount;
+		}
+		Assert.Equal(1, icons);
+		Assert.Contains("[7FFF00]10 Bombs[-]\nCollect 10 bombs\n", texts);
+		Assert.Contains("[7FFF00]50 Bombs[-]\nCollect 50 bombs Progress 10/50", texts);
+		Assert.Contains("[7FFF00]Freeplay 150,000[-]\nScore 150,000 in Freeplay\n", texts);
 	}
 }
