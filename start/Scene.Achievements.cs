@@ -1,6 +1,7 @@
-// The start's achievements object: the tracker, their saving and loading, and the popup under its NGUI camera, as the
-// code finds them ("Achievements", "Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); and the achievements
-// panel of the menu, which lists them when it shows.
+// The start's achievements object: the tracker, their saving and loading, the game's stats and the popup under its
+// NGUI camera, as the code finds them ("Achievements", "Achievements/LevelStats",
+// "Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); and the achievements panel of the menu, which lists them
+// when it shows.
 using Achievement;
 using UnityEngine;
 
@@ -16,6 +17,7 @@ namespace Start
 			popup.AddComponent<UIAchievementPopup>();
 			ach.AddComponent<AchievementSaveAndLoad>();
 			ach.AddComponent<AchievementTracker>();
+			Object("LevelStats", ach).AddComponent<Stats>();
 			AchievementsPanel(null);
 		}
 
