@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using Achievement;
+using Start;
+using UnityEngine;
+using Xunit;
+
+public class AchievementTests
+{
+	static AchievementTracker Start(bool clearPrefs) {
+		if (clearPrefs) Player.Reset(true);
+		Scene.Build();
+		Player.Frame();
+		return Player.Lookup("Achievements").GetComponent<AchievementTracker>();
+	}
+
+	static GameObject Block { get { return Player.Lookup("Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); } }
+
+	[Fact]
+	public void CapturingTenBombsEarnsItOnceWithAPopup() {
+		AchievementTracker tracker = Start(true);
+		for (int i = 0; i < 11; i++) tracker._ach10Bomb.Value++;
+		AchievementManager.AchievementState s = AchievementManager.Instance.GetAchievementState("Ach10Bomb");
+		Assert.True(s.completed);
+		Assert.Equal(11, s.progressValue);
+		Assert.Equal("10 Bombs\nCollect 10 bombs", Scene.Text(Block.transform.Find("Label").gameObject));
+		Player.Run(6.1f);
+		Assert.False(Block.active);
+	}
+
+	[Fact]
+	public void SavedAchievementsComeBackOnTheNextStart() {
+		AchievementTracker tracker = Start(true);
+		for (int i = 0; i < 10; i++) tracker._ach10Bomb.Value++;
+		tracker._ach50Bomb.Value += 10;
+		Player.Lookup("Achievements").GetComponent<AchievementSaveAndLoad>().SaveAchList();
+		tracker = Start(false);
+		Assert.True(AchievementManager.Instance.GetAchievementState("Ach10Bomb").completed);
+		Assert.Equal(10, AchievementManager.Instance.GetAchievementState("Ach50Bomb").progressValue);
+		Assert.False(Block.active);
+		tracker._ach50Bomb.Value++;
+		Assert.Equal(11, AchievementManager.Instance.GetAchievementState("Ach50Bomb").progressValue);
+	}
+
+	[Fact]
+	public void ThePanelListsEachWithProgressAndCompletion() {
+		AchievementTracker tracker = Start(true);
+		for (int i = 0; i < 10; i++) tracker._ach10Bomb.Value++;
+		tracker._ach50Bomb.Value += 10;
+		GameObject panel = Player.Lookup("Panel (Achievements)");
+		panel.GetComponent<UIButtonScaleOnEnablePanel>().PanelEnable();
+		Player.Run(0.1f);
+		Transform list = panel.transform.Find("List");
+		Assert.Equal(46, list.childCount);
+		List<string> texts = new List<string>();
+		int icons = 0;
+		foreach (Transform row in list) {
+			texts.Add(row.Find("Label").GetComponent<UILabel>().text);
+			icons += row.Find("AchMenuBlock").childCount;
+		}
+		Assert.Equal(1, icons);
+		Assert.Contains("[7FFF00]10 Bombs[-]\nCollect 10 bombs\n", texts);
+		Assert.Contains("[7FFF00]50 Bombs[-]\nCollect 50 bombs Progress 10/50", texts);
+		Assert.Contains("[7FFF00]Freeplay 150,000[-]\nScore 150,000 in Freeplay\n", texts);
+	}
+}
