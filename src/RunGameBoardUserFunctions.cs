@@ -410,7 +410,7 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 		if(goodChain && chainCountEnough)
 		{
 			_score.UpdateScore(RunGameBoardObjects.BlocksInCurrentChain);
-			_hudController.AddToTimer(RunGameBoardObjects.BlocksInCurrentChain);
+			_hudController.AddToTimer((float)RunGameBoardObjects.BlocksInCurrentChain);
 			
 			//play the chain and the explosion
 			if(RunGameBoardObjects.BlocksInCurrentChain < 6)

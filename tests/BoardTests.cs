@@ -58,8 +58,8 @@ public class BoardTests
 		Tap(Chain(10).ToArray());
 		Player.Run(2);
 		UIProgressBar bar = Player.Lookup("HUD/TimedModeBar").GetComponent<UIProgressBar>();
-		// 240 s drain four times as fast once the 3 s intro is over; a 10-block chain adds 10 s.
-		Assert.InRange(bar.Value * 240 / 0.86f + 4 * (Time.time - start - 3), 249.5f, 250.5f);
+		// 240 s drain four times as fast once the 3 s intro is over; a 10-block chain adds 10 x 2 + 8 s.
+		Assert.InRange(bar.Value * 240 / 0.86f + 4 * (Time.time - start - 3), 267.5f, 268.5f);
 		int coins = PurchaseItems.Coins;
 		Player.Run(60);
 		Assert.Equal("TIME'S UP", Text("GameCamPrefab/AccomplishmentText"));
