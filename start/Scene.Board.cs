@@ -42,13 +42,7 @@ namespace Start
 			grid.lightGridRed = new Material { name = "red" };
 			grid.lightGridPurple = new Material { name = "purple" };
 
-			// Achievements: counters, tips and their popup.
-			GameObject ach = Place("Achievements");
-			Place("Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock");
-			Part<UIAchievementPopup>(Place("Achievements/nGuiRoot/AchCamera/Anchor/Popup"));
-			Part<AchievementTracker>(ach);
-			Part<TutorialPopup>(ach);
-			Part<Stats>(Place("Achievements/LevelStats"));
+			Part<TutorialPopup>(Place("Achievements")); // the tips the board starts
 
 			// The board: slots are laid out by RunGameBoardFunctions around the holder, 4 x 4 each, pieces under the container.
 			Place("Game Board Holder/SnappingBoxContainer");
@@ -78,7 +72,7 @@ namespace Start
 			prefabs.bombBlockExplosionPrefabP = Player.Asset(() => Object("BombBlockExplosion", null));
 			Part<ForceApplication>(prefabs.bombBlockExplosionPrefabP);
 			prefabs.blackHolePrefabP = Player.Asset(() => Object("BlackHole", null));
-			foreach (System.Type t in new[] { typeof(RunGameBoard), typeof(RunGameBoardFunctions), typeof(RunGameBoardUserFunctions),
+			foreach (Type t in new[] { typeof(RunGameBoard), typeof(RunGameBoardFunctions), typeof(RunGameBoardUserFunctions),
 				typeof(RunGameBoardPuzzle), typeof(BombBlock), typeof(SurroundedBlocks), typeof(EndOfGameBehaviours) })
 				if (board.GetComponent(t) == null) board.AddComponent(t);
 			Part<PreSpawnObjects>(board).powerUpScoreMultiplierHUDPopPrefab = Player.Asset(() => Object("ScoreMultiplierPop", null));
