@@ -274,7 +274,7 @@ public class ItemsShop : MonoBehaviour
         _hidePurchasePanel = false;
         Vector3 showPos = new Vector3(0.0f, 170.0f, -1.1f);
         // Captured before the panel moves, so the panel can be moved back afterwards.
-        Vector3 hidePos = panelItemPurchased.transform.position;
+        Vector3 hidePos = panelItemPurchased.transform.localPosition;
         panelItemPurchased.transform.localPosition = showPos;
 
         float time = 1.0f;
@@ -293,7 +293,7 @@ public class ItemsShop : MonoBehaviour
         yield return new WaitForSeconds(0.1f);
         _hidePurchasePanel = false;
         Vector3 showPos = new Vector3(0.0f, 170.0f, -1.1f);
-        Vector3 hidePos = panelNotEnoughCoins.transform.position;
+        Vector3 hidePos = panelNotEnoughCoins.transform.localPosition;
         panelNotEnoughCoins.transform.localPosition = showPos;
 
         float time = 1.0f;
