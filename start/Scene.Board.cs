@@ -2,7 +2,8 @@
 // camera's sound, music and message effects, the HUD, the in-game pause panel, the game summary and the mode buttons,
 // with the game's scripts on them. Pieces and effects are blank placeholder prefabs with what the code reads: a Block
 // whose looks are named by colour and shape, a BoxCollider (layer 12 on the piece, a smaller one on layer 13 for
-// pieces a chain can take), a Rigidbody and the "Lightning Anchor". Objects other parts also build are shared.
+// pieces a chain can take), a Rigidbody and the "Lightning Anchor". Objects other parts also build are shared
+// (Place and Ensure, from the shop's part).
 // On the 480 x 800 screen the slot in row r, column c (from the bottom left, 1 up) is at (80 c, 40 + 80 r).
 using System;
 using System.Collections;
@@ -19,30 +20,30 @@ namespace Start
 			GameObject cam = GameObject.Find("GameCamPrefab");
 			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen
 			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", "Button (FaceBookLogin)" }) Place(name);
-			string menu = "nGUIHome/nGUI/Camera/Anchor/Panel (Parent)/";
+			string menu = MenuPath + "/";
 			GameObject parent = Place(menu.TrimEnd('/'));
-			Part<SoundController>(cam);
-			Part<AudioSource>(Place("GameCamPrefab/BlockHumEffect"));
-			Part<HumSoundEffect>(Place("GameCamPrefab/BlockHumEffect"));
-			Part<AudioSource>(Place("GameCamPrefab/CoinRepeatSound"));
-			ChangeMusic music = Part<ChangeMusic>(cam);
+			Ensure<SoundController>(cam);
+			Ensure<AudioSource>(Place("GameCamPrefab/BlockHumEffect"));
+			Ensure<HumSoundEffect>(Place("GameCamPrefab/BlockHumEffect"));
+			Ensure<AudioSource>(Place("GameCamPrefab/CoinRepeatSound"));
+			ChangeMusic music = Ensure<ChangeMusic>(cam);
 			music.mainMenuMusic = Music("MainMenuMusic");
 			music.gameMusicIntro = Music("GameMusicIntro");
 			music.gameMusicLoop = Music("GameMusicLoop");
 			music.puzzleMusicLoop = Music("PuzzleMusicLoop");
-			Part<CammeraMover>(cam).MenuPos = Part<CammeraMover>(cam).GamePos = -10;
-			Part<ParticleSystem>(Place("GameCamPrefab/LightningEffects"));
-			Part<SpriteText>(Place("GameCamPrefab/AccomplishmentText"));
-			Part<DisplayAccomplishmentText>(Place("GameCamPrefab/AccomplishmentText")).textPanel = Place("GameCamPrefab/TextPanel");
-			Part<UIPanel>(Place("GameCamPrefab/TextPanel"));
-			LightGridColor grid = Part<LightGridColor>(Place("BackGround"));
+			Ensure<CammeraMover>(cam).MenuPos = Ensure<CammeraMover>(cam).GamePos = -10;
+			Ensure<ParticleSystem>(Place("GameCamPrefab/LightningEffects"));
+			Ensure<SpriteText>(Place("GameCamPrefab/AccomplishmentText"));
+			Ensure<DisplayAccomplishmentText>(Place("GameCamPrefab/AccomplishmentText")).textPanel = Place("GameCamPrefab/TextPanel");
+			Ensure<UIPanel>(Place("GameCamPrefab/TextPanel"));
+			LightGridColor grid = Ensure<LightGridColor>(Place("BackGround"));
 			grid.lightGrid1 = Grid("1"); grid.lightGrid2 = Grid("2"); grid.lightGrid3 = Grid("3"); grid.lightGrid4 = Grid("4");
 			grid.lightGridBlue = new Material { name = "blue" };
 			grid.lightGridGreen = new Material { name = "green" };
 			grid.lightGridRed = new Material { name = "red" };
 			grid.lightGridPurple = new Material { name = "purple" };
 
-			Part<TutorialPopup>(Place("Achievements")); // the tips the board starts
+			Ensure<TutorialPopup>(Place("Achievements")); // the tips the board starts
 
 			// The board: slots are laid out by RunGameBoardFunctions around the holder, 4 x 4 each, pieces under the container.
 			Place("Game Board Holder/SnappingBoxContainer");
@@ -54,7 +55,7 @@ namespace Start
 			GameObject board = Place("Game Board Holder/Game Board");
 			Place("Game Board Holder/Game Board/GamePieceContainer");
 			board.active = false; // the prefabs are set before RunGameBoardObjects wakes, as the inspector's are
-			RunGameBoardObjects prefabs = Part<RunGameBoardObjects>(board);
+			RunGameBoardObjects prefabs = Ensure<RunGameBoardObjects>(board);
 			prefabs.snappingBoxColliderP = Player.Asset(() => Object("SnappingBox", null));
 			prefabs.snappingBoxColliderP.transform.localScale = new Vector3(4, 4, 1);
 			string[] looks = new string[16];
@@ -70,81 +71,81 @@ namespace Start
 			prefabs.explosionPrefabP = Player.Asset(() => Object("Explosion", null));
 			prefabs.twoXExplosionPrefabP = Player.Asset(() => Object("TwoXExplosion", null));
 			prefabs.bombBlockExplosionPrefabP = Player.Asset(() => Object("BombBlockExplosion", null));
-			Part<ForceApplication>(prefabs.bombBlockExplosionPrefabP);
+			Ensure<ForceApplication>(prefabs.bombBlockExplosionPrefabP);
 			prefabs.blackHolePrefabP = Player.Asset(() => Object("BlackHole", null));
 			foreach (Type t in new[] { typeof(RunGameBoard), typeof(RunGameBoardFunctions), typeof(RunGameBoardUserFunctions),
 				typeof(RunGameBoardPuzzle), typeof(BombBlock), typeof(SurroundedBlocks), typeof(EndOfGameBehaviours) })
 				if (board.GetComponent(t) == null) board.AddComponent(t);
-			Part<PreSpawnObjects>(board).powerUpScoreMultiplierHUDPopPrefab = Player.Asset(() => Object("ScoreMultiplierPop", null));
+			Ensure<PreSpawnObjects>(board).powerUpScoreMultiplierHUDPopPrefab = Player.Asset(() => Object("ScoreMultiplierPop", null));
 			board.active = true;
 
 			// The HUD: score, multiplier, time and goal bars, pause and power-up buttons placed on its own camera.
 			GameObject hud = Place("HUD");
-			Part<Camera>(Place("HUD/HUDCamera"));
-			Part<SpriteText>(Place("HUD/Score"));
-			Part<SpriteText>(Place("HUD/Multiplier"));
-			Part<SpriteText>(Place("HUD/ArcadeProgress"));
+			Ensure<Camera>(Place("HUD/HUDCamera"));
+			Ensure<SpriteText>(Place("HUD/Score"));
+			Ensure<SpriteText>(Place("HUD/Multiplier"));
+			Ensure<SpriteText>(Place("HUD/ArcadeProgress"));
 			Place("HUD/Powerups/PowerUpBlockMysteryFlyInHolder");
-			HUDController hc = Part<HUDController>(hud);
+			HUDController hc = Ensure<HUDController>(hud);
 			hc.score = Placed("HUD/Score");
-			Part<Score>(hc.score);
+			Ensure<Score>(hc.score);
 			hc.pauseBtn = Placed("HUD/PauseButton");
-			UIActionBtn pause = Part<UIActionBtn>(hc.pauseBtn);
+			UIActionBtn pause = Ensure<UIActionBtn>(hc.pauseBtn);
 			pause.methodToInvoke = "PauseGame";
 			pause.scriptWithMethodToInvoke = hc;
-			hc.timedModeBar = Part<UIProgressBar>(Placed("HUD/TimedModeBar"));
+			hc.timedModeBar = Ensure<UIProgressBar>(Placed("HUD/TimedModeBar"));
 			hc.timedBarGlow = Place("HUD/TimedModeBar/Glow");
-			hc.arcadeModeBar = Part<UIProgressBar>(Placed("HUD/ArcadeModeBar"));
+			hc.arcadeModeBar = Ensure<UIProgressBar>(Placed("HUD/ArcadeModeBar"));
 			hc.arcadeProgress = Place("HUD/ArcadeProgress");
 			hc.puzzleTime = Placed("HUD/PuzzleTime");
 			Placed("HUD/PuzzleMoves");
 			hc.hudBackground = Place("HUD/Background");
-			for (int i = 0; i < 3; i++) Part<UIActionBtn>(hc.powerupBtn[i] = Placed("HUD/Powerups/PowerUpHUDController/Powerup" + (i + 1)));
+			for (int i = 0; i < 3; i++) Ensure<UIActionBtn>(hc.powerupBtn[i] = Placed("HUD/Powerups/PowerUpHUDController/Powerup" + (i + 1)));
 
 			// The menu's high score, mode buttons (Arcade is a button its gate can switch off) and the game summary.
-			Part<UILabel>(Place(menu + "Panel (Main Menu)/Label (Player Score)"));
+			Ensure<UILabel>(Place(menu + "Panel (Main Menu)/Label (Player Score)"));
 			foreach (string name in new[] { "Timed", "Freeplay", "Arcade", "Puzzle" }) Place(menu + "Panel (Game Modes)/Button (" + name + ")");
-			Part<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Draw)"));
-			Part<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Tap)"));
-			Part<BoxCollider>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
-			Part<NGUIButton>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
+			Ensure<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Draw)"));
+			Ensure<UICheckbox>(Place(menu + "Panel (Game Modes)/Selection Mode/Checkbox (Tap)"));
+			Ensure<BoxCollider>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
+			Ensure<NGUIButton>(Place(menu + "Panel (Game Modes)/Button (Arcade)"));
 			Place(menu + "Panel (ChallengeCoOp)");
 			string sum = menu + "Panel (Game Summary)/";
 			GameObject summary = Place(sum.TrimEnd('/'));
-			Part<UIButtonScaleOnEnablePanel>(summary);
-			Part<TweenPosition>(summary).tweenGroup = 2;
+			Ensure<UIButtonScaleOnEnablePanel>(summary);
+			Ensure<TweenPosition>(summary).tweenGroup = 2;
 			Place(sum + "FacebookPopupPosition");
 			foreach (string name in new[] { "Bomb Block", "Coin Block", "Dead Block", "Mystery Block", "Encircle Block" })
-				Part<UILabel>(Place(sum + "Button (" + name + ")/Label"));
-			Part<TweenPosition>(Place(sum + "Button (Dead Block)"));
+				Ensure<UILabel>(Place(sum + "Button (" + name + ")/Label"));
+			Ensure<TweenPosition>(Place(sum + "Button (Dead Block)"));
 			foreach (string name in new[] { "Chains10Label", "Chains10", "Chains20Label", "Chains20", "Chains30Label", "Chains30", "PuzzleWin", "Time", "Mode", "Powerups", "Score" })
-				Part<UILabel>(Place(sum + "Label (" + name + ")"));
+				Ensure<UILabel>(Place(sum + "Label (" + name + ")"));
 			foreach (string name in new[] { "Sprite (GlowingLine_GameSummary)", "Button (Retry)", "Button (PuzzleNext)", "Button (Main)" }) Place(sum + name);
-			Part<UIButtonTween>(Place(sum + "Button (Next)")).tweenGroup = 2;
+			Ensure<UIButtonTween>(Place(sum + "Button (Next)")).tweenGroup = 2;
 			foreach (UITweener tween in summary.GetComponentsInChildren<UITweener>()) tween.enabled = false;
-			GameSummaryLoad summaryLoad = Part<GameSummaryLoad>(parent);
+			GameSummaryLoad summaryLoad = Ensure<GameSummaryLoad>(parent);
 			summaryLoad.tweenTarget = summary;
 			summaryLoad.tweenGroup = 2;
 			summaryLoad.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
 			summaryLoad.soundOnButton = Place(menu + "Panel (Main Menu)/Button (Sound On)");
 			summaryLoad.soundOffButton = Place(menu + "Panel (Main Menu)/Button (Sound Off)");
-			Part<ButtonEvents>(parent);
+			Ensure<ButtonEvents>(parent);
 
 			// The in-game pause panel and its tactics help.
 			string inGame = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/";
 			foreach (string name in new[] { "Button (Sound On)", "Button (Sound Off)", "Button (Retry)" }) Place(inGame + "Panel (Pause)/" + name);
-			Part<UILabel>(Place(inGame + "Panel (Pause)/Label (Coins)"));
-			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Draw Pause Menu)"));
-			Part<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Tap Pause Menu)"));
+			Ensure<UILabel>(Place(inGame + "Panel (Pause)/Label (Coins)"));
+			Ensure<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Draw Pause Menu)"));
+			Ensure<UICheckbox>(Place(inGame + "Panel (Pause)/Selection Mode Pause Menu/Checkbox (Tap Pause Menu)"));
 			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Resume from Tactics)");
 			Place(inGame + "Panel (Tactics In Game)/Panel (Content)/Button (Back)");
 			Place(inGame + "Panel (Splash InGame)");
 			hc.pauseTutorialButton = Place(inGame + "Panel (Pause)/Button (Tactics)");
-			Part<UIButtonTween>(hc.pauseTutorialButton).tweenTarget = Place(inGame + "Panel (Tactics In Game)");
+			Ensure<UIButtonTween>(hc.pauseTutorialButton).tweenTarget = Place(inGame + "Panel (Tactics In Game)");
 
 			GameObject state = Place("Game State Object");
-			Part<PurchaseItems>(state);
-			Part<GameState>(state);
+			Ensure<PurchaseItems>(state);
+			Ensure<GameState>(state);
 		}
 
 		static readonly Dictionary<FieldInfo, object> firstRun = new Dictionary<FieldInfo, object>();
@@ -165,39 +166,23 @@ namespace Start
 			return v is Array ? ((Array)v).Clone() : v is ICollection ? Activator.CreateInstance(v.GetType(), v) : v;
 		}
 
-		/// <summary>The object at this path, made (with any missing parents) when the scene has none.</summary>
-		static GameObject Place(string path) {
-			GameObject go = null;
-			foreach (string part in path.Split('/')) {
-				Transform t = go == null ? (Player.Lookup("/" + part) ?? Object(part, null)).transform : go.transform.Find(part);
-				go = t != null ? t.gameObject : Object(part, go);
-			}
-			return go;
-		}
-
 		/// <summary>A HUD control, placed on the screen by EZ GUI.</summary>
 		static GameObject Placed(string path) {
 			GameObject go = Place(path);
-			Part<EZScreenPlacement>(go);
+			Ensure<EZScreenPlacement>(go);
 			return go;
 		}
 
-		/// <summary>The object's component of this type, added when it has none.</summary>
-		static T Part<T>(GameObject go) where T : Component, new() {
-			T c = go.GetComponent<T>();
-			return c != null ? c : go.AddComponent<T>();
-		}
-
 		static AudioSource Music(string name) {
-			AudioSource source = Part<AudioSource>(Place("GameCamPrefab/" + name));
+			AudioSource source = Ensure<AudioSource>(Place("GameCamPrefab/" + name));
 			source.clip = new AudioClip { name = name, length = 60 };
 			return source;
 		}
 
 		static GameObject Grid(string n) {
 			GameObject go = Place("BackGround/LightGrid" + n);
-			Part<Animation>(go);
-			Part<MeshRenderer>(go);
+			Ensure<Animation>(go);
+			Ensure<MeshRenderer>(go);
 			return go;
 		}
 
