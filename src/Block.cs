@@ -33,7 +33,7 @@ public class Block : MonoBehaviour
 
     public enum BlockShape
     {
-        Dead, Circle, Moon, Swirl, Triangle, Bomb, Mystery, Metal, Burnt
+        Dead, Circle, Moon, Swirl, Triangle, Bomb, Mystery, Metal, Burnt, None
     }
 
     void Start()

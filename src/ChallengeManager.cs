@@ -220,7 +220,7 @@ public class ChallengeManager : MonoBehaviour {
             foreach (CompleteChallenge completeChallenge in mInstance._pendingChallenges) {
                 yield return mInstance.StartCoroutine(WebInteractions.CompleteChallenge(completeChallenge));
 
-                if (ServerInteractions.CompleteChallengeReturn != ServerInteractions.CompleteChallengeEnum.Success) {
+                if (ServerInteractions.CompleteChallengeReturn != DataContracts.ErrorType.Success) {
                     failedToCompleteChallenges.Add(completeChallenge);
                 }
             }

@@ -19,6 +19,8 @@ public class RunGameBoardPuzzle : MonoBehaviour
 	public GameObject metalGamePiecePrefab;
 	public DisplayAccomplishmentText displayText;
 	public GameSummaryLoad gameSummaryLoad;
+	// The puzzle list: one Hashtable per puzzle with "name", "moves" and "pname".
+	public List<object> puzzle = new List<object>();
 	
 	//these aer the real game pieces (not metal blocks)
 	private List<GamePiece> _realGamePieces;
@@ -92,7 +94,7 @@ public class RunGameBoardPuzzle : MonoBehaviour
 			}		//start playing again if screen is tapped
 			else
 			{
-				if(GameState.ModeForSelection == GameState.AcceptedMoveType.draw)
+				if(GameState.ModeForSelection == GameState.SelectionAbility.Draw)
 					_runGameBoardUserFunctions.PlayerSelectionDrawMode();
 				else
 					_runGameBoardUserFunctions.PlayerSelectionTapMode();

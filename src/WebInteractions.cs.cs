@@ -467,6 +467,16 @@ public class WebInteractions:MonoBehaviour
 	/// <summary>
 	/// Update the server data.
 	/// </summary>
+	/// <summary>
+	/// Whether a saved string holds JSON (an object or a list) worth deserialising.
+	/// </summary>
+	public static bool IsJson(string text)
+	{
+		if(string.IsNullOrEmpty(text)) return false;
+		text = text.Trim();
+		return (text.StartsWith("{") && text.EndsWith("}")) || (text.StartsWith("[") && text.EndsWith("]"));
+	}
+	
 	public static IEnumerator UpdatePlayerInfo(string pushID)
 	{
 		string OS = string.Empty;

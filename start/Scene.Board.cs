@@ -15,7 +15,7 @@ namespace Start
 {
 	public static partial class Scene
 	{
-		static partial void Board() {
+		static void Board() {
 			Restart();
 			GameObject cam = GameObject.Find("GameCamPrefab");
 			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen

@@ -17,11 +17,9 @@ namespace Start
 			cam.transform.position = new Vector3(0, 0, -10);
 			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
 			Achievements();
+			Shop();
 			Board();
 		}
-
-		/// <summary>The game board (Scene.Board.cs, out of the build until the board's code compiles).</summary>
-		static partial void Board();
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
 		public static void Stop() { }

@@ -377,3 +377,9 @@ namespace UnityEngine
 		public void Stop() { playing = false; }
 	}
 }
+
+namespace UnityEngine.SocialPlatforms
+{
+	/// <summary>Unity's social platform interface; nothing of it is called, the game only imports its namespace.</summary>
+	public interface ISocialPlatform { }
+}

@@ -162,7 +162,16 @@ namespace UnityEngine
 		public Vector3 point;
 		public float distance;
 		public Collider collider;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
+		/// <summary>The object holding the collider's Rigidbody (the collider's own object when there is none).</summary>
+		public Transform transform {
+			get {
+				if (collider == null) return null;
+				for (Transform t = collider.transform; t != null; t = t.parent) {
+					if (t.GetComponent<Rigidbody>() != null) return t;
+				}
+				return collider.transform;
+			}
+		}
 	}
 
 	public struct Plane
