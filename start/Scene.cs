@@ -19,10 +19,11 @@ namespace Start
 			Achievements();
 			Shop();
 			Board();
+			Web();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
-		public static void Stop() { }
+		public static void Stop() { StopServer(); }
 
 		/// <summary>A scene object under a parent.</summary>
 		public static GameObject Object(string name, GameObject parent) {
