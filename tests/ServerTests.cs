@@ -20,13 +20,11 @@ public class ServerTests : IDisposable
 	static void NewDevice(bool facebook) {
 		Player.Reset(true);
 		FacebookAndroid.accessToken = null;
-		VexWebInteractionStates.userFacebookID = null;
 		if (facebook) FacebookAndroid.login();
 	}
 
 	// One start of the game: until the splash lifts.
 	static void Boot() {
-		WebInteractions.webLoadComplete = false;
 		Scene.Build();
 		for (int i = 0; i < 600 && !WebInteractions.webLoadComplete; i++) Player.Frame();
 		Assert.True(WebInteractions.webLoadComplete);
@@ -40,6 +38,8 @@ public class ServerTests : IDisposable
 		NewDevice(true);
 		Boot();
 		Assert.Equal(Assert.Single(server.Players).Info.PlayerGUID, Saved().PlayerGUID);
+		Player.Frame();
+		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Splash)").transform.localPosition.y, 1);
 	}
 
 	[Fact]
