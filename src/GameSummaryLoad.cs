@@ -420,10 +420,9 @@ public class GameSummaryLoad : MonoBehaviour
 		
 		//Add coins
 		PurchaseItems.AddCoins(rewardCoins);		
-		// The achievement counters grow by Stats._coinsEarned, not by rewardCoins.
-		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach200Coins.Value += Stats._coinsEarned;
-		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach500Coins.Value += Stats._coinsEarned;
-		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach1000Coins.Value += Stats._coinsEarned;
+		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach200Coins.Value += rewardCoins;
+		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach500Coins.Value += rewardCoins;
+		GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach1000Coins.Value += rewardCoins;
 	}
 	
 	/// <summary>

@@ -28,17 +28,22 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void SavedAchievementsComeBackOnTheNextStart() {
+	public void TheSummarySavesThemAndTheNextStartLoadsThem() {
 		AchievementTracker tracker = Start(true);
+		PlayerPrefs.SetInt("FirstTime", 1);
+		GameObject menu = Player.Lookup("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)");
+		Player.Send(menu, "TimedButton");
+		Player.Send(menu, "StartGame");
+		Player.Run(5);
+		Player.Lookup("Achievements/LevelStats").GetComponent<Stats>()._bombsDestroyed = 2; // a reward of 20 coins
 		for (int i = 0; i < 10; i++) tracker._ach10Bomb.Value++;
-		tracker._ach50Bomb.Value += 10;
-		Player.Lookup("Achievements").GetComponent<AchievementSaveAndLoad>().SaveAchList();
+		Player.Run(100); // time runs out: the summary
+		Assert.Equal(GameState.GameMode.MainMenu, GameState.CurrentGameMode);
 		tracker = Start(false);
 		Assert.True(AchievementManager.Instance.GetAchievementState("Ach10Bomb").completed);
-		Assert.Equal(10, AchievementManager.Instance.GetAchievementState("Ach50Bomb").progressValue);
+		Assert.Equal(20, AchievementManager.Instance.GetAchievementState("Ach200Coins").progressValue);
+		Assert.Equal(20, tracker._ach200Coins.Value);
 		Assert.False(Block.active);
-		tracker._ach50Bomb.Value++;
-		Assert.Equal(11, AchievementManager.Instance.GetAchievementState("Ach50Bomb").progressValue);
 	}
 
 	[Fact]
