@@ -1,4 +1,4 @@
-// The start's achievements object: the tracker, their saving and loading, the game's stats and the popup under its
+// The start's achievements object: the tracker, their saving and loading, the tips, the game's stats and the popup under its
 // NGUI camera, as the code finds them ("Achievements", "Achievements/LevelStats",
 // "Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); and the achievements panel of the menu, which lists them
 // when it shows.
@@ -17,6 +17,7 @@ namespace Start
 			popup.AddComponent<UIAchievementPopup>();
 			ach.AddComponent<AchievementSaveAndLoad>();
 			ach.AddComponent<AchievementTracker>();
+			ach.AddComponent<TutorialPopup>();
 			Object("LevelStats", ach).AddComponent<Stats>();
 			AchievementsPanel(null);
 		}
