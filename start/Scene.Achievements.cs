@@ -1,6 +1,6 @@
 // The start's achievements object: the tracker, their saving and loading, the tips, the game's stats and the popup under its
 // NGUI camera, as the code finds them ("Achievements", "Achievements/LevelStats",
-// "Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); and the achievements panel of the menu, which lists them
+// "Achievements/nGuiRoot/AchCamera/Anchor/Popup/AchBlock"); and the menu's "Panel (Achievements)", which lists them
 // when it shows.
 using Achievement;
 using UnityEngine;
@@ -19,29 +19,26 @@ namespace Start
 			ach.AddComponent<AchievementTracker>();
 			ach.AddComponent<TutorialPopup>();
 			Object("LevelStats", ach).AddComponent<Stats>();
-			AchievementsPanel(null);
+			AchievementsPanel();
 		}
 
-		/// <summary>"Panel (Achievements)": its rows are copies of a row prefab (a label and a block that gets an icon when completed).</summary>
-		public static GameObject AchievementsPanel(GameObject parent) {
-			GameObject panel = Object("Panel (Achievements)", parent);
-			panel.AddComponent<UIButtonScaleOnEnablePanel>();
-			PopulateAchievementList list = panel.AddComponent<PopulateAchievementList>();
-			list.achList = Object("List", panel);
-			list.bumperTop = Object("Bumper Top", panel);
-			list.bumperTop.transform.localPosition = new Vector3(0, 200, 0);
-			list.bumperBottom = Object("Bumper Bottom", panel);
-			list.bumperBottom.transform.localPosition = new Vector3(0, -200, 0);
+		// The menu's achievements panel: its rows are copies of a row prefab (a label, and a block that gets an icon when
+		// the achievement is completed).
+		static void AchievementsPanel() {
+			GameObject panel = Place(MenuPath + "/Panel (Achievements)");
+			Ensure<UIButtonScaleOnEnablePanel>(panel);
+			PopulateAchievementList list = Ensure<PopulateAchievementList>(panel);
+			list.achList = List(panel);
+			Bumpers(panel, out list.bumperTop, out list.bumperBottom);
 			list.achListObject = Player.Asset(() => {
-				GameObject row = Object("AchListItem", null);
+				GameObject row = new GameObject("AchListItem");
 				Object("Label", row).AddComponent<UILabel>();
 				GameObject block = Object("AchMenuBlock", row);
 				block.AddComponent<ConstantForce>();
 				block.AddComponent<MenuBlockHandler>();
 				return row;
 			});
-			list.achBlock = Player.Asset(() => Object("AchIcon", null));
-			return panel;
+			list.achBlock = Player.Asset(() => new GameObject("AchIcon"));
 		}
 	}
 }

@@ -16,8 +16,8 @@ namespace Start
 			cam.AddComponent<Camera>();
 			cam.transform.position = new Vector3(0, 0, -10);
 			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
-			Achievements();
 			Shop();
+			Achievements();
 			Board();
 		}
 

@@ -51,10 +51,10 @@ public class AchievementTests
 		AchievementTracker tracker = Start(true);
 		for (int i = 0; i < 10; i++) tracker._ach10Bomb.Value++;
 		tracker._ach50Bomb.Value += 10;
-		GameObject panel = Player.Lookup("Panel (Achievements)");
+		GameObject panel = Player.Lookup(Scene.MenuPath + "/Panel (Achievements)");
 		panel.GetComponent<UIButtonScaleOnEnablePanel>().PanelEnable();
 		Player.Run(0.1f);
-		Transform list = panel.transform.Find("List");
+		Transform list = panel.transform.Find("Panel (List)/List");
 		Assert.Equal(46, list.childCount);
 		List<string> texts = new List<string>();
 		int icons = 0;
