@@ -99,8 +99,8 @@ public class PopulatePuzzle : MonoBehaviour
 	
 	/// <summary>
 	/// Yields once per puzzle, so the list is spread over several frames. Each name must have the
-	/// form pack_number, for example "002_07", which gives pack "002" and number "07"; a name with
-	/// no underscore throws.
+	/// form pack_moves_number, for example "002_3_1007", which gives pack "002" and number "1007";
+	/// a name with fewer than two underscores throws.
 	/// </summary>
 	private IEnumerator CreateListItems()
 	{
@@ -118,7 +118,7 @@ public class PopulatePuzzle : MonoBehaviour
 			
 			puzzle.PuzzleName = p.name;
 			puzzle.PuzzlePack = p.name.Split('_')[0];
-			puzzle.PuzzleNumber = p.name.Split('_')[1];
+			puzzle.PuzzleNumber = p.name.Split('_')[2];
 			
 			puzzle.PuzzleMoves = (int)System.Int32.Parse(((Hashtable)c)["moves"].ToString());
 			puzzle.PuzzleComplete = false;

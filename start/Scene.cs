@@ -19,6 +19,7 @@ namespace Start
 			Achievements();
 			Shop();
 			Board();
+			Puzzle();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
