@@ -20,6 +20,7 @@ namespace Start
 			Achievements();
 			Board();
 			Web();
+			Puzzle();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
