@@ -203,7 +203,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 	#region Power Up Moving Methods
 	/// <summary>
 	/// Sets the state to Waiting before firing the effect. The effect code is then expected to set
-	/// Complete or Cancel, which ConsumePowerUp waits for.
+	/// Consume or Cancel, which ConsumePowerUp waits for.
 	/// </summary>
 	private void ExecutePowerUp(HUDPowerUp hudPowerUp)
 	{
@@ -365,7 +365,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 
 	/// <summary>
 	/// Waits for the effect to finish, for up to about 10 seconds of game time before it cancels.
-	/// The item is only spent and removed on Complete.
+	/// The item is only spent and removed on Consume.
 	/// </summary>
 	private IEnumerator ConsumePowerUp(HUDPowerUp hudPowerUp)
 	{
@@ -379,7 +379,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 			}
 		}
 			
-		if(GameState.ConsumePowerUp == ConsumePowerUpState.Complete)
+		if(GameState.ConsumePowerUp == ConsumePowerUpState.Consume)
 		{
 			// Puzzle-mode items aren't taken from the player's purchased stock.
 			if(GameState.CurrentGameMode != GameState.GameMode.Puzzle)

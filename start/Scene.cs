@@ -19,6 +19,7 @@ namespace Start
 			Achievements();
 			Shop();
 			Board();
+			PowerUps();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
@@ -34,10 +35,12 @@ namespace Start
 		/// <summary>Clicks a UI control; false when nothing on it answers a click.</summary>
 		public static bool Click(GameObject go) {
 			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) {
-				if (b.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) {
-					Player.Click(go);
-					Player.Frame();
-					return true;
+				for (Type t = b.GetType(); t != null; t = t.BaseType) { // a private OnClick of a base class too (EZ GUI's buttons)
+					if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) {
+						Player.Click(go);
+						Player.Frame();
+						return true;
+					}
 				}
 			}
 			return false;

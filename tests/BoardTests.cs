@@ -8,14 +8,14 @@ using Xunit;
 public class BoardTests
 {
 	static GameObject Menu { get { return Player.Lookup("nGUIHome/nGUI/Camera/Anchor/Panel (Parent)"); } }
-	static GameObject Board { get { return Player.Lookup("Game Board"); } }
+	internal static GameObject Board { get { return Player.Lookup("Game Board"); } }
 	static string Text(string path) { return Scene.Text(Player.Lookup(path)); }
-	static GamePiece At(int row, int column) { return RunGameBoardObjects.GamePieces.Find(g => g.SnappingBox.Row == row && g.SnappingBox.Column == column); }
-	static Vector3 Screen(GamePiece g) { return Camera.main.WorldToScreenPoint(g.Piece.position); }
-	static void Tap(params GamePiece[] pieces) { foreach (GamePiece g in pieces) Scene.Tap(Screen(g)); }
+	internal static GamePiece At(int row, int column) { return RunGameBoardObjects.GamePieces.Find(g => g.SnappingBox.Row == row && g.SnappingBox.Column == column); }
+	internal static Vector3 Screen(GamePiece g) { return Camera.main.WorldToScreenPoint(g.Piece.position); }
+	internal static void Tap(params GamePiece[] pieces) { foreach (GamePiece g in pieces) Scene.Tap(Screen(g)); }
 
 	/// <summary>A returning player starts a game from the mode's button, the scene arranged first, and 12 s pass.</summary>
-	static void Play(string mode, System.Action arrange = null) {
+	internal static void Play(string mode, System.Action arrange = null) {
 		Player.Reset(true);
 		PlayerPrefs.SetInt("FirstTime", 1);
 		Random.Seed(3);
@@ -29,13 +29,13 @@ public class BoardTests
 	}
 
 	/// <summary>Pieces come only in these looks.</summary>
-	static void Looks(params string[] looks) {
+	internal static void Looks(params string[] looks) {
 		Block block = RunGameBoardObjects.gamePiecePrefab.GetComponent<Block>();
 		block.BlockPrefabs = block.BlockPrefabs.Where(t => looks.Contains(t.name)).ToArray();
 	}
 
 	/// <summary>Seated pieces a chain can take, each linking to the one before: same colour or shape, next to it.</summary>
-	static List<GamePiece> Chain(int n, List<GamePiece> chain = null) {
+	internal static List<GamePiece> Chain(int n, List<GamePiece> chain = null) {
 		chain = chain ?? new List<GamePiece>();
 		if (chain.Count == n) return chain;
 		GamePiece last = chain.LastOrDefault();
@@ -45,6 +45,16 @@ public class BoardTests
 			chain.Add(g);
 			if (Chain(n, chain) != null) return chain;
 			chain.Remove(g);
+		}
+		return null;
+	}
+
+	/// <summary>A piece and the four around it (above, right, below, left) that a chain can circle it with.</summary>
+	internal static GamePiece[] Ring() {
+		foreach (GamePiece g in RunGameBoardObjects.GamePieces) {
+			int r = g.SnappingBox.Row, c = g.SnappingBox.Column;
+			GamePiece[] ring = { g, At(r + 1, c), At(r, c + 1), At(r - 1, c), At(r, c - 1) };
+			if (ring.Skip(1).All(n => n != null && n.LightningAnchor != null)) return ring;
 		}
 		return null;
 	}
@@ -133,17 +143,15 @@ public class BoardTests
 	[Fact]
 	public void EncirclingCapturesTheBombInside() {
 		Play("Timed", () => Looks("greenCircle"));
-		GamePiece c = RunGameBoardObjects.GamePieces.First(g => new[] { At(g.SnappingBox.Row + 1, g.SnappingBox.Column), At(g.SnappingBox.Row, g.SnappingBox.Column + 1),
-			At(g.SnappingBox.Row - 1, g.SnappingBox.Column), At(g.SnappingBox.Row, g.SnappingBox.Column - 1) }.All(n => n != null && n.LightningAnchor != null));
-		GamePiece up = At(c.SnappingBox.Row + 1, c.SnappingBox.Column);
-		Board.GetComponent<BombBlock>().ReplaceWithBombBlock2(c);
+		GamePiece[] ring = Ring();
+		Board.GetComponent<BombBlock>().ReplaceWithBombBlock2(ring[0]);
 		Player.Run(1);
-		Tap(up, At(c.SnappingBox.Row, c.SnappingBox.Column + 1), At(c.SnappingBox.Row - 1, c.SnappingBox.Column), At(c.SnappingBox.Row, c.SnappingBox.Column - 1), up);
+		Tap(ring[1], ring[2], ring[3], ring[4], ring[1]);
 		Player.Run(3);
 		Stats stats = Player.Lookup("Achievements/LevelStats").GetComponent<Stats>();
 		Assert.Equal(5, stats._blocksCircled);
 		Assert.Equal(1, stats._bombsDestroyed);
-		Assert.Equal("bombblock", GameState.MysteryBlocksSurrounded.Single().PowerUpName);
+		Assert.Equal(1, PurchaseItems.ConsumableItems.Find(p => p.Name == "bombblock").Count); // captured into a free HUD slot
 		Assert.Equal(5 * 100 + 5000 + 4 * 250, GameState.CurrentScore);
 		Assert.Empty(Player.Errors);
 	}
