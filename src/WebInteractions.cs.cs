@@ -465,9 +465,6 @@ public class WebInteractions:MonoBehaviour
 	}
 
 	/// <summary>
-	/// Update the server data.
-	/// </summary>
-	/// <summary>
 	/// Whether a saved string holds JSON (an object or a list) worth deserialising.
 	/// </summary>
 	public static bool IsJson(string text)
@@ -477,6 +474,9 @@ public class WebInteractions:MonoBehaviour
 		return (text.StartsWith("{") && text.EndsWith("}")) || (text.StartsWith("[") && text.EndsWith("]"));
 	}
 	
+	/// <summary>
+	/// Update the server data.
+	/// </summary>
 	public static IEnumerator UpdatePlayerInfo(string pushID)
 	{
 		string OS = string.Empty;

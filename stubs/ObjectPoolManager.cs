@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Copies of a prefab are handed out active and, when given back, deactivated and kept for
-// the next request of that prefab.
+// Copies of a prefab are handed out active and, when given back, deactivated, moved under the
+// pool's own object and kept for the next request of that prefab.
 public static class ObjectPoolManager {
 	static Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
 	static Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
@@ -30,14 +30,19 @@ public static class ObjectPoolManager {
 	public static void DestroyPooled(GameObject obj) {
 		if (obj == null) return;
 		obj.SetActiveRecursively(false);
+		obj.transform.parent = Root().transform;
 		GameObject prefab;
 		if (prefabOf.TryGetValue(obj, out prefab) && !pools[prefab].Contains(obj)) pools[prefab].Push(obj);
 	}
 
 	// Gives obj back after delay seconds of game time.
 	public static void DestroyPooled(GameObject obj, float delay) {
+		Root().StartCoroutine(Later(obj, delay));
+	}
+
+	static Timer Root() {
 		if (timer == null) timer = new GameObject("ObjectPoolManager").AddComponent<Timer>();
-		timer.StartCoroutine(Later(obj, delay));
+		return timer;
 	}
 
 	static IEnumerator Later(GameObject obj, float delay) {
