@@ -209,8 +209,8 @@ public class ButtonEvents : MonoBehaviour
 	
 	}
 	/// <summary>
-	/// Sets the create-challenge panel title and the challenge type string used for the next match;
-	/// CoOpToggle below does the same for co-op.
+	/// Sets the create-challenge panel title, the challenge type string and the stakes used for the
+	/// next match, from the score of the game just played; CoOpToggle below does the same for co-op.
 	/// </summary>
 	public void ChallengToggle()
 	{
@@ -220,6 +220,9 @@ public class ButtonEvents : MonoBehaviour
 		btnConfirmStart.GetComponent<UILabel>().text = "CHALLENGE";
 		
 		ChallengeManager.ChallengeType = "Challenge";
+		// The friend has to beat this score.
+		ChallengeManager.RequiredFriendScoreChallenge = GameState.CurrentScore + 1;
+		ChallengeManager.CoinsToEarnChallenge = 100;
 	}
 	
 	public void CoOpToggle()
@@ -229,6 +232,9 @@ public class ButtonEvents : MonoBehaviour
 		Transform btnConfirmStart = panelContent.FindChild("Label (Title)");
 		btnConfirmStart.GetComponent<UILabel>().text = "CO OP";
 		ChallengeManager.ChallengeType = "Co-Op";
+		// Together the two scores have to reach twice this one.
+		ChallengeManager.RequiredFriendScoreCoOp = GameState.CurrentScore * 2;
+		ChallengeManager.CoinsToEarnCoOp = 100;
 	}
 	
 	private void UpdateHighScore()

@@ -86,11 +86,11 @@ public class PopulateChallengeList : MonoBehaviour {
                 splash2.transform.position = _splash2HomePosition;
             }
 
-            // Reloads from the server when nothing has been loaded yet, when more than 180 seconds
+            // Reloads from the server on the first opening, when more than 180 seconds
             // have passed since the last load, after a finished challenge, or when a new challenge
             // was flagged. && binds tighter than ||, so each time test pairs with its own
             // condition. Example: last load at Time.time 100 reloads once Time.time passes 280.
-            if(_timeSinceLastChallengeListLoad == 0.0f && ServerInteractions.ChallengeList == null || _timeSinceLastChallengeListLoad != 0.0f && _timeSinceLastChallengeListLoad < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
+            if(_timeSinceLastChallengeListLoad == 0.0f || _timeSinceLastChallengeListLoad != 0.0f && _timeSinceLastChallengeListLoad < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
                 splash2.transform.position = this.transform.position;
                 completedChallenge = false;
                 NewChallengeSoReloadChallengeList = false;
@@ -306,6 +306,8 @@ public class PopulateChallengeList : MonoBehaviour {
         TimeSpan ts = DateTime.Now - challenge.LastNudged;
         if (ts.TotalHours >= 12) {
             StartCoroutine(_serverInteractions.NudgeFriend(sendData, friend));
+            // Kept on the listed challenge too, so the rows built again from it offer no nudge.
+            challenge.LastNudged = DateTime.Now;
         }
         // Setting this true first ends any nudge panel loop already running before a new one
         // starts.
@@ -335,7 +337,7 @@ public class PopulateChallengeList : MonoBehaviour {
         Vector3 showPos = new Vector3(0.0f, 170.0f, -1.1f);
         // The panel's current position is stored as its hidden place; it is shown for at most one
         // second, or less if _hidePurchasePanel is set, and then moved back.
-        Vector3 hidePos = panelNudge.transform.position;
+        Vector3 hidePos = panelNudge.transform.localPosition;
         panelNudge.transform.localPosition = showPos;
         float time = 1.0f;
         while (time > 0.0f && !_hidePurchasePanel) {

@@ -99,16 +99,16 @@ public class PurchaseItemsFacebookPost : MonoBehaviour
 				if(!u.Unlocked)
 				{	
 					Debug.Log("PurchaseItemsFacebookPost - WaitForDialogComplete - Locked");
-					u.Unlocked = true;
+					PurchaseItems.UnlockUnlockable(u.Name);
 					
-					WebInteractions.BackupToServerPurchasedUnlockables();
+					StartCoroutine(WebInteractions.BackupToServerPurchasedUnlockables());
 					
 					// The unlock is marked and backed up before the coins are added.
 					PurchaseItems.Coins += 500;
 					UITooltip.ShowText("[A1C9DF]FACEBOOK POST[-] \n\n500 COINS ADDED!\nThanks for posting!\n\n\nTap to close.", transform.position, "FacebookBlock");
 					
-					WebInteractions.BackupToServerPurchasedUnlockables();
-					WebInteractions.BackupToServerCoinCount();
+					StartCoroutine(WebInteractions.BackupToServerPurchasedUnlockables());
+					StartCoroutine(WebInteractions.BackupToServerCoinCount());
 				}
 				else
 				{

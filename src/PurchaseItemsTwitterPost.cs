@@ -126,16 +126,16 @@ public class PurchaseItemsTwitterPost : MonoBehaviour {
                     // tooltip.
                     if (!u.Unlocked) {
                         Debug.Log("PurchaseItemsTwitterPost - Locked");
-                        u.Unlocked = true;
+                        PurchaseItems.UnlockUnlockable(u.Name);
 
-                        WebInteractions.BackupToServerPurchasedUnlockables();
+                        StartCoroutine(WebInteractions.BackupToServerPurchasedUnlockables());
 
                         PurchaseItems.Coins += 500;
                         
                         UITooltip.ShowText("[A1C9DF]TWITTER POST[-] \n\n500 COINS ADDED!\nThanks for posting!\n\n\nTap to close.", transform.position, "TwitterBlock");
 
-                        WebInteractions.BackupToServerPurchasedUnlockables();
-                        WebInteractions.BackupToServerCoinCount();
+                        StartCoroutine(WebInteractions.BackupToServerPurchasedUnlockables());
+                        StartCoroutine(WebInteractions.BackupToServerCoinCount());
                     }
                     else {
                         Debug.Log("PurchaseItemsFacebookPost - Unlocked");

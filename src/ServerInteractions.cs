@@ -626,19 +626,6 @@ public class ServerInteractions : MonoBehaviour
 		
 		if (submitChallenge == true) {
 			
-			#region Achievement - Multiplayer
-			if(cc.ChallengType == "Co-Op") {
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Coop.Value++;
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach50Coop.Value++;
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach100Coop.Value++;
-			}
-			else{
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Chall.Value++;
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach50Chall.Value++;
-				GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach100Chall.Value++;
-			}
-			#endregion 
-			
 			sd.Payload = JsonSerializer.SerializeToString(cc);
 
 			DataContracts.EncryptedData ed = new DataContracts.EncryptedData();
@@ -658,6 +645,18 @@ public class ServerInteractions : MonoBehaviour
 			
 			if(rd.ErrType == DataContracts.ErrorType.Success) {
 				CompleteChallengeReturn = DataContracts.ErrorType.Success;
+				#region Achievement - Multiplayer
+				if(cc.ChallengType == "Co-Op") {
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Coop.Value++;
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach50Coop.Value++;
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach100Coop.Value++;
+				}
+				else{
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Chall.Value++;
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach50Chall.Value++;
+					GameObject.Find("Achievements").GetComponentInChildren<AchievementTracker>()._ach100Chall.Value++;
+				}
+				#endregion 
 			}
 			else {
 				CompleteChallengeReturn = DataContracts.ErrorType.Failure;

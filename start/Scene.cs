@@ -20,6 +20,7 @@ namespace Start
 			Shop();
 			Board();
 			Web();
+			Social();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>

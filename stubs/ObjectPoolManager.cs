@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-// Copies of a prefab are handed out active and, when given back, deactivated and kept for
-// the next request of that prefab.
+// Copies of a prefab are handed out active and, when given back, deactivated, taken off their
+// parent (a list empties) and kept for the next request of that prefab.
 public static class ObjectPoolManager {
 	static Dictionary<GameObject, Stack<GameObject>> pools = new Dictionary<GameObject, Stack<GameObject>>();
 	static Dictionary<GameObject, GameObject> prefabOf = new Dictionary<GameObject, GameObject>();
@@ -30,6 +30,7 @@ public static class ObjectPoolManager {
 	public static void DestroyPooled(GameObject obj) {
 		if (obj == null) return;
 		obj.SetActiveRecursively(false);
+		obj.transform.parent = null;
 		GameObject prefab;
 		if (prefabOf.TryGetValue(obj, out prefab) && !pools[prefab].Contains(obj)) pools[prefab].Push(obj);
 	}

@@ -155,7 +155,8 @@ public class GameServer {
 			if (c == null) return Reply(ErrorType.Failure);
 			c.FriendScore = done.FriendScore;
 			c.GameStatus = "Completed";
-			c.Winner = done.FriendScore >= c.RequiredToWin ? c.ReceivingUser : c.SendingUser;
+			// A co-op match is won by both scores together, a challenge by the friend's alone.
+			c.Winner = (c.GameType == "Co-Op" ? c.PlayerScore : 0) + done.FriendScore >= c.RequiredToWin ? c.ReceivingUser : c.SendingUser;
 			return Reply(ErrorType.Success);
 		case RequestType.NudgeFriend:
 			var nudge = JsonSerializer.DeserializeFromString<NudgeFriend>(sd.Payload);
