@@ -22,6 +22,7 @@ namespace Start
 			PowerUps();
 			Web();
 			Puzzle();
+			Social();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
