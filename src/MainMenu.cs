@@ -58,17 +58,17 @@ public class MainMenu : MonoBehaviour
 		coinsText = GameObject.Find("PanelController/CoinsText").GetComponent<SpriteText>();
 		popouts = GameObject.Find("PanelController").GetComponent<PopoutMenuButtons>();
 		
-		// First run defaults to draw selection on (1) and tap off (0). Only the draw key decides
-		// ModeForSelection below, so the two keys are expected to stay opposite.
-		if (!PlayerPrefs.HasKey("DrawModeToggle"))
+		// The draw key is the selection the NGUI menus keep (1 draw, else tap); a first run
+		// selects tap, as they do. Only the draw key decides ModeForSelection below.
+		if (!PlayerPrefs.HasKey("SelectionModeToggle"))
 		{
-			PlayerPrefs.SetInt("DrawModeToggle", 1);
-			drawToggle = 1;
+			PlayerPrefs.SetInt("SelectionModeToggle", 0);
+			drawToggle = 0;
 			drawModeToggleBtn.SetToggleState(drawToggle);
 		}
 		else 
 		{
-			drawToggle = PlayerPrefs.GetInt("DrawModeToggle");
+			drawToggle = PlayerPrefs.GetInt("SelectionModeToggle");
 			drawModeToggleBtn.SetToggleState(drawToggle);
 		}
 		
@@ -131,8 +131,8 @@ public class MainMenu : MonoBehaviour
 			GameState.ModeForSelection = GameState.SelectionAbility.Tap;
 			PlayerPrefs.SetInt("TapModeToggle", 1);
 			tapToggle = PlayerPrefs.GetInt("TapModeToggle");
-			PlayerPrefs.SetInt("DrawModeToggle", 0);
-			drawToggle = PlayerPrefs.GetInt("DrawModeToggle");
+			PlayerPrefs.SetInt("SelectionModeToggle", 0);
+			drawToggle = PlayerPrefs.GetInt("SelectionModeToggle");
 			drawModeToggleBtn.SetToggleState(drawToggle);
 		}
 		else 
@@ -140,8 +140,8 @@ public class MainMenu : MonoBehaviour
 			GameState.ModeForSelection = GameState.SelectionAbility.Draw;
 			PlayerPrefs.SetInt("TapModeToggle", 0);
 			tapToggle = PlayerPrefs.GetInt("TapModeToggle");
-			PlayerPrefs.SetInt("DrawModeToggle", 1);
-			drawToggle = PlayerPrefs.GetInt("DrawModeToggle");
+			PlayerPrefs.SetInt("SelectionModeToggle", 1);
+			drawToggle = PlayerPrefs.GetInt("SelectionModeToggle");
 			drawModeToggleBtn.SetToggleState(drawToggle);
 		}
 	}
@@ -155,8 +155,8 @@ public class MainMenu : MonoBehaviour
 		if (GameState.ModeForSelection == GameState.SelectionAbility.Draw)
 		{
 			GameState.ModeForSelection = GameState.SelectionAbility.Tap;
-			PlayerPrefs.SetInt("DrawModeToggle", 0);
-			drawToggle = PlayerPrefs.GetInt("DrawModeToggle");
+			PlayerPrefs.SetInt("SelectionModeToggle", 0);
+			drawToggle = PlayerPrefs.GetInt("SelectionModeToggle");
 			PlayerPrefs.SetInt("TapModeToggle", 1);
 			tapToggle = PlayerPrefs.GetInt("TapModeToggle");
 			tapModeToggleBtn.SetToggleState(tapToggle);
@@ -164,8 +164,8 @@ public class MainMenu : MonoBehaviour
 		else 
 		{
 			GameState.ModeForSelection = GameState.SelectionAbility.Draw;
-			PlayerPrefs.SetInt("DrawModeToggle", 1);
-			drawToggle = PlayerPrefs.GetInt("DrawModeToggle");
+			PlayerPrefs.SetInt("SelectionModeToggle", 1);
+			drawToggle = PlayerPrefs.GetInt("SelectionModeToggle");
 			PlayerPrefs.SetInt("TapModeToggle", 0);
 			tapToggle = PlayerPrefs.GetInt("TapModeToggle");
 			tapModeToggleBtn.SetToggleState(tapToggle);

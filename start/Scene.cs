@@ -20,6 +20,7 @@ namespace Start
 			Shop();
 			Board();
 			Web();
+			Menu();
 		}
 
 		/// <summary>Stops what the scene started outside the player (servers).</summary>
@@ -32,10 +33,13 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>Clicks a UI control; false when nothing on it answers a click.</summary>
+		/// <summary>Clicks a UI control (not one whose collider is off, as a disabled button's); false when nothing on it answers a click.</summary>
 		public static bool Click(GameObject go) {
+			Collider off = go.GetComponent<Collider>();
+			if (off != null && !off.enabled) return true;
 			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) {
-				if (b.GetType().GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) {
+				for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
+					if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) continue;
 					Player.Click(go);
 					Player.Frame();
 					return true;

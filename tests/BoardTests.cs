@@ -120,9 +120,10 @@ public class BoardTests
 		Scene.Drag(Chain(5).Select(Screen).ToArray());
 		Player.Run(3);
 		Assert.Equal(1000 + 5 * 250 * 2, GameState.CurrentScore);
-		GamePiece a = Chain(1)[0];
-		GamePiece b = RunGameBoardObjects.GamePieces.First(g => Vector3.Distance(g.Piece.position, a.Piece.position) == 4
-			&& g.TheBlock.TheBlockColor != a.TheBlock.TheBlockColor && g.TheBlock.TheBlockShape != a.TheBlock.TheBlockShape);
+		List<GamePiece> seated = RunGameBoardObjects.GamePieces.Where(g => g.LightningAnchor != null && g.Piece.position == g.SnappingBox.Position).ToList();
+		GamePiece[] pair = seated.SelectMany(a => seated.Where(g => Vector3.Distance(g.Piece.position, a.Piece.position) == 4
+			&& g.TheBlock.TheBlockColor != a.TheBlock.TheBlockColor && g.TheBlock.TheBlockShape != a.TheBlock.TheBlockShape).Select(g => new[] { a, g })).First();
+		GamePiece a = pair[0], b = pair[1];
 		Scene.Drag(new[] { Screen(a), Screen(b) });
 		Player.Run(1);
 		Assert.Equal(Block.BlockShape.Dead, b.TheBlock.TheBlockShape);
