@@ -34,17 +34,18 @@ namespace Start
 		static void Menu() {
 			string m = MenuPath + "/";
 			GameObject parent = Place(MenuPath);
-			GameObject main = Panel(m + "Panel (Main Menu)");
-			GameObject modes = Panel(m + "Panel (Game Modes)");
-			GameObject powerUps = Panel(m + "Panel (PowerUps)", Place("Game State Object/PowerUpListController"));
-			GameObject shop = Panel(m + "Panel (Purchase Consumables)");
-			GameObject coins = Panel(m + "Panel (Purchase Coins)");
-			GameObject coOp = Panel(m + "Panel (ChallengeCoOp)");
-			GameObject create = Panel(m + "Panel (CreateChallenge)");
-			GameObject puzzle1 = Panel(m + "Panel (Puzzle1)");
-			GameObject puzzle2 = Panel(m + "Panel (Puzzle2)");
-			GameObject summary = Panel(m + "Panel (Game Summary)");
-			Panel(m + "Panel (CreateChallengeNP)");
+			GameObject main = MenuPanel(m + "Panel (Main Menu)");
+			GameObject modes = MenuPanel(m + "Panel (Game Modes)");
+			GameObject powerUps = MenuPanel(m + "Panel (PowerUps)", Place("Game State Object/PowerUpListController"));
+			GameObject shop = MenuPanel(m + "Panel (Purchase Consumables)");
+			GameObject coins = MenuPanel(m + "Panel (Purchase Coins)");
+			GameObject coOp = MenuPanel(m + "Panel (ChallengeCoOp)");
+			GameObject create = MenuPanel(m + "Panel (CreateChallenge)");
+			GameObject puzzle1 = MenuPanel(m + "Panel (Puzzle1)");
+			GameObject puzzle2 = MenuPanel(m + "Panel (Puzzle2)");
+			GameObject summary = MenuPanel(m + "Panel (Game Summary)");
+			GameObject achievements = MenuPanel(m + "Panel (Achievements)");
+			MenuPanel(m + "Panel (CreateChallengeNP)");
 			foreach (string p in new[] { "PowerUps", "Purchase Coins", "ChallengeCoOp", "CreateChallenge", "CreateChallengeNP", "Game Summary" })
 				Place(m + "Panel (" + p + ")/FacebookPopupPosition");
 			Ensure<UILabel>(Place(m + "Panel (CreateChallenge)/Panel (Content)/Label (Title)"));
@@ -62,6 +63,8 @@ namespace Start
 			Button(m + "Panel (Main Menu)/Button (Shop)", main, shop);
 			Button(m + "Panel (Main Menu)/Button (Coins)", main, coins);
 			Button(m + "Panel (Main Menu)/Button (Challenges)", main, coOp);
+			Button(m + "Panel (Main Menu)/Button (Achievements)", main, achievements);
+			Button(m + "Panel (Achievements)/Button (Back)", achievements, main);
 
 			// Game modes: each mode button records the mode and goes on to the power-ups (Puzzle to its packs); the
 			// selection checkboxes save the choice (and report their first state at start).
@@ -251,14 +254,10 @@ namespace Start
 			Transform spot = Place("Game Board Holder/Game Board").GetComponent<RunGameBoardObjects>().gamePiecePrefabP.transform.Find("Lightning Anchor/Spot");
 			Ensure<SimpleLightningBoltSpot>(spot.gameObject);
 
-			// Named places the code finds whose parts fill them.
-			Place("MysteryBlockFlyoutSpot");
-			for (int i = 1; i <= 4; i++) Place("BlackHole/PHome/P" + i);
-			Place("Game Board Holder/Puzzle");
 		}
 
 		// A menu panel parked above the screen, with its show and hide tweens reporting to the receiver's visible flag.
-		static GameObject Panel(string path, GameObject receiver = null) {
+		static GameObject MenuPanel(string path, GameObject receiver = null) {
 			GameObject panel = Place(path);
 			Ensure<UIButtonScaleOnEnablePanel>(receiver ?? panel);
 			Slide(panel, receiver ?? panel).transform.localPosition = Parked;

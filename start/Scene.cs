@@ -16,10 +16,12 @@ namespace Start
 			cam.AddComponent<Camera>();
 			cam.transform.position = new Vector3(0, 0, -10);
 			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
-			Achievements();
 			Shop();
+			Achievements();
 			Board();
+			PowerUps();
 			Web();
+			Puzzle();
 			Menu();
 		}
 
@@ -38,11 +40,12 @@ namespace Start
 			Collider off = go.GetComponent<Collider>();
 			if (off != null && !off.enabled) return true;
 			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) {
-				for (Type t = b.GetType(); t != typeof(MonoBehaviour); t = t.BaseType) {
-					if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) continue;
-					Player.Click(go);
-					Player.Frame();
-					return true;
+				for (Type t = b.GetType(); t != null; t = t.BaseType) { // a private OnClick of a base class too (EZ GUI's buttons)
+					if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) {
+						Player.Click(go);
+						Player.Frame();
+						return true;
+					}
 				}
 			}
 			return false;
