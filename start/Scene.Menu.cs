@@ -3,7 +3,7 @@
 // the panel's visible flag when done), their buttons (a click calls the menu's handler and plays the tweens from one
 // panel to the next), the in-game pause and tactics panels, the tooltip windows (kept at the root, so that activating
 // a menu does not show them), the older EZ GUI menu under "PanelController", and the objects that run by themselves
-// (camera mover, menu swirl, ads, sleep, samples, CFX effects). Objects other parts build are shared (Place, Ensure).
+// (camera mover, menu swirl, ads, samples, Twitter's listener, CFX effects). Objects other parts build are shared (Place, Ensure).
 using System.Linq;
 using UnityEngine;
 
@@ -121,9 +121,9 @@ namespace Start
 			ToolTip<UIToolTipChallenge, ToolTipChallengeHide>("ToolTipChallenge");
 			Ensure<UIButtonTween>(Place("ToolTipChallenge")).tweenGroup = 1;
 			ToolTip<UIToolTipChallengeComplete, ToolTipChallengeCompleteHide>("ToolTipChallengeComplete");
-			ToolTip<UIToolTipRateUs, ToolTipRateUsHide>("ToolTipRateUs").rateType = "None";
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Positive)")).rateType = "Positive";
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Negative)")).rateType = "Negative";
+			ToolTip<UIToolTipRateUs, ToolTipRateUsHide>("ToolTipRateUs").rateType = "None";
 			Place(pause + "ToolTipPauseMenu/Blocks/QuestionBlock");
 			Ensure<UILabel>(Place(pause + "ToolTipPauseMenu/Label"));
 			Ensure<UIToolTipPauseMenu>(Place(pause + "ToolTipPauseMenu"));
@@ -253,7 +253,6 @@ namespace Start
 			Ensure<CFX_AutodestructWhenNoChildren>(cfx);
 			Transform spot = Place("Game Board Holder/Game Board").GetComponent<RunGameBoardObjects>().gamePiecePrefabP.transform.Find("Lightning Anchor/Spot");
 			Ensure<SimpleLightningBoltSpot>(spot.gameObject);
-
 		}
 
 		// A menu panel parked above the screen, with its show and hide tweens reporting to the receiver's visible flag.
