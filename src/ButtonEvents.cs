@@ -232,8 +232,8 @@ public class ButtonEvents : MonoBehaviour
 		Transform btnConfirmStart = panelContent.FindChild("Label (Title)");
 		btnConfirmStart.GetComponent<UILabel>().text = "CO OP";
 		ChallengeManager.ChallengeType = "Co-Op";
-		// Together the two scores have to reach twice this one.
-		ChallengeManager.RequiredFriendScoreCoOp = GameState.CurrentScore * 2;
+		// Together the two scores have to beat this one.
+		ChallengeManager.RequiredFriendScoreCoOp = GameState.CurrentScore + 1;
 		ChallengeManager.CoinsToEarnCoOp = 100;
 	}
 	

@@ -89,12 +89,12 @@ namespace Start
 			Ensure<UIScrollList>(Place("PanelController/ChallengePanel/ChallengeScrollList"));
 			Ensure<UITextField>(Place(invite + "EmailInviteElements/EmailTextBox"));
 			Ensure<UITextField>(Place(invite + "EmailInviteElements/NameTextBox"));
-			Ensure<SpriteText>(Place("PanelController/MessageWindow/MessageHeader"));
-			Ensure<SpriteText>(Place("PanelController/MessageWindow/MessageDescription"));
-			ChallengeHandler handler = Ensure<ChallengeHandler>(Place(invite.TrimEnd('/')));
+			Ensure<SpriteText>(Place("PanelController/ChallengePanel/MessageWindow/MessageHeader"));
+			Ensure<SpriteText>(Place("PanelController/ChallengePanel/MessageWindow/MessageDescription"));
+			ChallengeHandler handler = Ensure<ChallengeHandler>(Place("PanelController/ChallengePanel"));
 			handler.emailInviteElements = Place(invite + "EmailInviteElements");
 			handler.initialInviteButtons = Place(invite + "InitialInviteButtons");
-			handler.messageWindow = Place("PanelController/MessageWindow");
+			handler.messageWindow = Place("PanelController/ChallengePanel/MessageWindow");
 			handler.messageWindow.SetActiveRecursively(false);
 		}
 

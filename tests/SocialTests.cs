@@ -77,7 +77,7 @@ public class SocialTests : IDisposable
 		foreach (Transform row in new[] { withGame, invite })
 			Assert.Equal("www texture", row.Find("Button (Start)/PlayerPhoto/Plane").renderer.material.mainTexture.name);
 
-		GameObject email = At("PanelController/InvitePanel");
+		GameObject email = At("PanelController/ChallengePanel");
 		Player.Send(email, "InviteFriendEmailBtn");
 		At("EmailInviteElements/EmailTextBox").GetComponent<UITextField>().Text = "carl@mail.example";
 		At("EmailInviteElements/NameTextBox").GetComponent<UITextField>().Text = "Carl";
@@ -111,7 +111,7 @@ public class SocialTests : IDisposable
 		Assert.Contains("Your invitation\nhas been sent", Text("ToolTipChallenge/Label"));
 		Assert.Equal(FacebookListener.FacebookResultState.success, FacebookListener.fbDialogCompletedWithUrl);
 		sent = server.Games.Last().Challenge;
-		Assert.Equal(("202", "Co-Op", 2400), (sent.FriendFacebookID, sent.GameType, sent.RequiredToWin));
+		Assert.Equal(("202", "Co-Op", 1201), (sent.FriendFacebookID, sent.GameType, sent.RequiredToWin));
 		Assert.Empty(Player.Errors);
 	}
 
