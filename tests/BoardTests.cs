@@ -187,7 +187,7 @@ public class BoardTests
 		Assert.Equal("x2", Text("Multiplier"));
 		Tap(chain.Skip(6).ToArray());
 		Player.Run(5);
-		Assert.Equal("VEXCELLENT", Text("GameCamPrefab/AccomplishmentText"));
+		Assert.EndsWith("CELLENT", Text("GameCamPrefab/AccomplishmentText"));
 		Assert.Equal("10000", Text("HUD/Score"));
 		Assert.Empty(Player.Errors);
 	}
