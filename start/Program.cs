@@ -78,7 +78,7 @@ namespace Start
 			string[] words = rest.Split(' ');
 			for (int n = words.Length - 1; n >= 1; n--) {
 				string path = string.Join(" ", words, 0, n);
-				if (Player.Lookup(path) != null) {
+				if (Find(path) != null) {
 					return new[] { path, words[n], n + 1 < words.Length ? string.Join(" ", words, n + 1, words.Length - n - 1) : null };
 				}
 			}
@@ -86,8 +86,29 @@ namespace Start
 		}
 
 		static GameObject Need(string path) {
-			GameObject go = Player.Lookup(path);
+			GameObject go = Find(path);
 			if (go == null) throw new ArgumentException("no object " + path);
+			return go;
+		}
+
+		// "a/List/Item[2]/Button": a part ending in [n] is the n-th child of that name (rows share their names).
+		static GameObject Find(string path) {
+			int i = path.IndexOf('[');
+			if (i < 0) return Player.Lookup(path);
+			int slash = path.LastIndexOf('/', i);
+			GameObject go = slash < 0 ? null : Player.Lookup(path.Substring(0, slash));
+			if (go == null) return null;
+			foreach (string part in path.Substring(slash + 1).Split('/')) {
+				int b = part.IndexOf('[');
+				string name = b < 0 ? part : part.Substring(0, b);
+				int n = b < 0 ? 1 : int.Parse(part.Substring(b + 1, part.Length - b - 2));
+				Transform next = null;
+				foreach (Transform c in go.transform) {
+					if (c.name == name && --n == 0) { next = c; break; }
+				}
+				if (next == null) return null;
+				go = next.gameObject;
+			}
 			return go;
 		}
 	}
