@@ -49,6 +49,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void OlderShopOffersAnItemOnlyWhenTheCoinsCoverIt() {
+		NewGame();
+		GameObject shop = Player.Lookup("PanelController/ShopPanel");
+		Player.Send(shop, "BuyArcadeMode");
+		Assert.Equal("You do not have enough coins for this purchase", Scene.Text(Player.Lookup("ShopPanel/MessageWindow/MessageDescription")));
+		Player.Send(shop, "MessageWindowBuyBtn");
+		Assert.False(Player.Lookup("ShopPanel/ProcessTransactionWindow").active);
+
+		PurchaseItems.AddCoins(900);
+		Player.Send(shop, "BuyArcadeMode");
+		Player.Send(shop, "MessageWindowBuyBtn");
+		Assert.True(Player.Lookup("ShopPanel/ProcessTransactionWindow").active);
+		Assert.Empty(Player.Errors);
+	}
+
+	[Fact]
 	public void CoinPackGrantsCoinsOnlyWhenPaid() {
 		GameObject menu = NewGame();
 		Player.Send(menu, "PurchaseCoinPack2");
