@@ -66,11 +66,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal GameObject(string name, bool asset) {
-			this.name = name;
-			Attach(new Transform());
-		}
-
 		public Transform transform { get { return (Transform)components[0]; } }
 		public GameObject gameObject { get { return this; } }
 

@@ -287,9 +287,7 @@ namespace UnityEngine
 		}
 
 		static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component[]> pairs) {
-			GameObject go = new GameObject(src.name, true);
-			go.inScene = !buildingAsset;
-			if (go.inScene) objects.Add(go);
+			GameObject go = new GameObject(src.name);
 			go.tag = src.tag;
 			go.layer = src.layer;
 			go.isActive = src.isActive;
