@@ -364,8 +364,8 @@ public partial class HUDPowerUpController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Waits for the effect to finish, for up to about 10 seconds of game time before it cancels.
-	/// The item is only spent and removed on Consume.
+	/// Waits for the effect to finish, for up to about 10 seconds of game time before it cancels
+	/// and turns the effect's block pick off. The item is only spent and removed on Consume.
 	/// </summary>
 	private IEnumerator ConsumePowerUp(HUDPowerUp hudPowerUp)
 	{
@@ -376,6 +376,10 @@ public partial class HUDPowerUpController : MonoBehaviour
 			if(Time.time - startTime > 10f)
 			{
 				GameState.ConsumePowerUp = ConsumePowerUpState.Cancel;
+				RunGameBoardObjects.Powerup_BombBlock = false;
+				RunGameBoardObjects.Powerup_PickOneColour = false;
+				RunGameBoardObjects.Powerup_Xblocks = false;
+				RunGameBoardObjects.Powerup_FireBlock = false;
 			}
 		}
 			

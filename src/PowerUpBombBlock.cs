@@ -81,7 +81,7 @@ public class PowerUpBombBlock : MonoBehaviour {
 			_soundController.SoundBombExplode();
 			_runGameBoardUserFunctions.DestroyChain(true,false,true);
 		}
-		else
+		else if(GameState.ConsumePowerUp == ConsumePowerUpState.Waiting)
 		{  
 			// Reported as Cancel so the power-up is not consumed.
 			GameState.ConsumePowerUp = ConsumePowerUpState.Cancel;

@@ -36,11 +36,12 @@ public class PowerUpScoreMultiplier : MonoBehaviour
     private IEnumerator Run_PowerUp_ScoreMultiplier(DataContracts.HUDPowerUp hudPowerUp)
     {
         // Waits for any running multiplier to end, so a second activation runs after the first
-        // instead of stacking.
-        while (GameState.ScoreMultiplierPowerUp != 1)
+        // instead of stacking, or does not run at all once the power-up's wait has timed out.
+        while (GameState.ScoreMultiplierPowerUp != 1 && GameState.ConsumePowerUp == DataContracts.ConsumePowerUpState.Waiting)
         {
             yield return null;
         }
+        if (GameState.ConsumePowerUp != DataContracts.ConsumePowerUpState.Waiting) yield break;
         _soundController.SoundScoreMultiply();
         GameState.ConsumePowerUp = DataContracts.ConsumePowerUpState.Consume;
         GameState.ScoreMultiplierPowerUp = 2; 

@@ -141,7 +141,7 @@ public class PowerUpXBlocks : MonoBehaviour
             // Called only after every piece has reached its receding position.
             _runGameBoardUserFunctions.DestroyChain(true, false, true);
         }
-        else
+        else if (GameState.ConsumePowerUp == DataContracts.ConsumePowerUpState.Waiting)
         {
             // A cancelled choice refunds the power-up instead of consuming it.
             GameState.ConsumePowerUp = DataContracts.ConsumePowerUpState.Cancel;

@@ -94,7 +94,7 @@ public class PowerUpClearOneColour : MonoBehaviour {
 				// The InChain flags set above mark which blocks DestroyChain removes.
 				_runGameBoardUserFunctions.DestroyChain(true, false, true);
 			}
-		} else {
+		} else if (GameState.ConsumePowerUp == ConsumePowerUpState.Waiting) {
 			GameState.ConsumePowerUp = ConsumePowerUpState.Cancel;
 		}
 	}

@@ -139,7 +139,7 @@ public class PowerUpFireBlock : MonoBehaviour {
 			// The flame stays visible three seconds after the chain is destroyed.
 			yield return new WaitForSeconds(3.0f);
 			fireBlockFlame.gameObject.SetActiveRecursively(false);
-		} else {
+		} else if (GameState.ConsumePowerUp == ConsumePowerUpState.Waiting) {
 			GameState.ConsumePowerUp = ConsumePowerUpState.Cancel;
 		}
 	}

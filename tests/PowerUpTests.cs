@@ -85,16 +85,26 @@ public class PowerUpTests
 
 	[Fact]
 	public void AnEmptySlotOrASecondTapWhileOneRunsDoesNothingAndATimedOutOneStays() {
-		PlayWith("Timed", "greenCircle", "xblock", "nuke");
-		int pieces = RunGameBoardObjects.GamePieces.Count;
-		Click(3);
-		Assert.Equal(ConsumePowerUpState.Complete, GameState.ConsumePowerUp);
+		PlayWith("Timed", "greenCircle", "xblock", "scoremultiplier", "scoremultiplier");
+		List<GamePiece> pieces = RunGameBoardObjects.GamePieces.ToList();
 		Click(1);
 		Click(2);
 		Player.Run(11);
-		Assert.Equal(pieces, RunGameBoardObjects.GamePieces.Count);
-		Assert.Equal(new[] { 1, 1 }, new[] { Stock("xblock"), Stock("nuke") });
+		Assert.Equal(pieces.Count, RunGameBoardObjects.GamePieces.Intersect(pieces).Count());
+		Assert.Equal(new[] { 1, 2 }, new[] { Stock("xblock"), Stock("scoremultiplier") });
 		Assert.Equal("Powerup1_Click", Slot(1).methodToInvoke);
+		Assert.Equal(ConsumePowerUpState.Complete, GameState.ConsumePowerUp);
+		Tap(At(4, 3)); // a block tapped after the time-out is not the x-block's pick
+		Player.Run(2);
+		Assert.Equal(pieces.Count, RunGameBoardObjects.GamePieces.Intersect(pieces).Count());
+		Click(2); // the slots answer: the first multiplier runs and is spent, the second moves up
+		Player.Run(1);
+		Click(3);
+		Assert.Equal(ConsumePowerUpState.Complete, GameState.ConsumePowerUp);
+		Click(2); // waits for the first's 30 s, times out and doubles nothing
+		Player.Run(31);
+		Assert.Equal(1, GameState.ScoreMultiplierPowerUp);
+		Assert.Equal(1, Stock("scoremultiplier"));
 		Assert.Equal(ConsumePowerUpState.Complete, GameState.ConsumePowerUp);
 		Assert.Empty(Player.Errors);
 	}
