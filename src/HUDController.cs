@@ -568,6 +568,23 @@ public class HUDController : MonoBehaviour
 		}
 	}
 	
+	/// <summary>
+	/// The sound buttons' handler (the main menu's, the summary's and the pause menu's): flips
+	/// SoundToggle and shows the other button of the tapped one's pair. While paused the volume
+	/// stays 0 and ResumeGame applies the setting.
+	/// </summary>
+	public void ToggleSound(GameObject soundButton)
+	{
+		_soundToggle = PlayerPrefs.GetInt("SoundToggle", 0) == 0 ? 1 : 0;
+		PlayerPrefs.SetInt("SoundToggle", _soundToggle);
+		if (GameState.CurrentMovementSituation != GameState.MovementSituation.Paused)
+		{
+			AudioListener.volume = 1 - _soundToggle;
+		}
+		soundButton.SetActiveRecursively(false);
+		soundButton.transform.parent.Find(_soundToggle == 0 ? "Button (Sound On)" : "Button (Sound Off)").gameObject.SetActiveRecursively(true);
+	}
+	
 	private IEnumerator PuzzleReset()
 	{
 		// While this is true, ResumeGame, QuitToMain and RetryPuzzle do nothing.

@@ -53,7 +53,7 @@ namespace Start
 			load.tweenTarget = main;
 			load.tweenGroup = 2;
 
-			// The main menu: the Facebook button's visibility follows the session; the sound buttons have no handler in the code.
+			// The main menu: the Facebook button's visibility follows the session.
 			GameObject facebook = Place("Button (FaceBookLogin)");
 			Message(facebook, parent, "LogIntoFacebook");
 			Ensure<MainMenuFacebookButton>(main).facebookButton = facebook;
@@ -106,6 +106,8 @@ namespace Start
 			Message(Place(pause + "Button (Resume)"), hud, "ResumeGame").argument = "Button (Resume)";
 			Message(Place(pause + "Button (Quit)"), hud, "QuitToMain");
 			Message(Place(pause + "Button (Retry)"), hud, "RetryPuzzle");
+			foreach (string panel in new[] { m + "Panel (Main Menu)/", pause }) // the summary shows the main menu's pair
+				foreach (string sound in new[] { "On", "Off" }) Message(Place(panel + "Button (Sound " + sound + ")"), hud, "ToggleSound");
 			Ensure<ToolTipShowPauseMenu>(Place(pause + "Button (Help)"));
 			Ensure<UIButtonTween>(Place(pause + "Button (Tactics)")).tweenGroup = 2;
 			Goes(Place(pause + "Button (Tactics)"), 1, pausePanel);

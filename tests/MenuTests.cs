@@ -147,13 +147,18 @@ public class MenuTests
 		PlayTimed();
 		Tap("HUD/PauseButton");
 		Assert.True(Go(Pause + "Button (Sound Off)").active && !Go(Pause + "Button (Sound On)").active);
-		Tap(Pause + "Button (Resume)");
-		Assert.Equal(0, AudioListener.volume);
-		PlayerPrefs.SetInt("SoundToggle", 0);
-		Tap("HUD/PauseButton");
-		Assert.True(Go(Pause + "Button (Sound On)").active);
+		Tap(Pause + "Button (Sound Off)");
+		Assert.Equal(0, AudioListener.volume); // kept off while paused
+		Assert.True(Go(Pause + "Button (Sound On)").active && !Go(Pause + "Button (Sound Off)").active);
 		Tap(Pause + "Button (Resume)");
 		Assert.Equal(1, AudioListener.volume);
+		Tap("HUD/PauseButton");
+		Tap(Pause + "Button (Quit)");
+		Player.Run(10);
+		Assert.True(Go(M + "Panel (Main Menu)/Button (Sound On)").active);
+		Tap(M + "Panel (Main Menu)/Button (Sound On)");
+		Assert.Equal(0, AudioListener.volume);
+		Assert.True(Go(M + "Panel (Main Menu)/Button (Sound Off)").active && !Go(M + "Panel (Main Menu)/Button (Sound On)").active);
 		Assert.Empty(Player.Errors);
 	}
 
