@@ -325,6 +325,8 @@ public class HUDController : MonoBehaviour
 		
 		
 		_tutorialResumeButton.SetActiveRecursively(false);
+		// The panel was switched on whole; its tooltip starts each pause closed.
+		UIToolTipPauseMenu.ShowText(null);
 		
 		_soundToggle = PlayerPrefs.GetInt("SoundToggle", 0);
 		if(_soundToggle == 0)

@@ -117,7 +117,7 @@ namespace Start
 			Message(Place(tactics + "/Panel (Content)/Button (Resume from Tactics)"), hud, "ResumeGame").argument = "Button (Resume from Tactics)";
 			Button(tactics + "/Panel (Content)/Button (Back)", tacticsPanel, pausePanel);
 
-			// The tooltip windows: a tap on one closes it (the pause menu's has no hide script; it goes with the pause panel).
+			// The tooltip windows: a tap on one closes it.
 			ToolTip<UITooltip, ToolTipHide>("ToolTip", tipBlocks);
 			ToolTip<UIToolTipFacebook, ToolTipFacebookHide>("ToolTipFacebook", "FacebookBlock");
 			ToolTip<UIToolTipChallenge, ToolTipChallengeHide>("ToolTipChallenge");
@@ -126,9 +126,7 @@ namespace Start
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Positive)")).rateType = "Positive";
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Negative)")).rateType = "Negative";
 			ToolTip<UIToolTipRateUs, ToolTipRateUsHide>("ToolTipRateUs").rateType = "None";
-			Place(pause + "ToolTipPauseMenu/Blocks/QuestionBlock");
-			Ensure<UILabel>(Place(pause + "ToolTipPauseMenu/Label"));
-			Ensure<UIToolTipPauseMenu>(Place(pause + "ToolTipPauseMenu"));
+			ToolTip<UIToolTipPauseMenu, ToolTipPauseMenuHide>(pause + "ToolTipPauseMenu", "QuestionBlock");
 
 			Legacy();
 			ByThemselves();

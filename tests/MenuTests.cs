@@ -84,9 +84,11 @@ public class MenuTests
 		Player.Run(1);
 		Assert.Equal(time, Time.time);
 		Assert.Equal("COINS 100", Text(Pause + "Label (Coins)"));
-		Assert.False(Go(Pause + "Button (Retry)").active);
+		Assert.False(Go(Pause + "Button (Retry)").active || Go(Pause + "ToolTipPauseMenu/Label").active);
 		Tap(Pause + "Button (Help)");
 		Assert.StartsWith("[A1C9DF]Draw Mode", Text(Pause + "ToolTipPauseMenu/Label"));
+		Tap(Pause + "ToolTipPauseMenu");
+		Assert.False(UIToolTipPauseMenu.toolTipDisplayed || Go(Pause + "ToolTipPauseMenu/Label").active);
 		Tap(Pause + "Button (Resume)");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Go("nGUIInGame").active);
