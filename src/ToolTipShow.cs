@@ -120,10 +120,14 @@ public class ToolTipShow : MonoBehaviour {
             case "TooltipTwitterPost":
                 UITooltip.ShowText("[A1C9DF]TWITTER POST[-] \n\nSend a post to your\nTwitter account and earn\n FREE COINS\n\n\nTap to close.", transform.position, "TwitterBlock"); 
             break;
-			case "TooltipShop_puzzlepack1":
+			case "TooltipShop_Pack2":
 				UITooltip.ShowText("[A1C9DF]PUZZLE MODE[-] \n\nRotate your phone,\nuse supplied Power Ups,\nand destroy blocks.\n\nCan you solve these\nALL NEW puzzles?\n\n\nTap to close.", transform.position, "PuzzleBlock2");
 			break;
-			case "TooltipShop_puzzlepack2":
+			case "TooltipShop_Pack3":
+			case "TooltipShop_Pack4":
+			case "TooltipShop_Pack5":
+			case "TooltipShop_Pack6":
+			case "TooltipShop_Pack7":
 				UITooltip.ShowText("[A1C9DF]PUZZLE MODE[-] \n\nRotate your phone,\nuse supplied Power Ups,\nand destroy blocks.\n\nCan you solve these\nALL NEW puzzles?\n\n\nTap to close.", transform.position, "PuzzleBlock3");
 			break;
             // The Challenge and Co-op help text comes from displayText. It defaults to empty, so

@@ -1,3 +1,4 @@
+using System.Linq;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -134,11 +135,18 @@ public class MenuTests
 		Assert.True(UIToolTipFacebook.toolTipDisplayed && Go("ToolTipFacebook/Blocks/FacebookBlock").active);
 		Tap("ToolTipFacebook");
 		Assert.False(UIToolTipFacebook.toolTipDisplayed);
+		Tap(M + "Panel (Main Menu)/Button (Shop)");
+		Player.Run(1);
+		foreach (Transform row in Go(M + "Panel (Purchase Consumables)/Panel (List)/List").transform.Cast<Transform>().Skip(1).Take(6)) { // the puzzle packs, after Arcade
+			Tap("ToolTip");
+			Scene.Click(row.Find("Button (Cube)").gameObject);
+			Assert.True(UITooltip.toolTipDisplayed && Text("ToolTip/Label").StartsWith("[A1C9DF]PUZZLE MODE"));
+		}
 		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
-	public void SoundSettingIsReadAtStartAndInPause() {
+	public void SoundSettingIsReadAtStartAndInPauseAndItsButtonsFlipIt() {
 		Player.Reset(true);
 		PlayerPrefs.SetInt("FirstTime", 1);
 		PlayerPrefs.SetInt("SoundToggle", 1);
