@@ -325,6 +325,8 @@ public class HUDController : MonoBehaviour
 		
 		
 		_tutorialResumeButton.SetActiveRecursively(false);
+		// The panel was switched on whole; its tooltip starts each pause closed.
+		UIToolTipPauseMenu.ShowText(null);
 		
 		_soundToggle = PlayerPrefs.GetInt("SoundToggle", 0);
 		if(_soundToggle == 0)
@@ -566,6 +568,23 @@ public class HUDController : MonoBehaviour
 		{
 			pauseBtn.SetActiveRecursively(true);
 		}
+	}
+	
+	/// <summary>
+	/// The sound buttons' handler (the main menu's, the summary's and the pause menu's): flips
+	/// SoundToggle and shows the other button of the tapped one's pair. While paused the volume
+	/// stays 0 and ResumeGame applies the setting.
+	/// </summary>
+	public void ToggleSound(GameObject soundButton)
+	{
+		_soundToggle = PlayerPrefs.GetInt("SoundToggle", 0) == 0 ? 1 : 0;
+		PlayerPrefs.SetInt("SoundToggle", _soundToggle);
+		if (GameState.CurrentMovementSituation != GameState.MovementSituation.Paused)
+		{
+			AudioListener.volume = 1 - _soundToggle;
+		}
+		soundButton.SetActiveRecursively(false);
+		soundButton.transform.parent.Find(_soundToggle == 0 ? "Button (Sound On)" : "Button (Sound Off)").gameObject.SetActiveRecursively(true);
 	}
 	
 	private IEnumerator PuzzleReset()

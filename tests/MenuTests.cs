@@ -1,3 +1,4 @@
+using System.Linq;
 using Start;
 using UnityEngine;
 using Xunit;
@@ -84,9 +85,11 @@ public class MenuTests
 		Player.Run(1);
 		Assert.Equal(time, Time.time);
 		Assert.Equal("COINS 100", Text(Pause + "Label (Coins)"));
-		Assert.False(Go(Pause + "Button (Retry)").active);
+		Assert.False(Go(Pause + "Button (Retry)").active || Go(Pause + "ToolTipPauseMenu/Label").active);
 		Tap(Pause + "Button (Help)");
 		Assert.StartsWith("[A1C9DF]Draw Mode", Text(Pause + "ToolTipPauseMenu/Label"));
+		Tap(Pause + "ToolTipPauseMenu");
+		Assert.False(UIToolTipPauseMenu.toolTipDisplayed || Go(Pause + "ToolTipPauseMenu/Label").active);
 		Tap(Pause + "Button (Resume)");
 		Assert.Equal(1, Time.timeScale);
 		Assert.False(Go("nGUIInGame").active);
@@ -132,11 +135,18 @@ public class MenuTests
 		Assert.True(UIToolTipFacebook.toolTipDisplayed && Go("ToolTipFacebook/Blocks/FacebookBlock").active);
 		Tap("ToolTipFacebook");
 		Assert.False(UIToolTipFacebook.toolTipDisplayed);
+		Tap(M + "Panel (Main Menu)/Button (Shop)");
+		Player.Run(1);
+		foreach (Transform row in Go(M + "Panel (Purchase Consumables)/Panel (List)/List").transform.Cast<Transform>().Skip(1).Take(6)) { // the puzzle packs, after Arcade
+			Tap("ToolTip");
+			Scene.Click(row.Find("Button (Cube)").gameObject);
+			Assert.True(UITooltip.toolTipDisplayed && Text("ToolTip/Label").StartsWith("[A1C9DF]PUZZLE MODE"));
+		}
 		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
-	public void SoundSettingIsReadAtStartAndInPause() {
+	public void SoundSettingIsReadAtStartAndInPauseAndItsButtonsFlipIt() {
 		Player.Reset(true);
 		PlayerPrefs.SetInt("FirstTime", 1);
 		PlayerPrefs.SetInt("SoundToggle", 1);
@@ -147,13 +157,18 @@ public class MenuTests
 		PlayTimed();
 		Tap("HUD/PauseButton");
 		Assert.True(Go(Pause + "Button (Sound Off)").active && !Go(Pause + "Button (Sound On)").active);
-		Tap(Pause + "Button (Resume)");
-		Assert.Equal(0, AudioListener.volume);
-		PlayerPrefs.SetInt("SoundToggle", 0);
-		Tap("HUD/PauseButton");
-		Assert.True(Go(Pause + "Button (Sound On)").active);
+		Tap(Pause + "Button (Sound Off)");
+		Assert.Equal(0, AudioListener.volume); // kept off while paused
+		Assert.True(Go(Pause + "Button (Sound On)").active && !Go(Pause + "Button (Sound Off)").active);
 		Tap(Pause + "Button (Resume)");
 		Assert.Equal(1, AudioListener.volume);
+		Tap("HUD/PauseButton");
+		Tap(Pause + "Button (Quit)");
+		Player.Run(10);
+		Assert.True(Go(M + "Panel (Main Menu)/Button (Sound On)").active);
+		Tap(M + "Panel (Main Menu)/Button (Sound On)");
+		Assert.Equal(0, AudioListener.volume);
+		Assert.True(Go(M + "Panel (Main Menu)/Button (Sound Off)").active && !Go(M + "Panel (Main Menu)/Button (Sound On)").active);
 		Assert.Empty(Player.Errors);
 	}
 
