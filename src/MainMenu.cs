@@ -372,6 +372,8 @@ public class MainMenu : MonoBehaviour
 	}
 	public void ArcadeButton()
 	{
+		if (!PurchaseItems.UnlockableItems.Exists(i => i.Name == "arcademode" && i.Unlocked))
+			return;
 		tempMode = GameState.GameMode.Arcade;
 		popouts.PopoutPowerupButtons();
 		GameObject.Find("Game State Object/PowerUpListController").GetComponent<PopulatePowerUpList>().PopulateList(tempMode);

@@ -69,6 +69,7 @@ public class MenuTests
 		Assert.Equal("Submit Successful", Text(pc + "MessagePanel/MessageHeader"));
 		Assert.Equal(1, PlayerPrefs.GetInt("AccountCreated"));
 		Tap(pc + "GameModesPanel/TimedBtn");
+		Tap(pc + "GameModesPanel/ArcadeBtn"); // locked: the choice stays Timed
 		Tap(pc + "ChoosePowerupsPanel/OkButton");
 		Player.Run(1);
 		Assert.Equal(GameState.GameMode.Timed, GameState.CurrentGameMode);
