@@ -142,14 +142,15 @@ public class RunGameBoard : MonoBehaviour
 	}
 
 	/// <summary>
-	/// On a full board (no slot free, the test AddGamePiece spawns by) the game ends: with a piece
-	/// left waiting off the board the screen has filled; with no chain left to make, no moves.
+	/// On a full board (no slot free, the test AddGamePiece spawns by) the game ends: in Arcade, or
+	/// with a piece left waiting off the board, the screen has filled; with no chain left to make,
+	/// no moves.
 	/// </summary>
 	private void CheckEndOfGame()
 	{
 		if(RunGameBoardObjects.EmptyBoxColliders.Find(b => !b.HoldingGamePiece) != null)
 			return;
-		if(RunGameBoardObjects.GamePieces.Exists(g => g.SnappingBoxName == "Wait"))
+		if(GameState.CurrentGameMode == GameState.GameMode.Arcade || RunGameBoardObjects.GamePieces.Exists(g => g.SnappingBoxName == "Wait"))
 		{
 			_gameOver = true;
 			StartCoroutine(_endOfGameBehaviours.GameOverEffects());

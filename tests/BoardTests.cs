@@ -95,7 +95,7 @@ public class BoardTests
 	}
 
 	[Fact]
-	public void ArcadeIsLockedUntilUnlockedAndLevelsUpOnItsGoal() {
+	public void ArcadeIsLockedUntilUnlockedLevelsUpOnItsGoalAndEndsWhenFull() {
 		Play("Arcade", () => {
 			Looks("greenCircle");
 			NGUIButton arcade = Player.Lookup("Button (Arcade)").GetComponent<NGUIButton>();
@@ -115,6 +115,8 @@ public class BoardTests
 		Assert.Equal("LEVEL 2", Text("GameCamPrefab/AccomplishmentText"));
 		Assert.Equal("0/30", Text("HUD/ArcadeProgress"));
 		Assert.Equal(0.8f, RunGameBoardObjects.TimeBetweenGamePieceSpawns, 3);
+		Player.Run(40); // left to fill, the board ends the game
+		Assert.Equal("ARCADE MODE", Text("Label (Mode)"));
 		Assert.Empty(Player.Errors);
 	}
 
