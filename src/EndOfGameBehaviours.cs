@@ -116,6 +116,8 @@ public class EndOfGameBehaviours : MonoBehaviour
     // No moves
     public System.Collections.IEnumerator GameOverEffects()
     {
+        // Once the end has begun the game takes no pause, so a quit cannot end it a second time.
+        GameObject.Find("HUD").GetComponent<HUDController>().pauseBtn.active = false;
         // Stores the score before any state is reset by the steps below.
         _gameSummaryLoad.SetGameScore();
 
@@ -210,6 +212,7 @@ public class EndOfGameBehaviours : MonoBehaviour
     /// </summary>
     public System.Collections.IEnumerator NoMovesEffects()
     {
+        GameObject.Find("HUD").GetComponent<HUDController>().pauseBtn.active = false;
         _displayText.ShowNoMovesText();
 
         _soundController.SoundVoiceNoMoves();

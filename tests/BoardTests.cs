@@ -89,6 +89,8 @@ public class BoardTests
 		Play("Freeplay", () => RunGameBoardObjects.gamePiecePrefab = RunGameBoardObjects.deadGamePiecePrefab);
 		Player.Run(5);
 		Assert.Equal("NO MOVES", Text("GameCamPrefab/AccomplishmentText"));
+		Scene.Click(Player.Lookup("HUD/PauseButton")); // the end has begun: no pause, so no quit ends it a second time
+		Scene.Click(Player.Lookup("Panel (Pause)/Button (Quit)"));
 		Player.Run(12);
 		Assert.Equal("FREEPLAY MODE", Text("Label (Mode)"));
 		Assert.Empty(Player.Errors);
