@@ -59,7 +59,7 @@ namespace Start
 			Ensure<MainMenuFacebookButton>(main).facebookButton = facebook;
 			Place(m + "Panel (Main Menu)/Sprite (Title_VEX)");
 			Help(m + "Panel (Main Menu)/Button (Facebook Help)", "TooltipFaceBook");
-			Message(Button(m + "Panel (Main Menu)/Button (Play)", main, modes), parent, "UpdateSelectionModeToggle");
+			Message(Button(m + "Panel (Main Menu)/Button (Play)", main, modes), parent, "SetSelectionModeToggle");
 			Button(m + "Panel (Main Menu)/Button (Shop)", main, shop);
 			Button(m + "Panel (Main Menu)/Button (Coins)", main, coins);
 			Button(m + "Panel (Main Menu)/Button (Challenges)", main, coOp);

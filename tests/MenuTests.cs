@@ -178,6 +178,11 @@ public class MenuTests
 		Tap("PanelController/GameModesPanel/DrawMode/DrawSelection"); // the older menu's toggle keeps the same setting
 		Tap("HUD/PauseButton");
 		Assert.Equal(GameState.SelectionAbility.Draw, GameState.ModeForSelection);
+		Tap(Pause + "Selection Mode Pause Menu/Checkbox (Tap Pause Menu)");
+		Tap(Pause + "Button (Quit)");
+		Player.Run(10);
+		PlayTimed(); // the next game keeps it
+		Assert.Equal(GameState.SelectionAbility.Tap, GameState.ModeForSelection);
 		Assert.Empty(Player.Errors);
 	}
 }
