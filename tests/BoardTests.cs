@@ -89,13 +89,15 @@ public class BoardTests
 		Play("Freeplay", () => RunGameBoardObjects.gamePiecePrefab = RunGameBoardObjects.deadGamePiecePrefab);
 		Player.Run(5);
 		Assert.Equal("NO MOVES", Text("GameCamPrefab/AccomplishmentText"));
+		Scene.Click(Player.Lookup("HUD/PauseButton")); // the end has begun: no pause, so no quit ends it a second time
+		Scene.Click(Player.Lookup("Panel (Pause)/Button (Quit)"));
 		Player.Run(12);
 		Assert.Equal("FREEPLAY MODE", Text("Label (Mode)"));
 		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
-	public void ArcadeIsLockedUntilUnlockedAndLevelsUpOnItsGoal() {
+	public void ArcadeIsLockedUntilUnlockedLevelsUpOnItsGoalAndEndsWhenFull() {
 		Play("Arcade", () => {
 			Looks("greenCircle");
 			NGUIButton arcade = Player.Lookup("Button (Arcade)").GetComponent<NGUIButton>();
@@ -115,6 +117,8 @@ public class BoardTests
 		Assert.Equal("LEVEL 2", Text("GameCamPrefab/AccomplishmentText"));
 		Assert.Equal("0/30", Text("HUD/ArcadeProgress"));
 		Assert.Equal(0.8f, RunGameBoardObjects.TimeBetweenGamePieceSpawns, 3);
+		Player.Run(40); // left to fill, the board ends the game
+		Assert.Equal("ARCADE MODE", Text("Label (Mode)"));
 		Assert.Empty(Player.Errors);
 	}
 

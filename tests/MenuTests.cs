@@ -70,6 +70,7 @@ public class MenuTests
 		Assert.Equal("Submit Successful", Text(pc + "MessagePanel/MessageHeader"));
 		Assert.Equal(1, PlayerPrefs.GetInt("AccountCreated"));
 		Tap(pc + "GameModesPanel/TimedBtn");
+		Tap(pc + "GameModesPanel/ArcadeBtn"); // locked: the choice stays Timed
 		Tap(pc + "ChoosePowerupsPanel/OkButton");
 		Player.Run(1);
 		Assert.Equal(GameState.GameMode.Timed, GameState.CurrentGameMode);
@@ -192,6 +193,11 @@ public class MenuTests
 		Tap("PanelController/GameModesPanel/DrawMode/DrawSelection"); // the older menu's toggle keeps the same setting
 		Tap("HUD/PauseButton");
 		Assert.Equal(GameState.SelectionAbility.Draw, GameState.ModeForSelection);
+		Tap(Pause + "Selection Mode Pause Menu/Checkbox (Tap Pause Menu)");
+		Tap(Pause + "Button (Quit)");
+		Player.Run(10);
+		PlayTimed(); // the next game keeps it
+		Assert.Equal(GameState.SelectionAbility.Tap, GameState.ModeForSelection);
 		Assert.Empty(Player.Errors);
 	}
 }
