@@ -52,11 +52,14 @@ namespace Start
 				FacebookPhoto(start);
 				return row;
 			});
+			// Challenge and Co-Op open the friends with the game, Invite those without it.
+			foreach (string kind in new[] { "Challenge", "CoOp" }) Message(Place(MenuPath + "/Panel (ChallengeCoOp)/Button (" + kind + ")"), create, "RefillFriendList");
+			Message(Button(MenuPath + "/Panel (CreateChallenge)/Button (Invite)", create, other), create, "RefillFriendsWithoutGameList");
+			Button(MenuPath + "/Panel (CreateChallengeNP)/Button (Back)", other, create);
 
 			// Challenges received, sent and finished, each row with its play or nudge button.
-			GameObject listPanel = Place(MenuPath + "/Panel (Challenges)");
+			GameObject listPanel = MenuPanel(MenuPath + "/Panel (Challenges)");
 			Place(MenuPath + "/Panel (Challenges)/FacebookPopupPosition");
-			Ensure<UIButtonScaleOnEnablePanel>(listPanel);
 			PopulateChallengeList challenges = Ensure<PopulateChallengeList>(listPanel);
 			challenges.splash2 = splash2;
 			challenges.challengeList = List(listPanel);
@@ -68,11 +71,15 @@ namespace Start
 				GameObject play = Object("Button (Play)", row);
 				Object("Label (Play)", play).AddComponent<UILabel>();
 				play.AddComponent<BoxCollider>();
-				play.AddComponent<UIButtonTween>();
+				play.AddComponent<UIButtonTween>().tweenGroup = 1; // a match played takes the list away
 				play.AddComponent<PlaySelectedChallenge>();
 				play.AddComponent<NudgePlayer>();
 				return row;
 			});
+			// A main-menu button opens the list (loaded again when due), its Back empties it.
+			GameObject main = Place(MenuPath + "/Panel (Main Menu)");
+			Message(Button(MenuPath + "/Panel (Main Menu)/Button (Challenge List)", main, listPanel), listPanel, "RefillChallengeList");
+			Message(Button(MenuPath + "/Panel (Challenges)/Button (Back)", listPanel, main), listPanel, "ClearListItemsOnHide");
 
 			// The coin panel's rewards: Facebook post, Twitter post, rate us.
 			string coins = MenuPath + "/Panel (Purchase Coins)/";

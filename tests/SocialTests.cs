@@ -48,10 +48,9 @@ public class SocialTests : IDisposable
 
 	static string Label(Transform row, string name) { return Scene.Text(row.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject); }
 
-	// The panel shows (its tween done), then its list fills.
-	static void Open(string panel, string method, string owner = null) {
-		Player.Send(At(Menu + "/" + panel), "PanelEnable");
-		Player.Send(At(Menu + "/" + (owner ?? panel)), method);
+	// A tap on a menu button: the panel it opens shows (its tween done) and its list fills.
+	static void Tap(string button) {
+		Assert.True(Scene.Click(At(Menu + "/" + button)));
 		Player.Run(2);
 	}
 
@@ -67,8 +66,8 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void FriendListsSplitFacebookFriendsByTheGameAndKeepEmailFriendsOnTheServer() {
 		Boot(true);
-		Open("Panel (CreateChallenge)", "RefillFriendList");
-		Open("Panel (CreateChallengeNP)", "RefillFriendsWithoutGameList", "Panel (CreateChallenge)");
+		Tap("Panel (ChallengeCoOp)/Button (Challenge)");
+		Tap("Panel (CreateChallenge)/Button (Invite)");
 		Transform withGame = Assert.Single(Rows("Panel (CreateChallenge)"));
 		Transform invite = Assert.Single(Rows("Panel (CreateChallengeNP)"));
 		Assert.Equal("Ann", Label(withGame, "Label (Player Name)"));
@@ -94,10 +93,8 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void ChallengeGoesToAFriendWithTheGameAndCoOpInvitesOneWithout() {
 		Boot(true);
-		Open("Panel (CreateChallenge)", "RefillFriendList");
-		Open("Panel (CreateChallengeNP)", "RefillFriendsWithoutGameList", "Panel (CreateChallenge)");
 		GameState.CurrentScore = 1200; // the game just played
-		Player.Send(At(Menu), "ChallengToggle");
+		Tap("Panel (ChallengeCoOp)/Button (Challenge)");
 		Scene.Click(Rows("Panel (CreateChallenge)")[0].Find("Button (Start)").gameObject);
 		Player.Run(1);
 		Assert.StartsWith("[A1C9DF]Challenge Sent", Text("ToolTipChallenge/Label"));
@@ -105,7 +102,8 @@ public class SocialTests : IDisposable
 		Assert.Equal(("201", 1200, 1201, 100), (sent.FriendFacebookID, sent.PlayerScore, sent.RequiredToWin, sent.CoinsToWinner));
 
 		FacebookListener.fbDialogCompletedWithUrl = FacebookListener.FacebookResultState.waiting;
-		Player.Send(At(Menu), "CoOpToggle");
+		Tap("Panel (ChallengeCoOp)/Button (CoOp)");
+		Tap("Panel (CreateChallenge)/Button (Invite)");
 		Scene.Click(Rows("Panel (CreateChallengeNP)")[0].Find("Button (Start)").gameObject);
 		Player.Run(1);
 		Assert.Contains("Your invitation\nhas been sent", Text("ToolTipChallenge/Label"));
@@ -123,7 +121,7 @@ public class SocialTests : IDisposable
 		Game(ann, "100", "Co-Op", "Active");
 		Game(me, "201", "Challenge", "Completed");
 		Boot(true);
-		Open("Panel (Challenges)", "RefillChallengeList");
+		Tap("Panel (Main Menu)/Button (Challenge List)");
 		List<Transform> rows = Rows("Panel (Challenges)");
 		Assert.Equal(new[] { "[99FF32]From Ann[-]", "To Ann", "To Ann" }, rows.Select(r => Label(r, "Label (From)")));
 		Assert.Equal(new[] { "[99FF32]Play[-]", "[FFFF00]Nudge[-]", "" }, rows.Select(r => Label(r, "Label (Play)")));
@@ -136,8 +134,9 @@ public class SocialTests : IDisposable
 		Assert.Equal(2000, At(Menu + "/Panel (Nudge)").transform.localPosition.y);
 		Assert.True(DateTime.Now - server.Games[0].Challenge.LastNudged < TimeSpan.FromMinutes(1));
 		for (int reopen = 0; reopen < 2; reopen++) {
-			Player.Send(At(Menu + "/Panel (Challenges)"), "ClearListItemsOnHide");
-			Open("Panel (Challenges)", "RefillChallengeList");
+			Tap("Panel (Challenges)/Button (Back)");
+			Assert.Empty(Rows("Panel (Challenges)"));
+			Tap("Panel (Main Menu)/Button (Challenge List)");
 			Transform sent = Rows("Panel (Challenges)")[1 + reopen];
 			Assert.Equal("", Label(sent, "Label (Play)"));
 			Assert.False(sent.Find("Button (Play)").GetComponent<NudgePlayer>().enabled);
@@ -152,11 +151,12 @@ public class SocialTests : IDisposable
 		RetrieveChallenge challenge = Game(ann, "100", "Challenge", "Active");
 		PlayerPrefs.SetInt("FirstTime", 1); // the tutorial was seen
 		Boot(true);
-		Open("Panel (Challenges)", "RefillChallengeList");
+		Tap("Panel (Main Menu)/Button (Challenge List)");
 		Scene.Click(Rows("Panel (Challenges)")[0].Find("Button (Play)").gameObject);
 		Player.Run(1);
 		Assert.Equal(GameState.GameMode.Timed, GameState.CurrentGameMode);
 		Assert.Equal("nuke", Assert.Single(GameState.SelectedConsumableItems).Name);
+		Assert.False(At(Menu + "/Panel (Challenges)").GetComponent<UIButtonScaleOnEnablePanel>().visible);
 		string redirect = Player.WwwRedirect;
 		Player.WwwRedirect = "http://127.0.0.1:1"; // the server can't be reached when the game ends
 		Player.Run(90);
@@ -165,7 +165,7 @@ public class SocialTests : IDisposable
 		Assert.Contains("\"GameID\":1", PlayerPrefs.GetString("PendingChallenges"));
 
 		Player.WwwRedirect = redirect;
-		Open("Panel (Challenges)", "RefillChallengeList");
+		Tap("Panel (Main Menu)/Button (Challenge List)");
 		Assert.Equal(("Completed", "Ann"), (challenge.GameStatus, challenge.Winner));
 		Assert.Equal("YOU LOST ", Label(Rows("Panel (Challenges)")[0], "Label (Summary 2)"));
 		Assert.Equal("[]", PlayerPrefs.GetString("PendingChallenges"));
