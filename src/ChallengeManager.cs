@@ -203,6 +203,7 @@ public class ChallengeManager : MonoBehaviour {
 
         FillActiveChallenges();
         mInstance.StartCoroutine(RemoveAllActiveChallenges());
+        PopulateChallengeList.completedChallenge = true;
 
         mInstance._currentChallenge = null;
 

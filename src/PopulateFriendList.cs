@@ -84,8 +84,6 @@ public class PopulateFriendList : MonoBehaviour
 						friend.name = "Hello";
 						friend.id = "-1";
 
-						// Added again on each call, so repeated calls pile up copies until
-						// CreateListItems removes all of them.
 						ServerInteractions.FriendsWithGame.Add(friend);
 					}
 
@@ -93,6 +91,7 @@ public class PopulateFriendList : MonoBehaviour
 					// Friends whose id is found in FriendsWithGame are left out, so each friend
 					// shows in only one of the two lists.
 					BuildFriendsOtherListItems(ServerInteractions.FriendsWithGame, ServerInteractions.AllFriendsFacebook);
+					_refillFriendList = false;
 				}
 			}
 		}

@@ -68,6 +68,8 @@ public class SocialTests : IDisposable
 		Boot(true);
 		Tap("Panel (ChallengeCoOp)/Button (Challenge)");
 		Tap("Panel (CreateChallenge)/Button (Invite)");
+		Tap("Panel (CreateChallengeNP)/Button (Back)");
+		Tap("Panel (CreateChallenge)/Button (Invite)"); // opened again, it lists each friend once
 		Transform withGame = Assert.Single(Rows("Panel (CreateChallenge)"));
 		Transform invite = Assert.Single(Rows("Panel (CreateChallengeNP)"));
 		Assert.Equal("Ann", Label(withGame, "Label (Player Name)"));
@@ -119,7 +121,9 @@ public class SocialTests : IDisposable
 		GameServer.Player me = server.Players.Last();
 		Game(me, "201", "Challenge", "Active");
 		Game(ann, "100", "Co-Op", "Active");
-		Game(me, "201", "Challenge", "Completed");
+		RetrieveChallenge coOp = Game(me, "201", "Co-Op", "Completed");
+		coOp.FriendScore = 1; // 500 + 1 reached together; the server named the receiver as Winner
+		coOp.Winner = "Ann";
 		Boot(true);
 		Tap("Panel (Main Menu)/Button (Challenge List)");
 		List<Transform> rows = Rows("Panel (Challenges)");
@@ -149,6 +153,7 @@ public class SocialTests : IDisposable
 	[Fact]
 	public void ReceivedChallengeIsPlayedWithItsPowerUpsAndItsResultReachesTheServerLater() {
 		RetrieveChallenge challenge = Game(ann, "100", "Challenge", "Active");
+		Game(ann, "100", "Challenge", "Active");
 		PlayerPrefs.SetInt("FirstTime", 1); // the tutorial was seen
 		Boot(true);
 		Tap("Panel (Main Menu)/Button (Challenge List)");
@@ -167,9 +172,14 @@ public class SocialTests : IDisposable
 		Player.WwwRedirect = redirect;
 		Tap("Panel (Main Menu)/Button (Challenge List)");
 		Assert.Equal(("Completed", "Ann"), (challenge.GameStatus, challenge.Winner));
-		Assert.Equal("YOU LOST ", Label(Rows("Panel (Challenges)")[0], "Label (Summary 2)"));
+		Assert.Equal("YOU LOST ", Label(Rows("Panel (Challenges)")[1], "Label (Summary 2)"));
 		Assert.Equal("[]", PlayerPrefs.GetString("PendingChallenges"));
 		Assert.Equal(1, At("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Chall.Value);
+
+		Scene.Click(Rows("Panel (Challenges)")[0].Find("Button (Play)").gameObject); // the second, its result sent at once
+		Player.Run(90);
+		Tap("Panel (Main Menu)/Button (Challenge List)");
+		Assert.Equal(new[] { "", "" }, Rows("Panel (Challenges)").Select(r => Label(r, "Label (Play)")));
 		Assert.Empty(Player.Errors);
 	}
 

@@ -145,6 +145,9 @@ public class GameServer {
 				bool receiver = Same(p.Info.FacebookID, g.Challenge.FriendFacebookID) || Same(p.Info.Email, g.ReceivingUserEmail);
 				if (g.Sender != p && !receiver) continue;
 				g.Challenge.IsCreatorPlayer = g.Sender == p;
+				// A co-op is won or lost by both: each player's list names that player's own side as Winner of one won, the other's of one lost.
+				if (g.Challenge.GameType == "Co-Op" && g.Challenge.GameStatus == "Completed")
+					g.Challenge.Winner = (g.Challenge.PlayerScore + g.Challenge.FriendScore >= g.Challenge.RequiredToWin) == (g.Sender == p) ? g.Challenge.SendingUser : g.Challenge.ReceivingUser;
 				if (receiver) g.Challenge.FriendID = p.ID;
 				mine.Add(g.Challenge);
 			}
