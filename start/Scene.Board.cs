@@ -173,9 +173,14 @@ namespace Start
 			return go;
 		}
 
+		// A music source, set before it wakes as the inspector's is: only the menu's music plays on awake.
 		static AudioSource Music(string name) {
-			AudioSource source = Ensure<AudioSource>(Place("GameCamPrefab/" + name));
+			GameObject go = Place("GameCamPrefab/" + name);
+			go.active = false;
+			AudioSource source = Ensure<AudioSource>(go);
 			source.clip = new AudioClip { name = name, length = 60 };
+			source.playOnAwake = name == "MainMenuMusic";
+			go.active = true;
 			return source;
 		}
 

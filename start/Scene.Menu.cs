@@ -237,6 +237,9 @@ namespace Start
 			SpawnMenuSwirl swirl = Ensure<SpawnMenuSwirl>(Place("SpawnMenuSwirl"));
 			swirl.guiCam = Ensure<Camera>(Place("GUICam"));
 			swirl.particlesToCreate = Player.Asset(() => new GameObject("MenuSwirl").AddComponent<CFX_AutoDestructShuriken>().gameObject);
+			ParticleSystem swirling = swirl.particlesToCreate.GetComponent<ParticleSystem>();
+			swirling.loop = false; // a swirl of one second
+			swirling.duration = 1;
 			Ensure<Light>(Place("Point light"));
 			Ensure<MoPubController>(Place("MoPubController"));
 			Ensure<PowerupSample>(Place("PowerupSample"));

@@ -61,8 +61,7 @@ public class BoardTests
 
 	[Fact]
 	public void TimedGameFillsCountsDownAndEndsInTheSummary() {
-		PlayerPrefs.SetInt("highScore", 100);
-		Play("Timed", () => Looks("greenCircle", "greenMoon"));
+		Play("Timed", () => { PlayerPrefs.SetInt("highScore", 100); Looks("greenCircle", "greenMoon"); });
 		float start = Time.time - 12;
 		Assert.Equal(40, RunGameBoardObjects.GamePieces.Count(g => g.SnappingBoxName != "Wait"));
 		Tap(Chain(10).ToArray());
@@ -77,7 +76,7 @@ public class BoardTests
 		Assert.Equal(GameState.GameMode.MainMenu, GameState.CurrentGameMode);
 		Assert.Equal("TIMED MODE", Text("Label (Mode)"));
 		Assert.Equal("Score  10000", Text("Label (Score)"));
-		Assert.Equal(10000, PlayerPrefs.GetInt("highScore"));
+		Assert.Equal("10000", Text("Panel (Main Menu)/Label (Player Score)"));
 		Assert.Equal("COIN BONUS  " + (PurchaseItems.Coins - coins), Text("Button (Coin Block)/Label"));
 		Assert.True(Player.Lookup("Panel (Game Summary)/Button (Next)").active);
 		Assert.False(Player.Lookup("Panel (Game Summary)/Button (Retry)").active);

@@ -332,12 +332,17 @@ namespace UnityEngine
 		public float intensity = 1f;
 	}
 
+	/// <summary>Plays on awake, as Unity's does, and is alive while it plays: for its duration, or as long as it loops.</summary>
 	public class ParticleSystem : Component
 	{
 		public bool isPlaying;
-		public void Play() { isPlaying = true; }
+		public float duration = 5f;
+		public bool loop = true;
+		float playEnds;
+		public void Play() { isPlaying = true; playEnds = Time.time + duration; }
 		public void Stop() { isPlaying = false; }
-		public bool IsAlive(bool withChildren) { return isPlaying; }
+		public bool IsAlive(bool withChildren) { return isPlaying && (loop || Time.time < playEnds); }
+		internal override void Woken() { Play(); }
 	}
 
 	public class Animation : Behaviour
@@ -361,10 +366,12 @@ namespace UnityEngine
 		public static float volume = 1f;
 	}
 
-	/// <summary>Holds what the game sets; a clip "plays" for its length of game time, silently.</summary>
+	/// <summary>Holds what the game sets; a clip "plays" for its length of game time, silently, and from when its object wakes
+	/// or is activated unless playOnAwake is set false (Unity's default).</summary>
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
+		public bool playOnAwake = true;
 		public float volume = 1f;
 		public float pitch = 1f;
 		public AudioRolloffMode rolloffMode;
@@ -375,6 +382,7 @@ namespace UnityEngine
 		public void Play() { playing = true; playEnds = Time.time + (clip != null ? clip.length : 0); }
 		public void Pause() { playing = false; }
 		public void Stop() { playing = false; }
+		internal override void Woken() { if (playOnAwake && clip != null) Play(); }
 	}
 }
 

@@ -166,6 +166,8 @@ namespace UnityEngine
 			internal set { gameObject_ = value; }
 		}
 		public Transform transform { get { return gameObject_.transform; } }
+		/// <summary>What an engine component does itself when its object wakes or is activated (play on awake).</summary>
+		internal virtual void Woken() { }
 		public string tag {
 			get { return gameObject_.tag; }
 			set { gameObject_.tag = value; }

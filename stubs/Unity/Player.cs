@@ -195,6 +195,7 @@ namespace UnityEngine
 		}
 
 		static void Wake(Component c) {
+			if (!(c is MonoBehaviour) && !c.destroyed) c.Woken();
 			if (!(c is MonoBehaviour) || c.destroyed) return;
 			if (!c.awoken) {
 				c.awoken = true;
@@ -390,6 +391,9 @@ namespace UnityEngine
 			}
 			co.done = true;
 			coroutines.Remove(co);
+			foreach (Coroutine w in coroutines.ToArray()) { // one waiting on it goes on in this frame, as in Unity
+				if (w.waitingFor == co && !w.done && Live(w.owner)) Step(w);
+			}
 		}
 
 		static bool Ready(Coroutine co) {
