@@ -3,10 +3,13 @@
 //   send <object path> <method> [argument]   what a button does: calls the method by name on the object's scripts
 //   tap <x> <y>                              a tap on the screen (the board) at that screen point
 //   tap <object path>                        a tap on that object: a UI control is clicked, a board object tapped
+//                                            (an inactive object is not on the screen: it takes no tap)
 //   drag <x> <y> <x> <y> ...                 a finger drawn through those screen points
 //   wait <seconds>                           lets that much game time pass
-//   show <object path>                       prints the text of a label
+//   show <object path>                       prints the text of a label; `show Game Board` prints the board
+//   type <object path> <text>                the text field's text becomes that text, as a keyboard leaves it
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using UnityEngine;
@@ -55,6 +58,7 @@ namespace Start
 					return "tapped " + x + " " + y;
 				}
 				GameObject go = Need(rest);
+				if (!go.active) return go.name + " is not shown: nothing tapped";
 				if (!Scene.Click(go)) {
 					Scene.Tap(Camera.main.WorldToScreenPoint(go.transform.position));
 				}
@@ -67,10 +71,34 @@ namespace Start
 				Scene.Drag(points);
 				return "dragged through " + points.Length + " points";
 			}
-			case "show":
-				return Scene.Text(Need(rest)) ?? "(no text)";
+			case "show": {
+				GameObject go = Need(rest);
+				return go.GetComponent<RunGameBoardObjects>() != null ? Board() : Scene.Text(go) ?? "(no text)";
+			}
+			case "type": {
+				string[] p = SplitPath(rest);
+				Need(p[0]).GetComponent<UITextField>().Text = p[1] + (p[2] != null ? " " + p[2] : "");
+				return "typed into " + p[0];
+			}
 			}
 			return "unknown command " + w[0];
+		}
+
+		// The board as the screen shows it: each piece shown, top row first, with its slot, name, colour and shape as its
+		// Block holds them (one word where they are the same: Dead, Bomb, Mystery, Metal, Burnt) and its screen point.
+		static string Board() {
+			List<GamePiece> pieces = RunGameBoardObjects.GamePieces.FindAll(g => g.SnappingBoxName != "Wait");
+			pieces.AddRange((List<GamePiece>)typeof(RunGameBoardPuzzle).GetField("_metalBlocks", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
+			pieces.RemoveAll(g => !g.Piece.gameObject.active);
+			pieces.Sort((a, b) => a.SnappingBox.Row != b.SnappingBox.Row ? b.SnappingBox.Row - a.SnappingBox.Row : a.SnappingBox.Column - b.SnappingBox.Column);
+			List<string> lines = new List<string>();
+			foreach (GamePiece g in pieces) {
+				string color = g.TheBlock.TheBlockColor.ToString(), shape = g.TheBlock.TheBlockShape.ToString();
+				Vector3 p = Camera.main.WorldToScreenPoint(g.Piece.position);
+				lines.Add(string.Format(CultureInfo.InvariantCulture, "row {0} column {1}: {2} {3} at {4:F0} {5:F0}", g.SnappingBox.Row, g.SnappingBox.Column,
+					g.Piece.name, color == shape ? color : color + " " + shape, p.x, p.y));
+			}
+			return lines.Count > 0 ? string.Join("\n", lines) : "(no pieces)";
 		}
 
 		// "send a/b c/d Method arg": the path is the longest prefix that names an object.

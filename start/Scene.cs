@@ -36,10 +36,10 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>Clicks a UI control (not one whose collider is off, as a disabled button's); false when nothing on it answers a click.</summary>
+		/// <summary>Clicks a UI control (not an inactive one, nor one whose collider is off, as a disabled button's); false when nothing on it answers a click.</summary>
 		public static bool Click(GameObject go) {
 			Collider off = go.GetComponent<Collider>();
-			if (off != null && !off.enabled) return true;
+			if (!go.active || off != null && !off.enabled) return true;
 			foreach (MonoBehaviour b in go.GetComponents<MonoBehaviour>()) {
 				for (Type t = b.GetType(); t != null; t = t.BaseType) { // a private OnClick of a base class too (EZ GUI's buttons)
 					if (t.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) {

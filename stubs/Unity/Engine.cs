@@ -152,7 +152,11 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		public static bool Button(Rect position, string text) { return false; }
+		/// <summary>True in the frame a tap goes down inside the rectangle (GUI coordinates: origin top left).</summary>
+		public static bool Button(Rect position, string text) {
+			float x = Input.mousePosition.x, y = Screen.height - Input.mousePosition.y;
+			return Input.GetMouseButtonDown(0) && x >= position.x && x < position.x + position.width && y >= position.y && y < position.y + position.height;
+		}
 	}
 
 	// ---- physics ------------------------------------------------------------------------
