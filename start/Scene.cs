@@ -36,7 +36,7 @@ namespace Start
 			return go;
 		}
 
-		/// <summary>Clicks a UI control (not a hidden one, nor one whose collider is off, as a disabled button's); false when nothing on it answers a click.</summary>
+		/// <summary>Clicks a UI control (not an inactive one, nor one whose collider is off, as a disabled button's); false when nothing on it answers a click.</summary>
 		public static bool Click(GameObject go) {
 			Collider off = go.GetComponent<Collider>();
 			if (!go.active || off != null && !off.enabled) return true;
