@@ -96,6 +96,8 @@ namespace Start
 			Button(m + "Panel (CreateChallenge)/Button (Back)", create, coOp);
 			Goes(Place(m + "Panel (Game Summary)/Button (Next)"), 1, summary); // its group 2 goes where the summary says
 			Button(m + "Panel (Game Summary)/Button (Main)", summary, main);
+			Message(Button(m + "Panel (Game Summary)/Button (Retry)", summary, null), parent, "StartGame"); // the puzzle just played again
+			Button(m + "Panel (Game Summary)/Button (PuzzleNext)", summary, puzzle2); // that pack's puzzles
 
 			// The pause panel (shown when the in-game menu is) and its tactics help (parked until the tactics button).
 			string pause = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/Panel (Pause)/";

@@ -89,9 +89,7 @@ public class PuzzleTests
 		Player.Run(3);
 		Assert.Equal("INCOMPLETE", Text("Label (PuzzleWin)"));
 		Assert.Equal(1, AchievementManager.Instance.GetAchievementState("Ach10Puzz").progressValue);
-		Scene.Click(Player.Lookup("Panel (Game Modes)/Button (Puzzle)"));
-		Player.Run(1);
-		Scene.Click(Rows("Panel (Puzzle1)")[0].Find("Button (Play)").gameObject);
+		Scene.Click(Player.Lookup("Panel (Game Summary)/Button (PuzzleNext)"));
 		Player.Run(1);
 		Assert.Equal(new[] { "Puzzle 1 Complete", "Puzzle 2  [7FFF00]NEW[-]" }, Rows("Panel (Puzzle2)").Select(r => Label(r, "Button (Play)")));
 		Assert.True(PurchaseItems.ConsumableItems.All(c => c.Count == 3));
@@ -118,7 +116,7 @@ public class PuzzleTests
 		Player.Run(1);
 		Tap(At(1, 2), At(2, 2));
 		Player.Run(3);
-		Player.Send(Menu, "StartGame"); // the summary's retry
+		Scene.Click(Player.Lookup("Panel (Game Summary)/Button (Retry)"));
 		Player.Run(1);
 		Assert.Equal(layout, string.Join(" ", RunGameBoardObjects.GamePieces.Select(g => g.TheBlock.BlockPrefabs[0].name + g.SnappingBoxName)));
 		Assert.Equal("Moves ~ ~", Text("HUD/PuzzleMoves"));
