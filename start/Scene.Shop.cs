@@ -66,7 +66,8 @@ namespace Start
 			AndroidPurchaseManager android = Ensure<AndroidPurchaseManager>(manager);
 			android.androidBilling = android.androidEventListener = billing;
 			android.purchaseProcessPanel = Place("PurchaseManager/Panel (Purchase Process)");
-			Place("PurchaseManager/Panel (Purchase Process)/Button");
+			android.purchaseProcessPanel.transform.localPosition = new Vector3(0, 2000, 0); // off the screen until a purchase brings it over the coin panel
+			Ensure<SplashPurchaseHide>(Place("PurchaseManager/Panel (Purchase Process)/Button")).splashPanel = android.purchaseProcessPanel.transform;
 			Ensure<UILabel>(Place("PurchaseManager/Panel (Purchase Process)/Label"));
 		}
 

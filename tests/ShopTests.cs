@@ -71,6 +71,8 @@ public class ShopTests
 		Player.Run(4f);
 		Assert.Equal(100, PurchaseItems.Coins);
 		Assert.StartsWith("Purchase Failed", Scene.Text(Player.Lookup("PurchaseManager/Panel (Purchase Process)/Label")));
+		Scene.Click(Player.Lookup("PurchaseManager/Panel (Purchase Process)/Button"));
+		Assert.Equal(2000, Player.Lookup("PurchaseManager/Panel (Purchase Process)").transform.position.y);
 
 		IABAndroid.nextPurchasePays = true;
 		Player.Send(menu, "PurchaseCoinPack2");
