@@ -98,6 +98,9 @@ namespace Start
 			Button(m + "Panel (Game Summary)/Button (Main)", summary, main);
 			Message(Button(m + "Panel (Game Summary)/Button (Retry)", summary, null), parent, "StartGame"); // the puzzle just played again
 			Button(m + "Panel (Game Summary)/Button (PuzzleNext)", summary, puzzle2); // that pack's puzzles
+			// The buttons that bring the main menu back refresh its coins and Facebook button (Next brings it after a challenge).
+			foreach (string p in new[] { "Achievements", "Game Modes", "Purchase Consumables", "Purchase Coins", "ChallengeCoOp" }) Message(Place(m + "Panel (" + p + ")/Button (Back)"), main, "MenuLoad");
+			foreach (string b in new[] { "Next", "Main" }) Message(Place(m + "Panel (Game Summary)/Button (" + b + ")"), main, "MenuLoad");
 
 			// The pause panel (shown when the in-game menu is) and its tactics help (parked until the tactics button).
 			string pause = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/Panel (Pause)/";
