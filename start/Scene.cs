@@ -16,6 +16,7 @@ namespace Start
 			cam.AddComponent<Camera>();
 			cam.transform.position = new Vector3(0, 0, -10);
 			Object("SetSleepTimeout", null).AddComponent<SetSleepTimeout>();
+			Object("Web Interactions", null); // starts before the menu's Panel (Parent): it records the splash's hidden place before MenuLoad covers the menu with it
 			Shop();
 			Achievements();
 			Board();

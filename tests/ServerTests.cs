@@ -59,6 +59,7 @@ public class ServerTests : IDisposable
 			Player.Send(Player.Lookup(Scene.MenuPath), "LogIntoFacebook");
 			for (int i = 0; i < 600 && !WebInteractions.loginComplete || i < 2; i++) Player.Frame();
 		}
+		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Splash)").transform.localPosition.y, 1);
 		Assert.Equal(FacebookAndroid.userId, Assert.Single(server.Players).Info.FacebookID);
 		Assert.Equal(3, PurchaseItems.ConsumableItems[0].Count);
 		Assert.Equal(3, server.Players[0].Consumables[0].Count);
