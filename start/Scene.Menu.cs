@@ -101,6 +101,12 @@ namespace Start
 			// The buttons that bring the main menu back refresh its coins and Facebook button (Next brings it after a challenge).
 			foreach (string p in new[] { "Achievements", "Game Modes", "Purchase Consumables", "Purchase Coins", "ChallengeCoOp" }) Message(Place(m + "Panel (" + p + ")/Button (Back)"), main, "MenuLoad");
 			foreach (string b in new[] { "Next", "Main" }) Message(Place(m + "Panel (Game Summary)/Button (" + b + ")"), main, "MenuLoad");
+			// Help beside the coin panel's rewards and the kinds of match (these two show the text set on the button).
+			Help(m + "Panel (Purchase Coins)/Button (Rate Us Help)", "TooltipRateVexBlocks");
+			Help(m + "Panel (Purchase Coins)/Button (Facebook Post Help)", "TooltipFacebookPost");
+			Help(m + "Panel (Purchase Coins)/Button (Twitter Post Help)", "TooltipTwitterPost");
+			Help(m + "Panel (ChallengeCoOp)/Button (Challenge Help)", "TooltipChallenge_Help").displayText = "A challenge is won by beating the sender's score.";
+			Help(m + "Panel (ChallengeCoOp)/Button (CoOp Help)", "TooltipCoOp_Help").displayText = "A co-op match is won when both scores together reach the score required.";
 
 			// The pause panel (shown when the in-game menu is) and its tactics help (parked until the tactics button).
 			string pause = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/Panel (Pause)/";
@@ -304,16 +310,19 @@ namespace Start
 			return b;
 		}
 
-		static void Help(string path, string key) {
-			Ensure<ToolTipShow>(Place(path)).functionName = key;
+		static ToolTipShow Help(string path, string key) {
+			ToolTipShow help = Ensure<ToolTipShow>(Place(path));
+			help.functionName = key;
+			return help;
 		}
 
 		// A tooltip window: its label, its blocks, and the hide script on the window itself; the window is made last, as
-		// it hides its children when it wakes.
+		// it hides its children when it wakes (the blocks start hidden too, as the social part may have made it already).
 		static H ToolTip<T, H>(string name, params string[] blocks) where T : Component, new() where H : Component, new() {
 			GameObject tip = Place(name);
 			Ensure<UILabel>(Place(name + "/Label"));
 			foreach (string block in blocks) Place(name + "/Blocks/" + block);
+			if (blocks.Length > 0) Place(name + "/Blocks").SetActiveRecursively(false);
 			H hide = Ensure<H>(tip);
 			Ensure<T>(tip);
 			return hide;

@@ -122,12 +122,16 @@ public class MenuTests
 	[Fact]
 	public void HelpButtonsShowTheirTooltipAndATapClosesIt() {
 		Boot();
+		Assert.False(Go("ToolTip/Blocks").active || Go("ToolTipFacebook/Blocks").active); // hidden with their windows
 		Tap(M + "Panel (Game Modes)/Button (Arcade Help)");
 		Assert.StartsWith("[A1C9DF]ARCADE MODE", Text("ToolTip/Label"));
 		Assert.True(Go("ToolTip/Blocks/GameModeArcade").active && !Go("ToolTip/Blocks/GameModeTimed").active);
 		Assert.True(Go("ToolTip").transform.position == Go(M + "Panel (Game Modes)/Button (Arcade Help)").transform.position);
 		Tap("ToolTip");
 		Assert.False(UITooltip.toolTipDisplayed || Go("ToolTip/Label").active);
+		Tap(M + "Panel (ChallengeCoOp)/Button (CoOp Help)");
+		Assert.StartsWith("A co-op match is won when both scores", Text("ToolTip/Label"));
+		Tap("ToolTip");
 		Tap(M + "Panel (Main Menu)/Button (Facebook Help)");
 		Assert.True(UIToolTipFacebook.toolTipDisplayed && Go("ToolTipFacebook/Blocks/FacebookBlock").active);
 		Tap("ToolTipFacebook");
