@@ -70,7 +70,7 @@ public class PlayerDataInitialization : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Identity rule shared by the requests below: a null or empty email falls back to FacebookID.
+	/// Identity rule shared by the requests below: a null, empty or "0" email falls back to FacebookID.
 	/// Exactly one of the two is set, plus the current PlayerGUID.
 	/// </summary>
 	void ChallengeListStart()
@@ -79,7 +79,7 @@ public class PlayerDataInitialization : MonoBehaviour
 		retrieveChallengeListReq.RequestType = RequestType.RetrieveChallengeList;
 			
 		if (ServerInteractions.LocalUserInfo.Email == null ||
-			ServerInteractions.LocalUserInfo.Email == string.Empty)
+			ServerInteractions.LocalUserInfo.Email == string.Empty || ServerInteractions.LocalUserInfo.Email == "0")
 		{
 			retrieveChallengeListReq.FacebookID = ServerInteractions.LocalUserInfo.FacebookID;
 		}
@@ -101,7 +101,7 @@ public class PlayerDataInitialization : MonoBehaviour
 		retrieveFriendListReq.RequestType = RequestType.RetrieveFriendList;
 			
 		if (ServerInteractions.LocalUserInfo.Email == null ||
-			ServerInteractions.LocalUserInfo.Email == string.Empty)
+			ServerInteractions.LocalUserInfo.Email == string.Empty || ServerInteractions.LocalUserInfo.Email == "0")
 		{
 			retrieveFriendListReq.FacebookID = ServerInteractions.LocalUserInfo.FacebookID;
 		}
@@ -122,7 +122,7 @@ public class PlayerDataInitialization : MonoBehaviour
 		requestPurchasedConsumables.RequestType = RequestType.RequestPurchasedConsumables;
 			
 		if (ServerInteractions.LocalUserInfo.Email == null ||
-			ServerInteractions.LocalUserInfo.Email == string.Empty)
+			ServerInteractions.LocalUserInfo.Email == string.Empty || ServerInteractions.LocalUserInfo.Email == "0")
 		{
 			requestPurchasedConsumables.FacebookID = ServerInteractions.LocalUserInfo.FacebookID;
 		}
@@ -143,7 +143,7 @@ public class PlayerDataInitialization : MonoBehaviour
 		requestPurchasedUnlockables.RequestType = RequestType.RequestPurchasedUnlockables;
 			
 		if (ServerInteractions.LocalUserInfo.Email == null ||
-			ServerInteractions.LocalUserInfo.Email == string.Empty)
+			ServerInteractions.LocalUserInfo.Email == string.Empty || ServerInteractions.LocalUserInfo.Email == "0")
 		{
 			requestPurchasedUnlockables.FacebookID = ServerInteractions.LocalUserInfo.FacebookID;
 		}
@@ -164,7 +164,7 @@ public class PlayerDataInitialization : MonoBehaviour
 		requestCoinCount.RequestType = RequestType.RequestCoinCount;
 		
 		if (ServerInteractions.LocalUserInfo.Email == null ||
-			ServerInteractions.LocalUserInfo.Email == string.Empty)
+			ServerInteractions.LocalUserInfo.Email == string.Empty || ServerInteractions.LocalUserInfo.Email == "0")
 		{
 			requestCoinCount.FacebookID = ServerInteractions.LocalUserInfo.FacebookID;
 		}

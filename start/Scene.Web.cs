@@ -2,7 +2,7 @@
 // the main menu's MainMenuFunctions (coin label, Facebook button), WebInteractions and the Facebook listener on "Web
 // Interactions", the splash panel (with its two labels) that MenuLoad keeps over the menu until the web load is done,
 // and the push plugin on "PushWooshPlugin". With no WWW_REDIRECT set, the game-server stand-in is started on a free
-// port and every WWW request goes to it.
+// port and every WWW request goes to it. PlayerDataInitialization is on "Game State Object" too, with its server.
 using UnityEngine;
 
 namespace Start
@@ -22,6 +22,7 @@ namespace Start
 			VexWebInteractionStates.userFacebookID = VexWebInteractionStates.userFacebookName = null;
 			Ensure<ServerInteractions>(Place("Game State Object"));
 			Ensure<ChallengeManager>(Place("Game State Object"));
+			Ensure<PlayerDataInitialization>(Place("Game State Object"));
 			MainMenuFunctions menu = Ensure<MainMenuFunctions>(Place(MenuPath + "/Panel (Main Menu)"));
 			menu.facebookButton = Place("Button (FaceBookLogin)");
 			menu.coinButton = Place(MenuPath + "/Panel (Main Menu)/Label (Coins)");

@@ -88,20 +88,26 @@ public class ServerTests : IDisposable
 	}
 
 	[Fact]
-	public void PlayerDataInitializationLoadsThePlayersData() {
+	public void PlayerDataInitializationLoadsThePlayersDataAtStart() {
 		NewDevice(true);
 		Boot();
 		ServerInteractions.LocalUserInfoTemp = new SendData();
 		server.Players[0].Coins = 321;
 		server.Players[0].EmailFriends.Add(new FriendList { Email = "friend@mail.example", Name = "Friend" });
-		new GameObject("Player Data").AddComponent<PlayerDataInitialization>();
-		Player.Run(1);
+		UserInfo info = Saved();
+		info.PlayerGUID = "0"; // this device knows the signed-in player by the Facebook id only
+		PlayerPrefs.SetString("UserInfo", JsonSerializer.SerializeToString(info));
+		Scene.Build();
+		Player.Run(0.1f); // its requests are answered before the start's own sync
 		Assert.Equal(server.Players[0].Info.PlayerGUID, ServerInteractions.LocalUserInfoTemp.PlayerGUID);
 		Assert.Equal(ErrorType.Success, ServerInteractions.RetrieveChallengeListReturn);
 		Assert.Equal("Friend", Assert.Single(ServerInteractions.AllFriendsEmailAndFacebook).Name);
 		Assert.Equal(PurchaseItems.ConsumableItems.Count, ServerInteractions.PurchasedConsumables.Count);
 		Assert.Equal(PurchaseItems.UnlockableItems.Count, ServerInteractions.PurchasedUnlocables.Count);
 		Assert.Equal(321, ServerInteractions.ServerCoinCount);
+		for (int i = 0; i < 600 && !WebInteractions.webLoadComplete; i++) Player.Frame();
+		Assert.Equal((100, 100, 100), (PurchaseItems.Coins, PlayerPrefs.GetInt("Coins"), server.Players[0].Coins)); // the start still backs up this device's coins
+		Assert.Empty(Player.Errors);
 	}
 
 	[Fact]
