@@ -237,8 +237,9 @@ namespace Start
 		}
 
 		// What runs by itself: the camera sliding between the menu and the board, the menu's swirl on a tapped button, ads
-		// (none, with the ad-free check), the samples, Twitter's listener (woken with its holder), a CFX effect that fades
-		// and removes itself, and the lightning spot on the pieces.
+		// (none, with the ad-free check), the samples (NGUI's inventory: a database of two items, a character wearing both,
+		// a button equipping a random one), Twitter's listener (woken with its holder), a CFX effect that fades and removes
+		// itself, and the lightning spot on the pieces.
 		static void ByThemselves() {
 			GameObject cam = Place("GameCamPrefab");
 			CammeraMover mover = Ensure<CammeraMover>(cam);
@@ -252,6 +253,12 @@ namespace Start
 			Ensure<MoPubController>(Place("MoPubController"));
 			Ensure<PowerupSample>(Place("PowerupSample"));
 			Ensure<GameMasta>(Place("GameMasta")).HighScoreText = Ensure<SpriteText>(Place("GameMasta/HighScore"));
+			Ensure<SocialApiTest>(Place("SocialApiTest"));
+			Ensure<SpawnGameObjectAtClickOrTouchPoint>(Place("SpawnGameObjectAtClickOrTouchPoint")).particlesToCreate = swirl.particlesToCreate;
+			Ensure<InvDatabase>(Place("Inventory Example")).items.AddRange(new[] { new InvBaseItem(), new InvBaseItem() });
+			InvEquipment worn = Ensure<InvEquipment>(Place("Inventory Example/Character"));
+			Ensure<EquipItems>(worn.gameObject).itemIDs = new[] { 0, 1 };
+			Ensure<EquipRandomItem>(Place("Inventory Example/Button (Equip Random)")).equipment = worn;
 			Ensure<TwitterAndroidListener>(Place("TwitterListenerHolder/TwitterListener")).gameObject.active = false;
 
 			GameObject cfx = Place("CFX Effect");
@@ -289,9 +296,11 @@ namespace Start
 			t.enabled = false;
 		}
 
-		// A button that hides one panel (group 1) and shows another (group 2).
+		// A button that hides one panel (group 1) and shows another (group 2), tagged and with a collider for the menu's swirl.
 		static GameObject Button(string path, GameObject hide, GameObject show) {
 			GameObject b = Place(path);
+			b.tag = "Menu Button";
+			Ensure<BoxCollider>(b);
 			Goes(b, 1, hide);
 			if (show != null) Goes(b, 2, show);
 			return b;

@@ -41,6 +41,10 @@ public class MenuTests
 		Assert.True(Shown(M + "Panel (Main Menu)") && Go(M + "Panel (Main Menu)").GetComponent<UIButtonScaleOnEnablePanel>().visible);
 		Assert.Equal("1234", Text(M + "Panel (Main Menu)/Label (Player Score)"));
 		Assert.Equal("COINS 250", Text(M + "Panel (Main Menu)/Label (Coins)"));
+		Input.SetMouse(Go("GUICam").GetComponent<Camera>().WorldToScreenPoint(Go(M + "Panel (Main Menu)/Button (Play)").transform.position), true);
+		Player.Frame();
+		Assert.NotNull(Go("MenuSwirl(Clone)")); // the swirl where a menu button is pressed
+		Input.SetMouse(Vector3.zero, false);
 		Assert.False(Go(M + "Panel (Game Modes)/Button (Arcade)").GetComponent<NGUIButton>().isEnabled);
 		Tap(M + "Panel (Game Modes)/Button (Arcade)");
 		Assert.NotEqual(GameState.GameMode.Arcade, GameState.SelectedGameMode);

@@ -62,7 +62,7 @@ public class PowerUpTests
 	[InlineData("xblock", "Freeplay")]
 	[InlineData("fireblock", "Freeplay")]
 	[InlineData("bombblock", "Timed")]
-	[InlineData("mysteryblock", "Timed")] // with the seed, a bomb block
+	[InlineData("mysteryblock", "Timed")]
 	public void PowerUpsOnATappedBlockClearTheirShapeAndAreSpent(string name, string mode) {
 		PlayWith(mode, "greenCircle redMoon", name);
 		GamePiece t = At(4, 3);
@@ -75,6 +75,7 @@ public class PowerUpTests
 		};
 		List<GamePiece> cleared = RunGameBoardObjects.GamePieces.Where(hit).ToList();
 		List<GamePiece> kept = RunGameBoardObjects.GamePieces.Where(g => !hit(g) && g.LightningAnchor != null).ToList(); // a clear takes dead blocks next to it too
+		if (name == "mysteryblock") UnityEngine.Random.Seed(4); // its pick with this seed: a bomb block
 		Click(1);
 		Tap(t);
 		Player.Run(8);
