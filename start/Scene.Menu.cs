@@ -96,6 +96,17 @@ namespace Start
 			Button(m + "Panel (CreateChallenge)/Button (Back)", create, coOp);
 			Goes(Place(m + "Panel (Game Summary)/Button (Next)"), 1, summary); // its group 2 goes where the summary says
 			Button(m + "Panel (Game Summary)/Button (Main)", summary, main);
+			Message(Button(m + "Panel (Game Summary)/Button (Retry)", summary, null), parent, "StartGame"); // the puzzle just played again
+			Button(m + "Panel (Game Summary)/Button (PuzzleNext)", summary, puzzle2); // that pack's puzzles
+			// The buttons that bring the main menu back refresh its coins and Facebook button (Next brings it after a challenge).
+			foreach (string p in new[] { "Achievements", "Game Modes", "Purchase Consumables", "Purchase Coins", "ChallengeCoOp" }) Message(Place(m + "Panel (" + p + ")/Button (Back)"), main, "MenuLoad");
+			foreach (string b in new[] { "Next", "Main" }) Message(Place(m + "Panel (Game Summary)/Button (" + b + ")"), main, "MenuLoad");
+			// Help beside the coin panel's rewards and the kinds of match (these two show the text set on the button).
+			Help(m + "Panel (Purchase Coins)/Button (Rate Us Help)", "TooltipRateVexBlocks");
+			Help(m + "Panel (Purchase Coins)/Button (Facebook Post Help)", "TooltipFacebookPost");
+			Help(m + "Panel (Purchase Coins)/Button (Twitter Post Help)", "TooltipTwitterPost");
+			Help(m + "Panel (ChallengeCoOp)/Button (Challenge Help)", "TooltipChallenge_Help").displayText = "A challenge is won by beating the sender's score.";
+			Help(m + "Panel (ChallengeCoOp)/Button (CoOp Help)", "TooltipCoOp_Help").displayText = "A co-op match is won when both scores together reach the score required.";
 
 			// The pause panel (shown when the in-game menu is) and its tactics help (parked until the tactics button).
 			string pause = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/Panel (Pause)/";
@@ -226,8 +237,9 @@ namespace Start
 		}
 
 		// What runs by itself: the camera sliding between the menu and the board, the menu's swirl on a tapped button, ads
-		// (none, with the ad-free check), the samples, Twitter's listener (woken with its holder), a CFX effect that fades
-		// and removes itself, and the lightning spot on the pieces.
+		// (none, with the ad-free check), the samples (NGUI's inventory: a database of two items, a character wearing both,
+		// a button equipping a random one), Twitter's listener (woken with its holder), a CFX effect that fades and removes
+		// itself, and the lightning spot on the pieces.
 		static void ByThemselves() {
 			GameObject cam = Place("GameCamPrefab");
 			CammeraMover mover = Ensure<CammeraMover>(cam);
@@ -244,6 +256,12 @@ namespace Start
 			Ensure<MoPubController>(Place("MoPubController"));
 			Ensure<PowerupSample>(Place("PowerupSample"));
 			Ensure<GameMasta>(Place("GameMasta")).HighScoreText = Ensure<SpriteText>(Place("GameMasta/HighScore"));
+			Ensure<SocialApiTest>(Place("SocialApiTest"));
+			Ensure<SpawnGameObjectAtClickOrTouchPoint>(Place("SpawnGameObjectAtClickOrTouchPoint")).particlesToCreate = swirl.particlesToCreate;
+			Ensure<InvDatabase>(Place("Inventory Example")).items.AddRange(new[] { new InvBaseItem(), new InvBaseItem() });
+			InvEquipment worn = Ensure<InvEquipment>(Place("Inventory Example/Character"));
+			Ensure<EquipItems>(worn.gameObject).itemIDs = new[] { 0, 1 };
+			Ensure<EquipRandomItem>(Place("Inventory Example/Button (Equip Random)")).equipment = worn;
 			Ensure<TwitterAndroidListener>(Place("TwitterListenerHolder/TwitterListener")).gameObject.active = false;
 
 			GameObject cfx = Place("CFX Effect");
@@ -281,9 +299,11 @@ namespace Start
 			t.enabled = false;
 		}
 
-		// A button that hides one panel (group 1) and shows another (group 2).
+		// A button that hides one panel (group 1) and shows another (group 2), tagged and with a collider for the menu's swirl.
 		static GameObject Button(string path, GameObject hide, GameObject show) {
 			GameObject b = Place(path);
+			b.tag = "Menu Button";
+			Ensure<BoxCollider>(b);
 			Goes(b, 1, hide);
 			if (show != null) Goes(b, 2, show);
 			return b;
@@ -302,16 +322,19 @@ namespace Start
 			return b;
 		}
 
-		static void Help(string path, string key) {
-			Ensure<ToolTipShow>(Place(path)).functionName = key;
+		static ToolTipShow Help(string path, string key) {
+			ToolTipShow help = Ensure<ToolTipShow>(Place(path));
+			help.functionName = key;
+			return help;
 		}
 
 		// A tooltip window: its label, its blocks, and the hide script on the window itself; the window is made last, as
-		// it hides its children when it wakes.
+		// it hides its children when it wakes (the blocks start hidden too, as the social part may have made it already).
 		static H ToolTip<T, H>(string name, params string[] blocks) where T : Component, new() where H : Component, new() {
 			GameObject tip = Place(name);
 			Ensure<UILabel>(Place(name + "/Label"));
 			foreach (string block in blocks) Place(name + "/Blocks/" + block);
+			if (blocks.Length > 0) Place(name + "/Blocks").SetActiveRecursively(false);
 			H hide = Ensure<H>(tip);
 			Ensure<T>(tip);
 			return hide;

@@ -42,6 +42,10 @@ public class MenuTests
 		Assert.True(Shown(M + "Panel (Main Menu)") && Go(M + "Panel (Main Menu)").GetComponent<UIButtonScaleOnEnablePanel>().visible);
 		Assert.Equal("1234", Text(M + "Panel (Main Menu)/Label (Player Score)"));
 		Assert.Equal("COINS 250", Text(M + "Panel (Main Menu)/Label (Coins)"));
+		Input.SetMouse(Go("GUICam").GetComponent<Camera>().WorldToScreenPoint(Go(M + "Panel (Main Menu)/Button (Play)").transform.position), true);
+		Player.Frame();
+		Assert.NotNull(Go("MenuSwirl(Clone)")); // the swirl where a menu button is pressed
+		Input.SetMouse(Vector3.zero, false);
 		Assert.False(Go(M + "Panel (Game Modes)/Button (Arcade)").GetComponent<NGUIButton>().isEnabled);
 		Tap(M + "Panel (Game Modes)/Button (Arcade)");
 		Assert.NotEqual(GameState.GameMode.Arcade, GameState.SelectedGameMode);
@@ -126,12 +130,16 @@ public class MenuTests
 	[Fact]
 	public void HelpButtonsShowTheirTooltipAndATapClosesIt() {
 		Boot();
+		Assert.False(Go("ToolTip/Blocks").active || Go("ToolTipFacebook/Blocks").active); // hidden with their windows
 		Tap(M + "Panel (Game Modes)/Button (Arcade Help)");
 		Assert.StartsWith("[A1C9DF]ARCADE MODE", Text("ToolTip/Label"));
 		Assert.True(Go("ToolTip/Blocks/GameModeArcade").active && !Go("ToolTip/Blocks/GameModeTimed").active);
 		Assert.True(Go("ToolTip").transform.position == Go(M + "Panel (Game Modes)/Button (Arcade Help)").transform.position);
 		Tap("ToolTip");
 		Assert.False(UITooltip.toolTipDisplayed || Go("ToolTip/Label").active);
+		Tap(M + "Panel (ChallengeCoOp)/Button (CoOp Help)");
+		Assert.StartsWith("A co-op match is won when both scores", Text("ToolTip/Label"));
+		Tap("ToolTip");
 		Tap(M + "Panel (Main Menu)/Button (Facebook Help)");
 		Assert.True(UIToolTipFacebook.toolTipDisplayed && Go("ToolTipFacebook/Blocks/FacebookBlock").active);
 		Tap("ToolTipFacebook");

@@ -45,6 +45,8 @@ public class ShopTests
 		Assert.Null(Row(list, "Button (Purchase)", "arcademode"));
 		Assert.True(Player.Lookup(Scene.MenuPath + "/Panel (Game Modes)/Button (Arcade)").GetComponent<NGUIButton>().isEnabled);
 		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Item Purchased)").transform.localPosition.y);
+		Scene.Click(Player.Lookup(Shop + "/Button (Back)"));
+		Assert.Equal("COINS 0", Scene.Text(Player.Lookup("Panel (Main Menu)/Label (Coins)")));
 		Assert.Empty(Player.Errors);
 	}
 
@@ -71,6 +73,8 @@ public class ShopTests
 		Player.Run(4f);
 		Assert.Equal(100, PurchaseItems.Coins);
 		Assert.StartsWith("Purchase Failed", Scene.Text(Player.Lookup("PurchaseManager/Panel (Purchase Process)/Label")));
+		Scene.Click(Player.Lookup("PurchaseManager/Panel (Purchase Process)/Button"));
+		Assert.Equal(2000, Player.Lookup("PurchaseManager/Panel (Purchase Process)").transform.position.y);
 
 		IABAndroid.nextPurchasePays = true;
 		Player.Send(menu, "PurchaseCoinPack2");
