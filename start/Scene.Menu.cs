@@ -99,7 +99,7 @@ namespace Start
 			Message(Button(m + "Panel (Game Summary)/Button (Retry)", summary, null), parent, "StartGame"); // the puzzle just played again
 			Button(m + "Panel (Game Summary)/Button (PuzzleNext)", summary, puzzle2); // that pack's puzzles
 			// The buttons that bring the main menu back refresh its coins and Facebook button (Next brings it after a challenge).
-			foreach (string p in new[] { "Achievements", "Game Modes", "Purchase Consumables", "Purchase Coins", "ChallengeCoOp" }) Message(Place(m + "Panel (" + p + ")/Button (Back)"), main, "MenuLoad");
+			foreach (string p in new[] { "Achievements", "Game Modes", "Purchase Consumables", "Purchase Coins", "ChallengeCoOp", "Challenges" }) Message(Place(m + "Panel (" + p + ")/Button (Back)"), main, "MenuLoad");
 			foreach (string b in new[] { "Next", "Main" }) Message(Place(m + "Panel (Game Summary)/Button (" + b + ")"), main, "MenuLoad");
 			// Help beside the coin panel's rewards and the kinds of match (these two show the text set on the button).
 			Help(m + "Panel (Purchase Coins)/Button (Rate Us Help)", "TooltipRateVexBlocks");
