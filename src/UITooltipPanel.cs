@@ -4,7 +4,7 @@ using UnityEngine;
 /// The tooltip window the game's tooltips share: each tooltip class is one window with a static
 /// API. ShowText puts the text in its label, moves the window to a world position and shows the
 /// named block from its "Blocks" child beside the text; ShowText(null) hides the window. The
-/// window object itself stays active so it can be found by name; its children show and hide.
+/// window object itself stays active so it can be found by name; its children and its collider show and hide.
 /// </summary>
 public class UITooltipPanel<T> : MonoBehaviour where T : UITooltipPanel<T> {
 	public static bool toolTipDisplayed = false;
@@ -33,6 +33,8 @@ public class UITooltipPanel<T> : MonoBehaviour where T : UITooltipPanel<T> {
 
 	void Show(string tooltipText, bool move, Vector3 position, string blockName) {
 		toolTipDisplayed = tooltipText != null;
+		Collider tap = GetComponent<Collider>();
+		if (tap != null) { tap.enabled = toolTipDisplayed; } // a hidden window takes no tap
 		foreach (Transform child in transform) {
 			child.gameObject.SetActiveRecursively(toolTipDisplayed);
 		}

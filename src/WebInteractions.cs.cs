@@ -881,6 +881,7 @@ public class WebInteractions:MonoBehaviour
 					PurchaseItems.RefillConsumableItems();
 					PurchaseItems.ResetUnlockables(); // Reset to Game Values
 					PurchaseItems.ResetCoins();
+					MainMenuFunctions.UpdateCoins();
 				}
 				else
 				{

@@ -3,11 +3,11 @@
 //   send <object path> <method> [argument]   what a button does: calls the method by name on the object's scripts
 //   tap <x> <y>                              a tap on the screen (the board) at that screen point
 //   tap <object path>                        a tap on that object: a UI control is clicked, a board object tapped
-//                                            (an inactive object is not on the screen: it takes no tap)
+//                                            (an object the screen does not show, or a disabled button, takes no tap)
 //   drag <x> <y> <x> <y> ...                 a finger drawn through those screen points
 //   wait <seconds>                           lets that much game time pass
 //   show <object path>                       prints the text of a label; `show Game Board` prints the board
-//   type <object path> <text>                the text field's text becomes that text, as a keyboard leaves it
+//   type <object path> [text]                the text field's text becomes that text (or none), as a keyboard leaves it
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -58,10 +58,14 @@ namespace Start
 					return "tapped " + x + " " + y;
 				}
 				GameObject go = Need(rest);
-				if (!go.active) return go.name + " is not shown: nothing tapped";
-				if (!Scene.Click(go)) {
-					Scene.Tap(Camera.main.WorldToScreenPoint(go.transform.position));
-				}
+				if (!Scene.Shown(go)) return go.name + " is not shown: nothing tapped";
+				Collider box = go.GetComponent<Collider>();
+				if (box != null && !box.enabled) return go.name + " is disabled: nothing tapped";
+				Vector3 at = Scene.ScreenPoint(go);
+				bool menu = go.transform.root.name == "nGUIHome"; // a finger presses the menu's screen (its swirl) before the click
+				if (menu) { Input.SetMouse(at, true); Player.Frame(); }
+				if (!Scene.Click(go)) Scene.Tap(at);
+				if (menu) { Input.SetMouse(at, false); Player.Frame(); }
 				return "tapped " + go.name;
 			}
 			case "drag": {
@@ -76,7 +80,7 @@ namespace Start
 				return go.GetComponent<RunGameBoardObjects>() != null ? Board() : Scene.Text(go) ?? "(no text)";
 			}
 			case "type": {
-				string[] p = SplitPath(rest);
+				string[] p = Find(rest) != null ? new[] { rest, "", null } : SplitPath(rest); // no text: the field left empty
 				Need(p[0]).GetComponent<UITextField>().Text = p[1] + (p[2] != null ? " " + p[2] : "");
 				return "typed into " + p[0];
 			}

@@ -19,7 +19,7 @@ namespace Start
 			Restart();
 			GameObject cam = GameObject.Find("GameCamPrefab");
 			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen
-			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", "Button (FaceBookLogin)" }) Place(name);
+			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", MenuPath + "/Panel (Main Menu)/Button (FaceBookLogin)" }) Place(name);
 			string menu = MenuPath + "/";
 			GameObject parent = Place(menu.TrimEnd('/'));
 			Ensure<SoundController>(cam);
@@ -121,14 +121,14 @@ namespace Start
 			foreach (string name in new[] { "Chains10Label", "Chains10", "Chains20Label", "Chains20", "Chains30Label", "Chains30", "PuzzleWin", "Time", "Mode", "Powerups", "Score" })
 				Ensure<UILabel>(Place(sum + "Label (" + name + ")"));
 			foreach (string name in new[] { "Sprite (GlowingLine_GameSummary)", "Button (Retry)", "Button (PuzzleNext)", "Button (Main)" }) Place(sum + name);
-			Ensure<UIButtonTween>(Place(sum + "Button (Next)")).tweenGroup = 2;
+			Goes(Place(sum + "Button (Next)"), 2, null);
 			foreach (UITweener tween in summary.GetComponentsInChildren<UITweener>()) tween.enabled = false;
 			GameSummaryLoad summaryLoad = Ensure<GameSummaryLoad>(parent);
 			summaryLoad.tweenTarget = summary;
 			summaryLoad.tweenGroup = 2;
 			summaryLoad.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
-			summaryLoad.soundOnButton = Place(menu + "Panel (Main Menu)/Button (Sound On)");
-			summaryLoad.soundOffButton = Place(menu + "Panel (Main Menu)/Button (Sound Off)");
+			summaryLoad.soundOnButton = Place(sum + "Button (Sound On)");
+			summaryLoad.soundOffButton = Place(sum + "Button (Sound Off)");
 			Ensure<ButtonEvents>(parent);
 
 			// The in-game pause panel and its tactics help.

@@ -54,9 +54,9 @@ namespace Start
 			load.tweenGroup = 2;
 
 			// The main menu: the Facebook button's visibility follows the session.
-			GameObject facebook = Place("Button (FaceBookLogin)");
+			GameObject facebook = Place(m + "Panel (Main Menu)/Button (FaceBookLogin)");
 			Message(facebook, parent, "LogIntoFacebook");
-			Ensure<MainMenuFacebookButton>(main).facebookButton = facebook;
+			Ensure<MainMenuFacebookButton>(Place("Game State Object")).facebookButton = facebook; // polls on an object a game leaves on
 			Place(m + "Panel (Main Menu)/Sprite (Title_VEX)");
 			Help(m + "Panel (Main Menu)/Button (Facebook Help)", "TooltipFaceBook");
 			Message(Button(m + "Panel (Main Menu)/Button (Play)", main, modes), parent, "SetSelectionModeToggle");
@@ -117,7 +117,7 @@ namespace Start
 			Message(Place(pause + "Button (Resume)"), hud, "ResumeGame").argument = "Button (Resume)";
 			Message(Place(pause + "Button (Quit)"), hud, "QuitToMain");
 			Message(Place(pause + "Button (Retry)"), hud, "RetryPuzzle");
-			foreach (string panel in new[] { m + "Panel (Main Menu)/", pause }) // the summary shows the main menu's pair
+			foreach (string panel in new[] { m + "Panel (Main Menu)/", m + "Panel (Game Summary)/", pause })
 				foreach (string sound in new[] { "On", "Off" }) Message(Place(panel + "Button (Sound " + sound + ")"), hud, "ToggleSound");
 			Ensure<ToolTipShowPauseMenu>(Place(pause + "Button (Help)"));
 			Ensure<UIButtonTween>(Place(pause + "Button (Tactics)")).tweenGroup = 2;
@@ -299,11 +299,12 @@ namespace Start
 			t.enabled = false;
 		}
 
-		// A button that hides one panel (group 1) and shows another (group 2), tagged and with a collider for the menu's swirl.
+		// A button that hides one panel (group 1) and shows another (group 2), tagged and with a collider covering its place
+		// (in NGUI's pixels) for the menu's swirl.
 		static GameObject Button(string path, GameObject hide, GameObject show) {
 			GameObject b = Place(path);
 			b.tag = "Menu Button";
-			Ensure<BoxCollider>(b);
+			Ensure<BoxCollider>(b).size = new Vector3(200, 60, 1);
 			Goes(b, 1, hide);
 			if (show != null) Goes(b, 2, show);
 			return b;
@@ -313,6 +314,7 @@ namespace Start
 			UIButtonTween t = button.GetComponents<UIButtonTween>().FirstOrDefault(x => x.tweenGroup == group) ?? button.AddComponent<UIButtonTween>();
 			t.tweenGroup = group;
 			t.tweenTarget = target;
+			t.resetOnPlay = true; // a slide played again runs again, so a button tapped during a slide ends where it leads
 		}
 
 		static ButtonMessage Message(GameObject button, GameObject target, string function) {

@@ -90,8 +90,8 @@ namespace Start
 				if (name.StartsWith("Label")) { c.AddComponent<UILabel>(); continue; }
 				Object("Label", c).AddComponent<UILabel>();
 				if (pack) c.AddComponent<UIButtonMessagePanelButton_PuzzlePack>(); else c.AddComponent<UIButtonMessagePanelButton_Puzzle>();
-				c.AddComponent<UIButtonTween>().tweenGroup = 1;
-				c.AddComponent<UIButtonTween>().tweenGroup = 2;
+				Goes(c, 1, null);
+				Goes(c, 2, null);
 			}
 			return row;
 		}

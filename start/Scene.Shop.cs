@@ -82,9 +82,10 @@ namespace Start
 			return go;
 		}
 
-		// A new object at unit local scale under its parent, as in the editor.
+		// A new object at its parent's place and unit local scale, as in the editor.
 		static GameObject Child(string name, GameObject parent) {
 			GameObject go = Object(name, parent);
+			go.transform.localPosition = Vector3.zero;
 			go.transform.localScale = Vector3.one;
 			return go;
 		}
@@ -135,7 +136,7 @@ namespace Start
 				if (name == "Button (Purchase)") c.AddComponent<UIButtonMessagePanelButton_ItemShop>();
 				if (name == "Button (Add)" || name == "Button (Remove)") c.AddComponent<UIButtonMessagePanelButton_PowerUp>();
 				if (name == "PowerUpMenuBlock") { c.AddComponent<ConstantForce>(); c.AddComponent<MenuBlockHandler>(); }
-				if (name == "PLine3") { c.AddComponent<UIButtonTween>().tweenGroup = 1; c.AddComponent<UIButtonTween>().tweenGroup = 2; }
+				if (name == "PLine3") { Goes(c, 1, null); Goes(c, 2, null); }
 			}
 			return row;
 		}

@@ -71,7 +71,7 @@ namespace Start
 				GameObject play = Object("Button (Play)", row);
 				Object("Label (Play)", play).AddComponent<UILabel>();
 				play.AddComponent<BoxCollider>();
-				play.AddComponent<UIButtonTween>().tweenGroup = 1; // a match played takes the list away
+				Goes(play, 1, null); // a match played takes the list away
 				play.AddComponent<PlaySelectedChallenge>();
 				play.AddComponent<NudgePlayer>();
 				return row;

@@ -53,6 +53,18 @@ namespace Start
 			return false;
 		}
 
+		/// <summary>Where the screen shows the object: the menu through GUICam, the rest through the main camera.</summary>
+		public static Vector3 ScreenPoint(GameObject go) {
+			Camera cam = go.transform.root.name == "nGUIHome" ? Player.Lookup("GUICam").GetComponent<Camera>() : Camera.main;
+			return cam.WorldToScreenPoint(go.transform.position);
+		}
+
+		/// <summary>Whether the screen shows the object: it is active and on the 480×800 screen (a parked panel's is not).</summary>
+		public static bool Shown(GameObject go) {
+			Vector3 p = ScreenPoint(go);
+			return go.active && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+		}
+
 		public static void Tap(Vector3 screen) { Drag(new[] { screen }); }
 
 		/// <summary>A finger put down on the first point, drawn through the others, lifted.</summary>

@@ -55,14 +55,25 @@ public class ServerTests : IDisposable
 	public void FacebookLoginLinksTheAccountAndGrantsThePowerUpsOnce() {
 		NewDevice(false);
 		Boot();
-		for (int login = 0; login < 2; login++) {
-			Player.Send(Player.Lookup(Scene.MenuPath), "LogIntoFacebook");
-			for (int i = 0; i < 600 && !WebInteractions.loginComplete || i < 2; i++) Player.Frame();
-		}
+		for (int login = 0; login < 2; login++) Login();
 		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Splash)").transform.localPosition.y, 1);
 		Assert.Equal(FacebookAndroid.userId, Assert.Single(server.Players).Info.FacebookID);
 		Assert.Equal(3, PurchaseItems.ConsumableItems[0].Count);
 		Assert.Equal(3, server.Players[0].Consumables[0].Count);
+
+		// Another user, whom the server does not know, on this linked device: the player starts again, and the menu shows it.
+		PurchaseItems.Coins = 350;
+		MainMenuFunctions.UpdateCoins();
+		string user = FacebookAndroid.user;
+		FacebookAndroid.accessToken = null;
+		FacebookAndroid.user = "200:Other Player";
+		try { Login(); } finally { FacebookAndroid.user = user; }
+		Assert.Equal("COINS 100", Scene.Text(Player.Lookup(Scene.MenuPath + "/Panel (Main Menu)/Label (Coins)")));
+	}
+
+	static void Login() {
+		Player.Send(Player.Lookup(Scene.MenuPath), "LogIntoFacebook");
+		for (int i = 0; i < 600 && !WebInteractions.loginComplete || i < 2; i++) Player.Frame();
 	}
 
 	[Fact]
