@@ -62,7 +62,7 @@ namespace Start
 				Collider box = go.GetComponent<Collider>();
 				if (box != null && !box.enabled) return go.name + " is disabled: nothing tapped";
 				Vector3 at = Scene.ScreenPoint(go);
-				bool menu = go.transform.root.name == "nGUIHome"; // a finger presses the menu's screen (its swirl) before the click
+				bool menu = Scene.InMenu(go); // a finger presses the menu's screen (its swirl) before the click
 				if (menu) { Input.SetMouse(at, true); Player.Frame(); }
 				if (!Scene.Click(go)) Scene.Tap(at);
 				if (menu) { Input.SetMouse(at, false); Player.Frame(); }

@@ -53,9 +53,12 @@ namespace Start
 			return false;
 		}
 
+		/// <summary>Whether the object is part of the menu (under nGUIHome), which GUICam sees.</summary>
+		public static bool InMenu(GameObject go) { return go.transform.root.name == "nGUIHome"; }
+
 		/// <summary>Where the screen shows the object: the menu through GUICam, the rest through the main camera.</summary>
 		public static Vector3 ScreenPoint(GameObject go) {
-			Camera cam = go.transform.root.name == "nGUIHome" ? Player.Lookup("GUICam").GetComponent<Camera>() : Camera.main;
+			Camera cam = InMenu(go) ? Player.Lookup("GUICam").GetComponent<Camera>() : Camera.main;
 			return cam.WorldToScreenPoint(go.transform.position);
 		}
 
