@@ -160,7 +160,8 @@ public class PopulateFriendList : MonoBehaviour
 		
 		if(ServerInteractions.CreateChallengeReturn == ErrorType.Failure)
 		{
-			Vector3 toolTipPos = this.transform.FindChild("FacebookPopupPosition").position;
+			GameObject from = hasGame ? this.gameObject : panelFriendsOther;
+			Vector3 toolTipPos = from.transform.FindChild("FacebookPopupPosition").position;
 			UIToolTipChallenge.ShowText("[A1C9DF] Sorry,\n Match failed to send.\n\n\nClick Here to Close", toolTipPos);
 			
 			
@@ -171,7 +172,7 @@ public class PopulateFriendList : MonoBehaviour
 				// bring back.
 				if(tween.tweenGroup == 1)
 				{
-					tween.tweenTarget = this.gameObject;
+					tween.tweenTarget = from;
 				}
 			}
 		}

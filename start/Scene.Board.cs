@@ -19,7 +19,7 @@ namespace Start
 			Restart();
 			GameObject cam = GameObject.Find("GameCamPrefab");
 			cam.GetComponent<Camera>().orthographicSize = 20; // the 20 x 36 board fits the 480 x 800 screen
-			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", MenuPath + "/Panel (Main Menu)/Button (FaceBookLogin)" }) Place(name);
+			foreach (string name in new[] { "GUICam", "MainMenu_BG", "Point light", "GameCamPrefab/ColliderFront", MenuPath + "/Button (FaceBookLogin)" }) Place(name);
 			string menu = MenuPath + "/";
 			GameObject parent = Place(menu.TrimEnd('/'));
 			Ensure<SoundController>(cam);
@@ -127,8 +127,8 @@ namespace Start
 			summaryLoad.tweenTarget = summary;
 			summaryLoad.tweenGroup = 2;
 			summaryLoad.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
-			summaryLoad.soundOnButton = Place(sum + "Button (Sound On)");
-			summaryLoad.soundOffButton = Place(sum + "Button (Sound Off)");
+			summaryLoad.soundOnButton = Place(menu + "Panel (Main Menu)/Button (Sound On)");
+			summaryLoad.soundOffButton = Place(menu + "Panel (Main Menu)/Button (Sound Off)");
 			Ensure<ButtonEvents>(parent);
 
 			// The in-game pause panel and its tactics help.

@@ -46,6 +46,9 @@ namespace Start
 			GameObject summary = MenuPanel(m + "Panel (Game Summary)");
 			GameObject achievements = MenuPanel(m + "Panel (Achievements)");
 			MenuPanel(m + "Panel (CreateChallengeNP)");
+			// The friend list and the challenge list slide in from just below their place, as each places its login prompt
+			// where the panel is in the slide's first frame.
+			foreach (GameObject p in new[] { create, Place(m + "Panel (Challenges)") }) Tween(p, 2, new Vector3(0, -100, 0), Vector3.zero, p, "PanelEnable");
 			foreach (string p in new[] { "PowerUps", "Purchase Coins", "ChallengeCoOp", "CreateChallenge", "CreateChallengeNP", "Game Summary" })
 				Place(m + "Panel (" + p + ")/FacebookPopupPosition");
 			Ensure<UILabel>(Place(m + "Panel (CreateChallenge)/Panel (Content)/Label (Title)"));
@@ -53,8 +56,8 @@ namespace Start
 			load.tweenTarget = main;
 			load.tweenGroup = 2;
 
-			// The main menu: the Facebook button's visibility follows the session.
-			GameObject facebook = Place(m + "Panel (Main Menu)/Button (FaceBookLogin)");
+			// The main menu: the Facebook button's visibility follows the session; it sits on no panel, over every one.
+			GameObject facebook = Place(m + "Button (FaceBookLogin)");
 			Message(facebook, parent, "LogIntoFacebook");
 			Ensure<MainMenuFacebookButton>(Place("Game State Object")).facebookButton = facebook; // polls on an object a game leaves on
 			Place(m + "Panel (Main Menu)/Sprite (Title_VEX)");
@@ -117,7 +120,7 @@ namespace Start
 			Message(Place(pause + "Button (Resume)"), hud, "ResumeGame").argument = "Button (Resume)";
 			Message(Place(pause + "Button (Quit)"), hud, "QuitToMain");
 			Message(Place(pause + "Button (Retry)"), hud, "RetryPuzzle");
-			foreach (string panel in new[] { m + "Panel (Main Menu)/", m + "Panel (Game Summary)/", pause })
+			foreach (string panel in new[] { m + "Panel (Main Menu)/", pause }) // the summary shows the main menu's pair
 				foreach (string sound in new[] { "On", "Off" }) Message(Place(panel + "Button (Sound " + sound + ")"), hud, "ToggleSound");
 			Ensure<ToolTipShowPauseMenu>(Place(pause + "Button (Help)"));
 			Ensure<UIButtonTween>(Place(pause + "Button (Tactics)")).tweenGroup = 2;
@@ -132,7 +135,8 @@ namespace Start
 			ToolTip<UITooltip, ToolTipHide>("ToolTip", tipBlocks);
 			ToolTip<UIToolTipFacebook, ToolTipFacebookHide>("ToolTipFacebook", "FacebookBlock");
 			ToolTip<UIToolTipChallenge, ToolTipChallengeHide>("ToolTipChallenge");
-			Ensure<UIButtonTween>(Place("ToolTipChallenge")).tweenGroup = 1;
+			Ensure<UIButtonTween>(Place("ToolTipChallenge")).tweenGroup = 1; // the code points it at the panel a match was sent from
+			Goes(Place("ToolTipChallenge"), 2, coOp); // where the match began
 			ToolTip<UIToolTipChallengeComplete, ToolTipChallengeCompleteHide>("ToolTipChallengeComplete");
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Positive)")).rateType = "Positive";
 			Ensure<ToolTipRateUsHide>(Place("ToolTipRateUs/Button (Negative)")).rateType = "Negative";

@@ -1,6 +1,7 @@
 // The start's economy objects, as the code finds them: the wallet (PurchaseItems on "Game State Object"), the coin shop
 // ("Panel (Purchase Consumables)" under the menu's "Panel (Parent)", which carries ButtonEvents), the power-up picker
-// ("Game State Object/PowerUpListController") and the coin-pack purchase manager ("PurchaseManager").
+// ("Game State Object/PowerUpListController", its list on the menu's "Panel (PowerUps)") and the coin-pack purchase
+// manager ("PurchaseManager").
 using System.Collections.Generic;
 using DataContracts;
 using UnityEngine;
@@ -40,12 +41,13 @@ namespace Start
 			int[] costs = { 50, 50, 100, 100, 200, 50, 100, 100, 100, 200 };
 			for (int i = 0; i < powerUps.Length; i++) items.consumableItems.Add(Item(powerUps[i], powerUps[i].ToUpper(), costs[i], true));
 
-			// The power-up picker: rows of held power-ups with add and remove buttons.
+			// The power-up picker: rows of held power-ups with add and remove buttons, listed on its panel (in NGUI's pixels).
 			GameObject picker = Place("Game State Object/PowerUpListController");
 			Ensure<UIButtonScaleOnEnablePanel>(picker);
 			PopulatePowerUpList list = Ensure<PopulatePowerUpList>(picker);
-			list.powerupList = List(picker);
-			Bumpers(picker, out list.bumperTop, out list.bumperBottom);
+			GameObject panel = Place(MenuPath + "/Panel (PowerUps)");
+			list.powerupList = List(panel);
+			Bumpers(panel, out list.bumperTop, out list.bumperBottom);
 			list.powerUpListObject = Player.Asset(() => {
 				GameObject row = Row("PName", "PCount", "NumberAdded", "Button (Add)", "Button (Remove)", "PowerUpMenuBlock", "Button (Cube)");
 				row.transform.Find("Button (Add)").GetComponent<UIButtonMessagePanelButton_PowerUp>().functionName = "AddPowerup";

@@ -24,7 +24,7 @@ namespace Start
 			Ensure<ChallengeManager>(Place("Game State Object"));
 			Ensure<PlayerDataInitialization>(Place("Game State Object"));
 			MainMenuFunctions menu = Ensure<MainMenuFunctions>(Place(MenuPath + "/Panel (Main Menu)"));
-			menu.facebookButton = Place(MenuPath + "/Panel (Main Menu)/Button (FaceBookLogin)");
+			menu.facebookButton = Place(MenuPath + "/Button (FaceBookLogin)");
 			menu.coinButton = Place(MenuPath + "/Panel (Main Menu)/Label (Coins)");
 			Ensure<UILabel>(menu.coinButton);
 			Ensure<PushNotificationsAndroid>(Place("PushWooshPlugin"));

@@ -95,7 +95,7 @@ public class ShopTests
 		string picker = "Game State Object/PowerUpListController";
 		Player.Send(Player.Lookup(picker), "PanelEnable");
 		Player.Run(0.5f);
-		string list = picker + "/Panel (List)/List";
+		string list = "Panel (PowerUps)/Panel (List)/List";
 		Assert.Null(Row(list, "Button (Add)", "timebonus"));
 		Assert.Null(Row(list, "Button (Add)", "randomize"));
 		for (int i = 0; i < 4; i++) Scene.Click(Row(list, "Button (Add)", i < 2 ? "nuke" : "xblock"));

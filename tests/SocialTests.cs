@@ -112,6 +112,11 @@ public class SocialTests : IDisposable
 		Assert.Equal(FacebookListener.FacebookResultState.success, FacebookListener.fbDialogCompletedWithUrl);
 		sent = server.Games.Last().Challenge;
 		Assert.Equal(("202", "Co-Op", 1201), (sent.FriendFacebookID, sent.GameType, sent.RequiredToWin));
+		GameState.CurrentScore = 0; // no score: nothing is sent, and the failure's tip closes to the invite panel
+		Scene.Click(Rows("Panel (CreateChallengeNP)")[0].Find("Button (Start)").gameObject);
+		Player.Run(1);
+		Assert.StartsWith("[A1C9DF] Sorry", Text("ToolTipChallenge/Label"));
+		Assert.Same(At(Menu + "/Panel (CreateChallengeNP)"), At("ToolTipChallenge").GetComponents<UIButtonTween>().First(t => t.tweenGroup == 1).tweenTarget);
 		Assert.Empty(Player.Errors);
 	}
 
