@@ -62,11 +62,11 @@ namespace Start
 			return cam.WorldToScreenPoint(go.transform.position);
 		}
 
-		/// <summary>Whether the screen shows the object: it is active, the camera that draws it is on (GUICam the menu's, the
-		/// HUD's own camera the HUD's) and it is on the 480×800 screen (a parked panel's is not).</summary>
+		/// <summary>Whether the screen shows the object: it is active, the camera that draws it is on (GUICam the menu's and
+		/// the older menu's, the HUD's own camera the HUD's) and it is on the 480×800 screen (a parked panel's is not).</summary>
 		public static bool Shown(GameObject go) {
 			Vector3 p = ScreenPoint(go);
-			GameObject cam = go.transform.root.name == "HUD" ? Player.Lookup("HUD/HUDCamera") : InMenu(go) ? Player.Lookup("GUICam") : null;
+			GameObject cam = go.transform.root.name == "HUD" ? Player.Lookup("HUD/HUDCamera") : InMenu(go) || go.transform.root.name == "PanelController" ? Player.Lookup("GUICam") : null;
 			return go.active && (cam == null || cam.active && cam.GetComponent<Camera>().enabled) && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
 		}
 
