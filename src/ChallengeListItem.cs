@@ -13,6 +13,7 @@ public class ChallengeListItem : MonoBehaviour {
     private string _challengerName = String.Empty;
     private int _gameID, _playerScore, _playerID, _friendScore, _coinsToWinner;
 
+    [SerializeField]
     private SpriteText _coinsToEarn, _friendName, _targetScore, _buttonText;
 
     /// <summary>

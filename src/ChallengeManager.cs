@@ -195,7 +195,9 @@ public class ChallengeManager : MonoBehaviour {
             cc.FriendScore = score;
         }
         else {
-            cc.FriendScore = 0;
+            // Not in the saved list: the current challenge, which holds the score, is saved again.
+            cc = mInstance._currentChallenge;
+            mInstance._pendingChallenges.Add(cc);
         }
 
         PlayerPrefs.SetString("PendingChallenges", JsonSerializer.SerializeToString(mInstance._pendingChallenges));
@@ -217,8 +219,9 @@ public class ChallengeManager : MonoBehaviour {
     public static IEnumerator RemoveAllActiveChallenges() {
         if (mInstance._pendingChallenges != null && mInstance._pendingChallenges.Count > 0) {
             List<CompleteChallenge> failedToCompleteChallenges = new List<CompleteChallenge>();
+            List<CompleteChallenge> sentChallenges = mInstance._pendingChallenges;
             
-            foreach (CompleteChallenge completeChallenge in mInstance._pendingChallenges) {
+            foreach (CompleteChallenge completeChallenge in sentChallenges) {
                 yield return mInstance.StartCoroutine(WebInteractions.CompleteChallenge(completeChallenge));
 
                 if (ServerInteractions.CompleteChallengeReturn != DataContracts.ErrorType.Success) {
@@ -227,7 +230,8 @@ public class ChallengeManager : MonoBehaviour {
             }
 
             // The list is replaced after the loop, so it never changes while it is being
-            // enumerated.
+            // enumerated. Results added while the replies were awaited stay saved too.
+            failedToCompleteChallenges.AddRange(mInstance._pendingChallenges.FindAll(delegate(CompleteChallenge c) { return !sentChallenges.Exists(delegate(CompleteChallenge s) { return s.GameID == c.GameID; }); }));
             mInstance._pendingChallenges = failedToCompleteChallenges;
             PlayerPrefs.SetString("PendingChallenges", JsonSerializer.SerializeToString(mInstance._pendingChallenges));
         }

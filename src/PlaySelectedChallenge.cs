@@ -54,9 +54,9 @@ public class PlaySelectedChallenge : MonoBehaviour
 			GameState.SelectedConsumableItems.Clear();
 			if(challenge.PowerUps != null)
 			{
-				// This assigns the challenge's own list rather than a copy, so a later Clear also
-				// empties challenge.PowerUps.
-				GameState.SelectedConsumableItems = challenge.PowerUps;
+				// A copy, so the game's use and clearing of its power-ups leaves challenge.PowerUps
+				// whole for a replay.
+				GameState.SelectedConsumableItems = new List<Consumable>(challenge.PowerUps);
 			}
 			ChallengeManager.PlayingChallenge = true;
 			

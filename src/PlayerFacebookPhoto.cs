@@ -66,8 +66,9 @@ public class PlayerFacebookPhoto : MonoBehaviour {
 		{
 			//locate the photo on Facebook's servers
 			WWW www = new WWW("https://graph.facebook.com/"+facebookID+"/picture");
-			// The texture is read after the request finishes; its error state is never checked.
+			// The texture is read after the request finishes; on an error the default texture stays.
 			yield return www;
+			if(www.error != null) yield break;
 			//assign the photo
 			photoPlane.renderer.material.mainTexture = www.texture;
 			//set object to appropriate layer so it can go glow when in bumper boundaries

@@ -383,7 +383,8 @@ public class PopulateFriendList : MonoBehaviour
 				}
 				else if(child.name == "Label (Summary 1)")
 				{
-					continue;
+					// A pooled item may have been an invite row, so the prefab's text is put back.
+					child.GetComponent<UILabel>().text = Array.Find(friendListObject.GetComponentsInChildren<UILabel>(), l => l.name == "Label (Summary 1)").text;
 				}
 				else if(child.name == "PlayerPhoto")
 				{
@@ -433,7 +434,7 @@ public class PopulateFriendList : MonoBehaviour
 		foreach(FacebookFriend f in allFriendsFacebook)
 		{
 			// Linear Find per friend, so the check costs friends times owners.
-			if(friendsWithGame.Find(x => x.id == f.id) == null)
+			if(friendsWithGame == null || friendsWithGame.Find(x => x.id == f.id) == null)
 			{
 				GameObject item = ObjectPoolManager.CreatePooled(friendListObject, pPos, Quaternion.identity);
 				item.name = "Item";
@@ -447,8 +448,8 @@ public class PopulateFriendList : MonoBehaviour
 					}
 					else if(child.name == "Label (Summary 1)")
 					{
-						// The invite list shows "INVITE" where the owners list leaves the label as
-						// it is.
+						// The invite list shows "INVITE" where the owners list shows the prefab's
+						// text.
 						child.GetComponent<UILabel>().text = "INVITE";
 					}
 					else if(child.name == "PlayerPhoto")

@@ -13,7 +13,7 @@ public class ServerInteractions : MonoBehaviour
 	#region Connections	
 	const int HASH_SIZE = 32;
 	const string password = "YOUR_SHARED_SECRET";
-	const string postPage = "http://www.gameserver.example/Unity/VexBlocks/VexBlocks.aspx";
+	const string postPage = "https://www.gameserver.example/Unity/VexBlocks/VexBlocks.aspx";
 	string facebookToken;
 	#endregion
 	

@@ -482,7 +482,7 @@ public class WebInteractions:MonoBehaviour
 		string OS = string.Empty;
 		OS = "Android";
 		// The pushID null check is the only guard on the value that is sent as the push ID.
-		if((ServerInteractions.LocalUserInfo.FacebookID != "-1")&&(OS!="iOS")&&(OS!="Android")&&(pushID!=null))
+		if((ServerInteractions.LocalUserInfo.FacebookID != "-1")&&((OS=="iOS")||(OS=="Android"))&&(pushID!=null))
 		{
 			// Update the server
 			DataContracts.SendData sd = new DataContracts.SendData();

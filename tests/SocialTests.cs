@@ -77,6 +77,9 @@ public class SocialTests : IDisposable
 		Assert.Equal("INVITE", Label(invite, "Label (Summary 1)"));
 		foreach (Transform row in new[] { withGame, invite })
 			Assert.Equal("www texture", row.Find("Button (Start)/PlayerPhoto/Plane").renderer.material.mainTexture.name);
+		Player.Run(600); // loaded again after 10 minutes, from pooled rows: the invite row's label doesn't go with it
+		Tap("Panel (ChallengeCoOp)/Button (Challenge)");
+		Assert.Equal("", Label(Assert.Single(Rows("Panel (CreateChallenge)")), "Label (Summary 1)"));
 
 		GameObject email = At("PanelController/ChallengePanel");
 		Player.Send(email, "InviteFriendEmailBtn");
@@ -173,6 +176,7 @@ public class SocialTests : IDisposable
 		Assert.StartsWith("[FF0000]You Lost the Challenge.", Text("ToolTipChallengeComplete/Label"));
 		Assert.Contains("Ann's Score: 500", Text("ToolTipChallengeComplete/Label"));
 		Assert.Contains("\"GameID\":1", PlayerPrefs.GetString("PendingChallenges"));
+		Assert.Equal("nuke", Assert.Single(ServerInteractions.ChallengeList.Find(c => c.GameID == 1).PowerUps).Name); // kept for a replay
 
 		Player.WwwRedirect = redirect;
 		Tap("Panel (Main Menu)/Button (Challenge List)");
@@ -182,9 +186,14 @@ public class SocialTests : IDisposable
 		Assert.Equal(1, At("Achievements").GetComponentInChildren<AchievementTracker>()._ach20Chall.Value);
 
 		Scene.Click(Rows("Panel (Challenges)")[0].Find("Button (Play)").gameObject); // the second, its result sent at once
+		while (GameState.CurrentGameMode != GameState.GameMode.MainMenu) Player.Frame();
+		ChallengeManager.AddActiveChallenge(Game(ann, "100", "Challenge", "Active")); // a third taken up before the reply
 		Player.Run(90);
+		Assert.Contains("\"GameID\":3", PlayerPrefs.GetString("PendingChallenges"));
+		Assert.Contains("Your Score: 700", ChallengeManager.UpdateCurrentChallenge(700));
+		Player.Run(1);
 		Tap("Panel (Main Menu)/Button (Challenge List)");
-		Assert.Equal(new[] { "", "" }, Rows("Panel (Challenges)").Select(r => Label(r, "Label (Play)")));
+		Assert.Equal(new[] { "", "", "" }, Rows("Panel (Challenges)").Select(r => Label(r, "Label (Play)")));
 		Assert.Empty(Player.Errors);
 	}
 
