@@ -476,6 +476,7 @@ public class HUDController : MonoBehaviour
 		// With the dividend at _maxTime/0.86, a full 240 s maps to a bar value of 0.86, and the
 		// bar shrinks in proportion as time drains.
 		_timeRemaining = _maxTime;
+		_timedMultiplier = 2f;
 		_timeBarValueDividend = (_maxTime / 0.86f);
 		timedModeBar.Value = 0.86f;
 		timedBarGlow.SetActiveRecursively(false);

@@ -150,9 +150,9 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 	
 	public void PlayerSelectionTapMode()
 	{
-		// _fingerStillDown makes each tap act once; holding the finger down does nothing more
-		// until it lifts.
-		if(Input.GetMouseButton(0) && !_fingerStillDown)
+		// _fingerStillDown makes each tap act once; holding the finger down links nothing more
+		// until it lifts, while the pause timer still runs.
+		if(Input.GetMouseButton(0))
 		{
 			if(!_fingerStillDown)
 			{
@@ -260,7 +260,7 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 		{
 			chainCountEnough = true;
 			
-			if(RunGameBoardObjects.LitGamePieces.Count >= RunGameBoardObjects.ConnectionsBeforeExplosion)
+			if(goodChain && RunGameBoardObjects.LitGamePieces.Count >= RunGameBoardObjects.ConnectionsBeforeExplosion)
 			{
 				explodeEnough = true;
 			
@@ -449,7 +449,7 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 		GameState.CurrentPlayState = GameState.PlayState.Waiting;
 		
 		//counts down the puzzle turns
-		if(GameState.CurrentGameMode == GameState.GameMode.Puzzle && chainCountEnough && !bombExploded)
+		if(GameState.CurrentGameMode == GameState.GameMode.Puzzle && chainCountEnough && goodChain && !bombExploded)
 		{
 			RunGameBoardPuzzle.NumberOfTurns--;
 		}

@@ -30,9 +30,9 @@ public class SpawnGameObjectAtClickOrTouchPoint : MonoBehaviour {
             clickRay = raysFromCamera.ScreenPointToRay(Input.mousePosition);
         }
         
-        // The return value is ignored. On a miss, clickSpot keeps whatever the last successful hit
-        // left in it, so particles can appear at an old point.
-        Physics.Raycast(clickRay, out clickSpot);
+        // A ray that hits no collider spawns nothing.
+        if(!Physics.Raycast(clickRay, out clickSpot))
+            return;
         
        
         Vector3 spawnPoint = clickSpot.point;

@@ -80,6 +80,13 @@ public class BoardTests
 		Assert.Equal("COIN BONUS  " + (PurchaseItems.Coins - coins), Text("Button (Coin Block)/Label"));
 		Assert.True(Player.Lookup("Panel (Game Summary)/Button (Next)").active);
 		Assert.False(Player.Lookup("Panel (Game Summary)/Button (Retry)").active);
+		Player.Send(Menu, "TimedButton"); // a second game: its chains add time at the full multiplier again
+		Player.Send(Menu, "StartGame");
+		Player.Run(12);
+		start = Time.time - 12;
+		Tap(Chain(10).ToArray());
+		Player.Run(2);
+		Assert.InRange(bar.Value * 240 / 0.86f + 4 * (Time.time - start - 3), 267.5f, 268.5f);
 		Assert.Empty(Player.Errors);
 	}
 
@@ -129,6 +136,9 @@ public class BoardTests
 		Player.Run(3);
 		Assert.Equal(1000, GameState.CurrentScore);
 		Assert.DoesNotContain(chain[0], RunGameBoardObjects.GamePieces);
+		Scene.Drag(Chain(4).Select(Screen).ToArray()); // a finger held down in tap mode links nothing more
+		Player.Run(3);
+		Assert.Equal(1000, GameState.CurrentScore);
 		Player.Send(Player.Lookup("Game State Object"), "ChangeTapMode"); // to draw
 		Scene.Drag(Chain(5).Select(Screen).ToArray());
 		Player.Run(3);

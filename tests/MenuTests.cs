@@ -42,6 +42,9 @@ public class MenuTests
 		Assert.True(Shown(M + "Panel (Main Menu)") && Go(M + "Panel (Main Menu)").GetComponent<UIButtonScaleOnEnablePanel>().visible);
 		Assert.Equal("1234", Text(M + "Panel (Main Menu)/Label (Player Score)"));
 		Assert.Equal("COINS 250", Text(M + "Panel (Main Menu)/Label (Coins)"));
+		Input.SetMouse(new Vector3(1, 1, 0), false); // the effect spawner's ray hits no collider there: nothing spawns
+		Player.Send(Go("SpawnGameObjectAtClickOrTouchPoint"), "SpawnParticles", false);
+		Assert.Null(Go("MenuSwirl(Clone)"));
 		Input.SetMouse(Go("GUICam").GetComponent<Camera>().WorldToScreenPoint(Go(M + "Panel (Main Menu)/Button (Play)").transform.position), true);
 		Player.Frame();
 		Assert.NotNull(Go("MenuSwirl(Clone)")); // the swirl where a menu button is pressed

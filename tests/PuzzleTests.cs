@@ -120,6 +120,9 @@ public class PuzzleTests
 		Player.Run(1);
 		Assert.Equal(layout, string.Join(" ", RunGameBoardObjects.GamePieces.Select(g => g.TheBlock.BlockPrefabs[0].name + g.SnappingBoxName)));
 		Assert.Equal("Moves ~ ~", Text("HUD/PuzzleMoves"));
+		Tap(At(1, 1), At(1, 2), At(1, 3), At(1, 4), At(2, 4)); // the swirls, then a moon: the bad link costs one move, not two
+		Player.Run(1);
+		Assert.Equal("Moves X ~", Text("HUD/PuzzleMoves"));
 		Assert.Empty(Player.Errors);
 	}
 }
