@@ -41,10 +41,8 @@ public class CammeraMover : MonoBehaviour {
 
     void Update() {
         
-        // The timer counts down by the fixed step, not by frame time, although Update runs once
-        // per frame.
         if (_timer > 0) {
-            _timer -= Time.fixedDeltaTime;                        
+            _timer -= Time.deltaTime;                        
         }
 
         if(_lastGameMode != GameState.CurrentGameMode) {
@@ -73,10 +71,10 @@ public class CammeraMover : MonoBehaviour {
         }
 
 
-        // Each mode change starts one new slide; an earlier slide may still be running alongside
-        // it.
+        // Each mode change starts one new slide and stops an earlier one still running.
         if(!_cameraAtPosition) {
-            StartCoroutine(MoveCamera());
+            StopCoroutine("MoveCamera");
+            StartCoroutine("MoveCamera");
             _cameraAtPosition = true;
         }        
     }

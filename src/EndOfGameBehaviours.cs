@@ -203,7 +203,7 @@ public class EndOfGameBehaviours : MonoBehaviour
         } else {
             // Started rather than yielded, so this coroutine ends while the summary is still
             // loading.
-            StartCoroutine(DisplayStatsScreen(1));
+            StartCoroutine(DisplayStatsScreen(_currentMode == GameState.GameMode.Puzzle ? 2 : 1));
         }
     }
 

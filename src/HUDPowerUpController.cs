@@ -571,10 +571,10 @@ public partial class HUDPowerUpController : MonoBehaviour
 		                                          this._HUDPowerUps[lastPowerup].PowerUpBlock.position.z);
 
 		Vector3 finalScoreAddingPosition = new Vector3(scoreAddingPosition.x, scoreAddingPosition.y - 10f, scoreAddingPosition.z);
-		_powerUpBlock.gameObject.active = true;
 
 		foreach(HUDPowerUp mysteryBlockPowerUp in localMysteryBlocksSurrounded)
 		{
+			_powerUpBlock.gameObject.active = true;
 			mysteryBlockPowerUp.StartPosition = new Vector3(scoreAddingPosition.x - 10f, scoreAddingPosition.y, scoreAddingPosition.z);
 			// Repoints this entry's PowerUpBlock at the shared holder, which is moved and parented
 			// to from here on.
@@ -638,8 +638,7 @@ public partial class HUDPowerUpController : MonoBehaviour
 				yield return null;
 			}
 			ObjectPoolManager.DestroyPooled(mysteryBlockPowerUp.PowerUpPiece.gameObject);
-			// The holder is reset and hidden after each block, and the next block shows it again
-			// by reparenting.
+			// The holder is reset and hidden after each block, and the next block shows it again.
 			_powerUpBlock.position = new Vector3(scoreAddingPosition.x - 10f, scoreAddingPosition.y , scoreAddingPosition.z);
 
 			_powerUpBlock.gameObject.active = false;

@@ -191,7 +191,7 @@ public class PowerUpRandomize : MonoBehaviour
                 }
                 if (gp.Piece.rotation != RunGameBoardObjects.DefaultBlockRotation)
                 {
-                    gp.Piece.rotation = Quaternion.Slerp(transform.rotation, RunGameBoardObjects.DefaultBlockRotation, RunGameBoardObjects.BlockMovementSpeed);
+                    gp.Piece.rotation = Quaternion.Slerp(gp.Piece.rotation, RunGameBoardObjects.DefaultBlockRotation, RunGameBoardObjects.BlockMovementSpeed);
                 }
             }
             // This empties _randomizedGamePieces, so the shared list is ready for the next

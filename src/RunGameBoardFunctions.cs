@@ -277,9 +277,8 @@ public class RunGameBoardFunctions : MonoBehaviour {
 
             if (gamePiece.Piece.rotation != RunGameBoardObjects.DefaultBlockRotation)
             {
-                // The slerp starts from the board's rotation, not the piece's, at a fixed factor
-                // of 0.10.
-                gamePiece.Piece.rotation = Quaternion.Slerp(transform.rotation, RunGameBoardObjects.DefaultBlockRotation, RunGameBoardObjects.BlockMovementSpeed);
+                // Each frame the piece turns a fixed 0.10 of the way back to the default rotation.
+                gamePiece.Piece.rotation = Quaternion.Slerp(gamePiece.Piece.rotation, RunGameBoardObjects.DefaultBlockRotation, RunGameBoardObjects.BlockMovementSpeed);
             }
         }
     }//end function MoveGamePieces

@@ -685,12 +685,9 @@ public class SoundController : MonoBehaviour
 		PlayAudioClip (_clip, _mainCamera.transform.position, soundVolume, 1.0f);
 	}
 	
-	/// <summary>
-	/// This plays the coins clip, so it sounds the same as SoundCoins.
-	/// </summary>
 	public void SoundPenalizeGoal()
 	{
-		_clip = _coins;
+		_clip = _penalizeGoal;
 		PlayAudioClip (_clip, _mainCamera.transform.position, soundVolume, 1.0f);
 	}
 	
@@ -771,13 +768,13 @@ public class SoundController : MonoBehaviour
 		audioSource.clip = clip;
 		audioSource.volume = volume;
 		// Pitch also changes playback speed, so a pitch of 1.5 finishes sooner than the clip
-		// length while the object is still held for the full length.
+		// length and a pitch of 0.5 takes twice as long.
 		audioSource.pitch = pitch;
 		audioSource.Play();
-		// The object is returned to the pool after the clip's own length, so a long clip keeps its
-		// object longer. If the clip failed to load, clip is null and reading its length throws
-		// here.
-		ObjectPoolManager.DestroyPooled(audioShotGO, clip.length);
+		// The object is returned to the pool once the clip has played at that pitch, so a long or
+		// low clip keeps its object longer. If the clip failed to load, clip is null and reading
+		// its length throws here.
+		ObjectPoolManager.DestroyPooled(audioShotGO, clip.length / pitch);
 	}
 
 }
