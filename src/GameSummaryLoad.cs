@@ -86,8 +86,8 @@ public class GameSummaryLoad : MonoBehaviour
 		
 		coinRepeatSound = GameObject.Find("GameCamPrefab/CoinRepeatSound").GetComponent<AudioSource>();
 		
-		// tempCoinCount is the running value shown by CountUpCoins. It is set to zero here and
-		// nowhere else in this class.
+		// tempCoinCount is the running value shown by CountUpCoins, which sets it to zero again
+		// at the start of each count.
 		tempCoinCount = 0;
 		score = 0;
 		
@@ -389,6 +389,7 @@ public class GameSummaryLoad : MonoBehaviour
 		coinRepeatSound.Play();
 		
 		int _coinCounter = 0;
+		tempCoinCount = 0;
 		
 		//Loop until counted to end game reward amount and increment by 10 coin steps
 		while(_coinCounter < coinIncrease)

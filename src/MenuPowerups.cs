@@ -61,9 +61,7 @@ public class MenuPowerups : MonoBehaviour
 			powerupCount += 1;
 			string powerup = "powerup" + powerupCount.ToString();
 			PlayerPrefs.SetString(powerup, "clearonecolor");	
-			// The array value differs from the string stored in PlayerPrefs on the line above, so
-			// the two copies disagree for this powerup.
-			currentPowerups[powerupCount - 1] = "clearoncolor";
+			currentPowerups[powerupCount - 1] = "clearonecolor";
 		}
 		else 
 		{

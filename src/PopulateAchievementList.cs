@@ -134,7 +134,7 @@ public class PopulateAchievementList : MonoBehaviour
 		{
 			//spawn the object in the right place
 			GameObject achJob = ObjectPoolManager.CreatePooled(achListObject,_nextPosition,Quaternion.identity);
-			achJob.name = "AchName";
+			achJob.name = a.AchName;
 			//modify objects text meshes to reflect new name
 			Transform[] achTrans = achJob.GetComponentsInChildren<Transform>();
 			foreach(Transform b in achTrans)
@@ -161,6 +161,7 @@ public class PopulateAchievementList : MonoBehaviour
 					{
 						ObjectPoolManager.DestroyPooled(_child.gameObject);
 					}
+					b.GetComponent<ConstantForce>().torque = Vector3.zero;
 					
 					if(a.AchComplete)
 					{

@@ -47,7 +47,7 @@ public class PopulatePuzzle : MonoBehaviour
 		{
 			if(_createList)
 			{
-				StartCoroutine(CreateListItems());
+				StartCoroutine("CreateListItems");
 				_createList = false;
 			}
 		}
@@ -55,6 +55,7 @@ public class PopulatePuzzle : MonoBehaviour
 		{
 			if(!_createList)
 			{
+				StopCoroutine("CreateListItems");
 				foreach(Transform t in puzzleList.transform) 
 				{
 					// Removal is delayed by 0.28 seconds, so the items stay in view while the

@@ -20,6 +20,8 @@ public class ToolTipRateUsHide : MonoBehaviour {
             else {
                 Application.OpenURL("https://play.google.com/store/apps/details?id=com.itzyinteractive.vexblockslite");
             }
+            
+            UIToolTipRateUs.ShowText(null);
         }
         else if (rateType == "Negative") {
             if (PurchaseItems.GameVersion == "Full") {

@@ -45,6 +45,7 @@ public class ShopTests
 		Assert.Null(Row(list, "Button (Purchase)", "arcademode"));
 		Assert.True(Player.Lookup(Scene.MenuPath + "/Panel (Game Modes)/Button (Arcade)").GetComponent<NGUIButton>().isEnabled);
 		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Item Purchased)").transform.localPosition.y);
+		Assert.Equal(2000, Player.Lookup(Scene.MenuPath + "/Panel (Not Enough Coins)").transform.localPosition.y);
 		Scene.Click(Player.Lookup(Shop + "/Button (Back)"));
 		Assert.Equal("COINS 0", Scene.Text(Player.Lookup("Panel (Main Menu)/Label (Coins)")));
 		Assert.Empty(Player.Errors);

@@ -239,7 +239,7 @@ public class SocialTests : IDisposable
 				Player.Run(0.5f);
 				Assert.True(UIToolTipRateUs.toolTipDisplayed);
 				Scene.Click(At("ToolTipRateUs/Button (" + rate + ")"));
-				Assert.Equal(rate == "Positive", UIToolTipRateUs.toolTipDisplayed);
+				Assert.False(UIToolTipRateUs.toolTipDisplayed);
 			}
 		}
 		finally { Console.SetOut(console); }
