@@ -366,6 +366,8 @@ public class PopulateFriendList : MonoBehaviour
 	{
 		Vector3 pPos = friendsWithGameList.transform.position;
 		Vector3 listPosition = new Vector3(0, 0, 0);
+		// A pooled item may have been an invite row, so each row gets the prefab's text back.
+		string summaryText = Array.Find(friendListObject.GetComponentsInChildren<UILabel>(), l => l.name == "Label (Summary 1)").text;
 		
 		// Rows go 45 units apart going down from 0. With 3 friends, rows sit at 0, -45 and -90,
 		// and listPosition ends at -135.
@@ -383,8 +385,7 @@ public class PopulateFriendList : MonoBehaviour
 				}
 				else if(child.name == "Label (Summary 1)")
 				{
-					// A pooled item may have been an invite row, so the prefab's text is put back.
-					child.GetComponent<UILabel>().text = Array.Find(friendListObject.GetComponentsInChildren<UILabel>(), l => l.name == "Label (Summary 1)").text;
+					child.GetComponent<UILabel>().text = summaryText;
 				}
 				else if(child.name == "PlayerPhoto")
 				{
