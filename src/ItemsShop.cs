@@ -128,7 +128,7 @@ public class ItemsShop : MonoBehaviour
 
         foreach (var s in shopItems)
         {
-            GameObject newItem = (GameObject)ObjectPoolManager.CreatePooled(shopListObject, spawnPosition, Quaternion.identity);
+            GameObject newItem = ObjectPoolManager.CreatePooled(shopListObject, spawnPosition, Quaternion.identity);
             newItem.name = "Item";
             
             //go through to set text and apply blocks to this new item menu
@@ -164,7 +164,7 @@ public class ItemsShop : MonoBehaviour
                     // The item's block model is spawned fresh under the row's display slot after
                     // that slot's old children are pooled away, so reused rows don't keep a
                     // previous item's block.
-                    GameObject child = (GameObject)ObjectPoolManager.CreatePooled(s.transform.gameObject, t.position, t.rotation);
+                    GameObject child = ObjectPoolManager.CreatePooled(s.transform.gameObject, t.position, t.rotation);
                     child.transform.parent = t;
                     child.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                     child.layer = 8;

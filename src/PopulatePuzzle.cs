@@ -121,7 +121,7 @@ public class PopulatePuzzle : MonoBehaviour
 			puzzle.PuzzlePack = p.name.Split('_')[0];
 			puzzle.PuzzleNumber = p.name.Split('_')[2];
 			
-			puzzle.PuzzleMoves = (int)System.Int32.Parse(((Hashtable)c)["moves"].ToString());
+			puzzle.PuzzleMoves = System.Int32.Parse(((Hashtable)c)["moves"].ToString());
 			puzzle.PuzzleComplete = false;
 						
 			if(PlayerPrefs.HasKey("PuzzleList"+puzzle.PuzzlePack))
