@@ -64,35 +64,35 @@ public class ButtonEvents : MonoBehaviour
 	public void TimedButton()
 	{
 		GameState.SelectedGameMode = GameState.GameMode.Timed;
-		GameObject temp = GameObject.Find("GameCamPrefab"); 
-		if (temp != null)
-		{temp.GetComponent<SoundController>().SoundVoiceTimed();}
+		GameObject gameCam = GameObject.Find("GameCamPrefab"); 
+		if (gameCam != null)
+		{gameCam.GetComponent<SoundController>().SoundVoiceTimed();}
 	}
 
 	public void FreeplayButton()
 	{
 		GameState.SelectedGameMode = GameState.GameMode.Freeplay;
-		GameObject temp = GameObject.Find("GameCamPrefab"); 
-		if (temp != null)
-		{temp.GetComponent<SoundController>().SoundVoiceFreePlay();}
+		GameObject gameCam = GameObject.Find("GameCamPrefab"); 
+		if (gameCam != null)
+		{gameCam.GetComponent<SoundController>().SoundVoiceFreePlay();}
 	}
 
 	public void ArcadeButton()
 	{
 		GameState.SelectedGameMode = GameState.GameMode.Arcade;
 		
-		GameObject temp = GameObject.Find("GameCamPrefab"); 
-		if (temp != null)
-		{temp.GetComponent<SoundController>().SoundVoiceArcade();}
+		GameObject gameCam = GameObject.Find("GameCamPrefab"); 
+		if (gameCam != null)
+		{gameCam.GetComponent<SoundController>().SoundVoiceArcade();}
 	}
 
 	public void PuzzleButton()
 	{
 		GameState.SelectedGameMode = GameState.GameMode.Puzzle;
 		
-		GameObject temp = GameObject.Find("GameCamPrefab"); 
-		if (temp != null)
-		{temp.GetComponent<SoundController>().SoundVoicePuzzle();}
+		GameObject gameCam = GameObject.Find("GameCamPrefab"); 
+		if (gameCam != null)
+		{gameCam.GetComponent<SoundController>().SoundVoicePuzzle();}
 	}
 
     /// <summary>
@@ -216,8 +216,8 @@ public class ButtonEvents : MonoBehaviour
 	{
 		Transform panelCreateChallenge = transform.FindChild("Panel (CreateChallenge)");
 		Transform panelContent = panelCreateChallenge.FindChild("Panel (Content)");
-		Transform btnConfirmStart = panelContent.FindChild("Label (Title)");
-		btnConfirmStart.GetComponent<UILabel>().text = "CHALLENGE";
+		Transform titleLabel = panelContent.FindChild("Label (Title)");
+		titleLabel.GetComponent<UILabel>().text = "CHALLENGE";
 		
 		ChallengeManager.ChallengeType = "Challenge";
 		// The friend has to beat this score.
@@ -229,8 +229,8 @@ public class ButtonEvents : MonoBehaviour
 	{
 		Transform panelCreateChallenge = transform.FindChild("Panel (CreateChallenge)");
 		Transform panelContent = panelCreateChallenge.FindChild("Panel (Content)");
-		Transform btnConfirmStart = panelContent.FindChild("Label (Title)");
-		btnConfirmStart.GetComponent<UILabel>().text = "CO OP";
+		Transform titleLabel = panelContent.FindChild("Label (Title)");
+		titleLabel.GetComponent<UILabel>().text = "CO OP";
 		ChallengeManager.ChallengeType = "Co-Op";
 		// Together the two scores have to beat this one.
 		ChallengeManager.RequiredFriendScoreCoOp = GameState.CurrentScore + 1;
