@@ -128,9 +128,9 @@ public class PopulatePuzzle : MonoBehaviour
 			{
 				// The saved list is read again for every puzzle; a puzzle that was never saved
 				// stays incomplete.
-				List<Puzzle> temp = JsonSerializer.DeserializeFromString<List<Puzzle>>(PlayerPrefs.GetString("PuzzleList"+puzzle.PuzzlePack));
-				if(temp.Find(p1 => p1.PuzzleName == puzzle.PuzzleName) != null)
-					puzzle.PuzzleComplete = temp.Find(p1 => p1.PuzzleName == puzzle.PuzzleName).PuzzleComplete;
+				List<Puzzle> savedPuzzles = JsonSerializer.DeserializeFromString<List<Puzzle>>(PlayerPrefs.GetString("PuzzleList"+puzzle.PuzzlePack));
+				if(savedPuzzles.Find(p1 => p1.PuzzleName == puzzle.PuzzleName) != null)
+					puzzle.PuzzleComplete = savedPuzzles.Find(p1 => p1.PuzzleName == puzzle.PuzzleName).PuzzleComplete;
 			}
 			
 			

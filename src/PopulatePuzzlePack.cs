@@ -137,20 +137,20 @@ public class PopulatePuzzlePack : MonoBehaviour
 			
 			string prefsKey = "PuzzlePacks";
 			
-			List<PuzzlePack> temp = null;
+			List<PuzzlePack> savedProgress = null;
 			
 			// The JSON check guards the deserialize against a corrupt or empty stored value. This
 			// read is repeated for every pack.
 			if(WebInteractions.IsJson(PlayerPrefs.GetString(prefsKey)) && PlayerPrefs.HasKey(prefsKey))
 			{
-				temp = JsonSerializer.DeserializeFromString<List<PuzzlePack>>(PlayerPrefs.GetString(prefsKey));
+				savedProgress = JsonSerializer.DeserializeFromString<List<PuzzlePack>>(PlayerPrefs.GetString(prefsKey));
 			}
 			
-			if(temp != null)
+			if(savedProgress != null)
 			{
-				if (temp.Find(p1 => p1.PackNumber == pack.PackNumber) != null)
+				if (savedProgress.Find(p1 => p1.PackNumber == pack.PackNumber) != null)
 				{
-					pack.TotalCompleted = temp.Find(p1 => p1.PackNumber == pack.PackNumber).TotalCompleted;
+					pack.TotalCompleted = savedProgress.Find(p1 => p1.PackNumber == pack.PackNumber).TotalCompleted;
 				}
 				else
 				{
