@@ -90,20 +90,20 @@ public class AchievementTracker : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Only logs. For example, arg3 of 120 against a condition of 200 prints "...: 120/200".
+	/// Only logs. For example, progress of 120 against a condition of 200 prints "...: 120/200".
 	/// </summary>
-	public void Instance_onIntProgress(AchievementDefinition arg1, int arg2, int arg3)
+	public void Instance_onIntProgress(AchievementDefinition definition, int previousProgress, int progress)
 	{
-		Debug.Log("Made progress with the achievement " + arg1.title + ": " + arg3 + "/" + arg1.conditionIntValue);
+		Debug.Log("Made progress with the achievement " + definition.title + ": " + progress + "/" + definition.conditionIntValue);
 	}
 
 	/// <summary>
 	/// Queues a two-line popup, title over description, at this tracker's position. It needs popup
 	/// to be set.
 	/// </summary>
-	public void Instance_onComplete(AchievementDefinition obj) {
+	public void Instance_onComplete(AchievementDefinition definition) {
 		
-		_achText = obj.title+"\n"+obj.description;
+		_achText = definition.title+"\n"+definition.description;
 	
 		popup.AddToQueue(_achText, transform.position);
 		

@@ -133,10 +133,10 @@ public class PopulateAchievementList : MonoBehaviour
 		foreach(Achievements a in _achList)
 		{
 			//spawn the object in the right place
-			GameObject achJob = ObjectPoolManager.CreatePooled(achListObject,_nextPosition,Quaternion.identity);
-			achJob.name = a.AchName;
+			GameObject achRow = ObjectPoolManager.CreatePooled(achListObject,_nextPosition,Quaternion.identity);
+			achRow.name = a.AchName;
 			//modify objects text meshes to reflect new name
-			Transform[] achTrans = achJob.GetComponentsInChildren<Transform>();
+			Transform[] achTrans = achRow.GetComponentsInChildren<Transform>();
 			foreach(Transform b in achTrans)
 				{
 				if(b.name == "Label")
@@ -190,9 +190,9 @@ public class PopulateAchievementList : MonoBehaviour
 				}
 			}
 				//parent and position the list object - reset the local scale (in restResult in the prefab)
-			achJob.transform.parent = achList.transform;
-			achJob.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
-			achJob.transform.localPosition = _nextAchBlockPosition;
+			achRow.transform.parent = achList.transform;
+			achRow.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
+			achRow.transform.localPosition = _nextAchBlockPosition;
 			// Rows are stacked 45 units apart going down: 0, -45, -90 and so on.
 			_nextAchBlockPosition.y -= 45;
 		}
