@@ -31,8 +31,7 @@ public class AchievementSaveAndLoad : MonoBehaviour {
 			
 			// Only a stored 1 counts as completed. Any other value, including a missing key,
 			// leaves it incomplete.
-			int _compare = PlayerPrefs.GetInt(ach.name, 0);
-			if(_compare == 1) {
+			if(PlayerPrefs.GetInt(ach.name, 0) == 1) {
 				AchievementManager.Instance.MarkCompleted(ach.name);
 				_tempAch.AchComplete = 1;
 			} else {
@@ -45,8 +44,7 @@ public class AchievementSaveAndLoad : MonoBehaviour {
 		}
 		// Progress is applied in a second pass, after every stored completion has been marked.
 		foreach(TempAchievements _tempAch in _achList) {
-			AchievementManager.AchievementState _achstate = new AchievementManager.AchievementState();
-			_achstate = _achManager.GetAchievementState(_tempAch.AchName);
+			AchievementManager.AchievementState _achstate = _achManager.GetAchievementState(_tempAch.AchName);
 			
 			_tempAch.AchProgress = PlayerPrefs.GetInt(_tempAch.AchName + "Progress", 0);
 			_achstate.progressValue = _tempAch.AchProgress;
@@ -62,8 +60,7 @@ public class AchievementSaveAndLoad : MonoBehaviour {
 			_achList.Add(_tempAch);
 		}
 		foreach(TempAchievements _tempAch in _achList) {
-			AchievementManager.AchievementState _achstate = new AchievementManager.AchievementState();
-			_achstate = _achManager.GetAchievementState(_tempAch.AchName);
+			AchievementManager.AchievementState _achstate = _achManager.GetAchievementState(_tempAch.AchName);
 			if(_achstate.completed) {
 				_tempAch.AchComplete = 1;
 			} else {

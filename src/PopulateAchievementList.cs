@@ -106,9 +106,7 @@ public class PopulateAchievementList : MonoBehaviour
 		//load data into each ach for completion status
 		foreach(Achievements a in _achList)
 		{
-			AchievementManager.AchievementState achS = new AchievementManager.AchievementState();
-			// This replaces the state created just above.
-			achS = _achManager.GetAchievementState(a.AchName);
+			AchievementManager.AchievementState achS = _achManager.GetAchievementState(a.AchName);
 			a.AchProgress = achS.progressValue;
 			a.AchComplete = achS.completed;
 		}
