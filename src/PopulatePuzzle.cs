@@ -106,7 +106,6 @@ public class PopulatePuzzle : MonoBehaviour
 	private IEnumerator CreateListItems()
 	{
 		_puzzleList.Clear();
-		List<Transform> puzzleList = new List<Transform>();
 		
 		List<object> puzzleHolder = _gameBoardPuzzleHolder.gameObject.GetComponent<RunGameBoardPuzzle>().puzzle;
 		foreach(object c in puzzleHolder)
@@ -133,8 +132,6 @@ public class PopulatePuzzle : MonoBehaviour
 					puzzle.PuzzleComplete = savedPuzzles.Find(p1 => p1.PuzzleName == puzzle.PuzzleName).PuzzleComplete;
 			}
 			
-			
-			puzzleList.Add(p);
 			
 			_puzzleList.Add(puzzle);
 			

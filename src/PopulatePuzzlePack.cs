@@ -84,7 +84,6 @@ public class PopulatePuzzlePack : MonoBehaviour
 		List<object> puzzleHolder = GameObject.Find("Puzzle Packs").gameObject.GetComponent<RunGameBoardPuzzle>().puzzle;
 	
 		puzzlePacks.Clear();
-		List<Transform> puzzleList = new List<Transform>();
 		
 		
 		
@@ -162,7 +161,6 @@ public class PopulatePuzzlePack : MonoBehaviour
 				pack.TotalCompleted = 0;
 			}
 			
-			puzzleList.Add(p);
 			puzzlePacks.Add(pack);
 			
 			
