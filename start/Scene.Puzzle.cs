@@ -73,8 +73,8 @@ namespace Start
 				if (Array.Exists(panel.GetComponents<TweenPosition>(), t => t.tweenGroup == group)) continue;
 				TweenPosition tween = panel.AddComponent<TweenPosition>();
 				tween.tweenGroup = group;
-				tween.from = group == 1 ? Vector3.zero : new Vector3(0, 2000, 0);
-				tween.to = group == 1 ? new Vector3(0, 2000, 0) : Vector3.zero;
+				tween.from = group == 1 ? Vector3.zero : Parked;
+				tween.to = group == 1 ? Parked : Vector3.zero;
 				tween.eventReceiver = panel;
 				tween.callWhenFinished = group == 1 ? "PanelDisable" : "PanelEnable";
 				tween.enabled = false;

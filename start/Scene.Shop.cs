@@ -68,7 +68,7 @@ namespace Start
 			AndroidPurchaseManager android = Ensure<AndroidPurchaseManager>(manager);
 			android.androidBilling = android.androidEventListener = billing;
 			android.purchaseProcessPanel = Place("PurchaseManager/Panel (Purchase Process)");
-			android.purchaseProcessPanel.transform.localPosition = new Vector3(0, 2000, 0); // off the screen until a purchase brings it over the coin panel
+			android.purchaseProcessPanel.transform.localPosition = Parked; // off the screen until a purchase brings it over the coin panel
 			Ensure<SplashPurchaseHide>(Place("PurchaseManager/Panel (Purchase Process)/Button")).splashPanel = android.purchaseProcessPanel.transform;
 			Ensure<UILabel>(Place("PurchaseManager/Panel (Purchase Process)/Label"));
 		}
@@ -114,7 +114,7 @@ namespace Start
 		// A message panel parked above the screen until the shop moves it in.
 		static GameObject Hidden(GameObject menu, string name) {
 			GameObject go = Child(name, menu);
-			go.transform.localPosition = new Vector3(0, 2000, 0);
+			go.transform.localPosition = Parked;
 			return go;
 		}
 
