@@ -42,7 +42,7 @@ public class SpawnMenuSwirl : MonoBehaviour {
             if (_clickSpot.collider.tag == "Menu Button" || _clickSpot.collider.tag == "Menu Button Other") {
 
                 Vector3 location =_clickSpot.point;
-                Quaternion paricleRotation = new Quaternion(0, 0, 0, 1);
+                Quaternion paricleRotation = Quaternion.identity;
                 ObjectPoolManager.CreatePooled(particlesToCreate, location, paricleRotation);
             }
         }
