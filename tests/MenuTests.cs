@@ -3,7 +3,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 
-// The menus, pause, tutorial, tooltips, sound and selection jobs, through the start's scene and its buttons.
+// The menus, pause, tutorial, tooltips, sound and the tap or draw selection, through the start's scene and its buttons.
 public class MenuTests
 {
 	const string M = Scene.MenuPath + "/", Pause = "nGUIInGame/Camera/Anchor/InGamePanel (Parent)/Panel (Pause)/";
