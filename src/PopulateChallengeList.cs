@@ -12,7 +12,7 @@ public class PopulateChallengeList : MonoBehaviour {
     public GameObject bumperBottom;
     public GameObject splash2;
     public static bool completedChallenge=false;
-    private bool _hidePurchasePanel = true;
+    private bool _hideNudgePanel = true;
     private static bool _newChallengeSoReloadChallengeList = false;
     public static bool NewChallengeSoReloadChallengeList {
         get {return _newChallengeSoReloadChallengeList;}
@@ -311,7 +311,7 @@ public class PopulateChallengeList : MonoBehaviour {
         }
         // Setting this true first ends any nudge panel loop already running before a new one
         // starts.
-        _hidePurchasePanel = true;
+        _hideNudgePanel = true;
         StartCoroutine(ShowNudgePanel());
         Transform[] gos = button.GetComponentsInChildren<Transform>();
         foreach (Transform t in gos) {
@@ -333,14 +333,14 @@ public class PopulateChallengeList : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
         // Cleared after the short delay so that an earlier ShowNudgePanel has stopped before this
         // one takes over.
-        _hidePurchasePanel = false;
+        _hideNudgePanel = false;
         Vector3 showPos = new Vector3(0.0f, 170.0f, -1.1f);
         // The panel's current position is stored as its hidden place; it is shown for at most one
-        // second, or less if _hidePurchasePanel is set, and then moved back.
+        // second, or less if _hideNudgePanel is set, and then moved back.
         Vector3 hidePos = panelNudge.transform.localPosition;
         panelNudge.transform.localPosition = showPos;
         float time = 1.0f;
-        while (time > 0.0f && !_hidePurchasePanel) {
+        while (time > 0.0f && !_hideNudgePanel) {
             time -= Time.deltaTime;
             yield return null;
         }
