@@ -20,7 +20,7 @@ public class PopulateChallengeList : MonoBehaviour {
     }
     private ServerInteractions _serverInteractions;
     private List<RetrieveChallenge> _displayedChallengeList;
-    private float _timeSinceLastChallengeListLoad = 0.0f;
+    private float _lastChallengeListLoadTime = 0.0f;
     private Vector3 _splash2HomePosition;
     static PopulateChallengeList mInstance;
 	
@@ -90,14 +90,14 @@ public class PopulateChallengeList : MonoBehaviour {
             // have passed since the last load, after a finished challenge, or when a new challenge
             // was flagged. && binds tighter than ||, so each time test pairs with its own
             // condition. Example: last load at Time.time 100 reloads once Time.time passes 280.
-            if(_timeSinceLastChallengeListLoad == 0.0f || _timeSinceLastChallengeListLoad != 0.0f && _timeSinceLastChallengeListLoad < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
+            if(_lastChallengeListLoadTime == 0.0f || _lastChallengeListLoadTime != 0.0f && _lastChallengeListLoadTime < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
                 splash2.transform.position = this.transform.position;
                 completedChallenge = false;
                 NewChallengeSoReloadChallengeList = false;
                 yield return StartCoroutine(WebInteractions.RetrieveChallenge());
-                _timeSinceLastChallengeListLoad = Time.time;
+                _lastChallengeListLoadTime = Time.time;
                 splash2.transform.position = _splash2HomePosition;
-                _timeSinceLastChallengeListLoad = Time.time;
+                _lastChallengeListLoadTime = Time.time;
             }
 
             if(ServerInteractions.ChallengeList != null && ServerInteractions.ChallengeList.Count > 0) {

@@ -28,7 +28,7 @@ public class PopulateFriendList : MonoBehaviour
 	private Vector3				_splash2HomePosition;
 	
 	private List<RetrieveChallenge> 	_displayedChallengeList;
-	private float						_timeSinceLastListLoad;
+	private float						_lastListLoadTime;
 
 	
 	public void Start()
@@ -55,9 +55,9 @@ public class PopulateFriendList : MonoBehaviour
 		// Reloads only on first use when a list is still null, or when the last load is over 600
 		// seconds old. Zero means never loaded, so a load at time 0 would look like no load at
 		// all.
-		if((_timeSinceLastListLoad == 0 && ServerInteractions.AllFriendsFacebook == null) ||
-			((_timeSinceLastListLoad == 0 && ServerInteractions.FriendsWithGame == null) ||
-		    (_timeSinceLastListLoad != 0 && _timeSinceLastListLoad < Time.time - 600)))
+		if((_lastListLoadTime == 0 && ServerInteractions.AllFriendsFacebook == null) ||
+			((_lastListLoadTime == 0 && ServerInteractions.FriendsWithGame == null) ||
+		    (_lastListLoadTime != 0 && _lastListLoadTime < Time.time - 600)))
 		{
 			StartCoroutine(CreateListItems());
 			// Lets RefillFriendsWithoutGameList build the invite list after this reload.
@@ -280,14 +280,14 @@ public class PopulateFriendList : MonoBehaviour
 		if((ServerInteractions.LocalUserInfo.PlayerGUID != null) && 
 			(ServerInteractions.LocalUserInfo.PlayerGUID != "0"))
 		{
-			if((_timeSinceLastListLoad == 0 && ServerInteractions.AllFriendsFacebook == null) ||
-			((_timeSinceLastListLoad == 0 && ServerInteractions.FriendsWithGame == null) ||
-		    (_timeSinceLastListLoad != 0 && _timeSinceLastListLoad < Time.time - 600)))
+			if((_lastListLoadTime == 0 && ServerInteractions.AllFriendsFacebook == null) ||
+			((_lastListLoadTime == 0 && ServerInteractions.FriendsWithGame == null) ||
+		    (_lastListLoadTime != 0 && _lastListLoadTime < Time.time - 600)))
 			{
 				yield return StartCoroutine(WebInteractions.FillFriendLists());
 				// Saved only after a real load, so the 600 second window counts from the last
 				// load.
-				_timeSinceLastListLoad = Time.time;
+				_lastListLoadTime = Time.time;
 			}
 			
 			
