@@ -5,7 +5,7 @@ using Start;
 using UnityEngine;
 using Xunit;
 
-// Start-up against the game-server stand-in (issue 5): each test runs its own server on a free port.
+// Start-up against the game-server stand-in: each test runs its own server on a free port.
 public class ServerTests : IDisposable
 {
 	readonly GameServer server = new GameServer();
