@@ -12,7 +12,7 @@ public class PopulateChallengeList : MonoBehaviour {
     public GameObject bumperBottom;
     public GameObject splash2;
     public static bool completedChallenge=false;
-    private bool _hidePurchasePanel = true;
+    private bool _hideNudgePanel = true;
     private static bool _newChallengeSoReloadChallengeList = false;
     public static bool NewChallengeSoReloadChallengeList {
         get {return _newChallengeSoReloadChallengeList;}
@@ -20,7 +20,7 @@ public class PopulateChallengeList : MonoBehaviour {
     }
     private ServerInteractions _serverInteractions;
     private List<RetrieveChallenge> _displayedChallengeList;
-    private float _timeSinceLastChallengeListLoad = 0.0f;
+    private float _lastChallengeListLoadTime = 0.0f;
     private Vector3 _splash2HomePosition;
     static PopulateChallengeList mInstance;
 	
@@ -90,14 +90,14 @@ public class PopulateChallengeList : MonoBehaviour {
             // have passed since the last load, after a finished challenge, or when a new challenge
             // was flagged. && binds tighter than ||, so each time test pairs with its own
             // condition. Example: last load at Time.time 100 reloads once Time.time passes 280.
-            if(_timeSinceLastChallengeListLoad == 0.0f || _timeSinceLastChallengeListLoad != 0.0f && _timeSinceLastChallengeListLoad < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
+            if(_lastChallengeListLoadTime == 0.0f || _lastChallengeListLoadTime != 0.0f && _lastChallengeListLoadTime < Time.time - 180.0f || completedChallenge || NewChallengeSoReloadChallengeList) {
                 splash2.transform.position = this.transform.position;
                 completedChallenge = false;
                 NewChallengeSoReloadChallengeList = false;
                 yield return StartCoroutine(WebInteractions.RetrieveChallenge());
-                _timeSinceLastChallengeListLoad = Time.time;
+                _lastChallengeListLoadTime = Time.time;
                 splash2.transform.position = _splash2HomePosition;
-                _timeSinceLastChallengeListLoad = Time.time;
+                _lastChallengeListLoadTime = Time.time;
             }
 
             if(ServerInteractions.ChallengeList != null && ServerInteractions.ChallengeList.Count > 0) {
@@ -311,7 +311,7 @@ public class PopulateChallengeList : MonoBehaviour {
         }
         // Setting this true first ends any nudge panel loop already running before a new one
         // starts.
-        _hidePurchasePanel = true;
+        _hideNudgePanel = true;
         StartCoroutine(ShowNudgePanel());
         Transform[] gos = button.GetComponentsInChildren<Transform>();
         foreach (Transform t in gos) {
@@ -333,14 +333,14 @@ public class PopulateChallengeList : MonoBehaviour {
         yield return new WaitForSeconds(0.1f);
         // Cleared after the short delay so that an earlier ShowNudgePanel has stopped before this
         // one takes over.
-        _hidePurchasePanel = false;
+        _hideNudgePanel = false;
         Vector3 showPos = new Vector3(0.0f, 170.0f, -1.1f);
         // The panel's current position is stored as its hidden place; it is shown for at most one
-        // second, or less if _hidePurchasePanel is set, and then moved back.
+        // second, or less if _hideNudgePanel is set, and then moved back.
         Vector3 hidePos = panelNudge.transform.localPosition;
         panelNudge.transform.localPosition = showPos;
         float time = 1.0f;
-        while (time > 0.0f && !_hidePurchasePanel) {
+        while (time > 0.0f && !_hideNudgePanel) {
             time -= Time.deltaTime;
             yield return null;
         }
