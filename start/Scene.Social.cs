@@ -17,7 +17,7 @@ namespace Start
 			ServerInteractions.ChallengeList = null;
 			GameObject menu = Place(MenuPath);
 			GameObject splash2 = Place(MenuPath + "/Panel (Splash2)");
-			splash2.transform.localPosition = new Vector3(0, 2000, 0);
+			splash2.transform.localPosition = Parked;
 
 			Ensure<ToolTipHide>(TipWindow<UITooltip>("ToolTip"));
 			GameObject challengeTip = TipWindow<UIToolTipChallenge>("ToolTipChallenge");

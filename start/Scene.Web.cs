@@ -29,7 +29,7 @@ namespace Start
 			Ensure<UILabel>(menu.coinButton);
 			Ensure<PushNotificationsAndroid>(Place("PushWooshPlugin"));
 			GameObject splash = Place(MenuPath + "/Panel (Splash)");
-			splash.transform.localPosition = new Vector3(0, 2000, 0);
+			splash.transform.localPosition = Parked;
 			Ensure<UILabel>(Place(MenuPath + "/Panel (Splash)/Label Top")).text = "LOADING";
 			Ensure<UILabel>(Place(MenuPath + "/Panel (Splash)/Label Bottom")).text = "PLEASE WAIT";
 			Ensure<MenuLoad>(Place(MenuPath)).spashScreen = splash;
