@@ -348,7 +348,7 @@ public class RunGameBoardFunctions : MonoBehaviour {
             {
                 // The offset uses the prefab's own scale, not the computed slot size, so slots are
                 // centered only when the prefab scale matches the slot size.
-                GameObject box = (GameObject)Instantiate(RunGameBoardObjects.snappingBoxCollider, new Vector3(_snappingBoxContainer.parent.localPosition.x - _boardSize.x / 2 + (j - 1) * _boxColliderSize.x + RunGameBoardObjects.snappingBoxCollider.transform.localScale.x / 2, _snappingBoxContainer.parent.localPosition.y - _boardSize.y / 2 + (i - 1) * _boxColliderSize.y + RunGameBoardObjects.snappingBoxCollider.transform.localScale.y / 2, _snappingBoxContainer.parent.localPosition.z), Quaternion.identity  ) as GameObject;
+                GameObject box = (GameObject)Instantiate(RunGameBoardObjects.snappingBoxCollider, new Vector3(_snappingBoxContainer.parent.localPosition.x - _boardSize.x / 2 + (j - 1) * _boxColliderSize.x + RunGameBoardObjects.snappingBoxCollider.transform.localScale.x / 2, _snappingBoxContainer.parent.localPosition.y - _boardSize.y / 2 + (i - 1) * _boxColliderSize.y + RunGameBoardObjects.snappingBoxCollider.transform.localScale.y / 2, _snappingBoxContainer.parent.localPosition.z), Quaternion.identity  );
                 box.transform.localScale = _boxColliderSize;
                 box.tag = "Snapping Object";
                 box.name = "Column " + j + " and Row " + i;

@@ -389,7 +389,7 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 		{
 			ReplaceWithDeadBlock(RunGameBoardObjects.CurrentSelectedGamePiece, false);
 			
-			if((int)GameState.CurrentGameMode == (int)GameState.GameMode.Arcade)
+			if(GameState.CurrentGameMode == GameState.GameMode.Arcade)
 			{
 				_hudController.AddToTimer(-10.0f);
 			}
