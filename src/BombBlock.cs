@@ -18,8 +18,7 @@ public class BombBlock : MonoBehaviour
 		_runGameBoardUserFunctions		     = transform.GetComponent<RunGameBoardUserFunctions>();
 		// Bomb pieces are parented under this child so they sit with the other pieces.
 		_gamePieceContainer                  = transform.FindChild("GamePieceContainer");
-		Camera _mainCamera                   = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
-		_soundController                     = _mainCamera.GetComponent<SoundController>();
+		_soundController                     = GameObject.FindWithTag("MainCamera").GetComponent<Camera>().GetComponent<SoundController>();
 	}
 	
 	// Replace the current game piece with the bomb game piece

@@ -33,6 +33,6 @@ public class PreSpawnObjects : MonoBehaviour
         {
             ObjectPoolManager.CreatePooled(RunGameBoardObjects.explosionPrefab, explosionPosition, Quaternion.identity);
         }
-        GameObject fx = ObjectPoolManager.CreatePooled(powerUpScoreMultiplierHUDPopPrefab, explosionPosition, Quaternion.identity);
+        ObjectPoolManager.CreatePooled(powerUpScoreMultiplierHUDPopPrefab, explosionPosition, Quaternion.identity);
     }
 }

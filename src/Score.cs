@@ -93,9 +93,8 @@ public class Score : MonoBehaviour
 	#region Multipliers
 	public void MultiplierCheck()
 	{	
-		int _chainScore = RunGameBoardObjects.BlocksInCurrentChain;
 		// Integer division. 0–4 blocks show x1, 5–9 show x2, 10–14 show x4.
-		_currentMultiplier = _chainScore/NumberOfBlocksPerMultiplier;		
+		_currentMultiplier = RunGameBoardObjects.BlocksInCurrentChain/NumberOfBlocksPerMultiplier;		
 		if(_currentMultiplier == 0)
 		{
 			GameObject.Find("Multiplier").GetComponent<SpriteText>().Text = "x" + (_currentMultiplier + 1).ToString();

@@ -33,7 +33,7 @@ public class SurroundedBlocks : MonoBehaviour
     public void SelectSurroundedBlocks()
     {	
 		// Select the shredded blocks for popping. These are the blocks that make up the chain
-        RunGameBoardObjects.LitGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ bool @in = true; return g.InChain == @in;});
+        RunGameBoardObjects.LitGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ return g.InChain == true;});
 
         if(RunGameBoardObjects.LitGamePieces.Count >= RunGameBoardObjects.ConnectionsBeforeChainDestroys)
         {
@@ -56,7 +56,7 @@ public class SurroundedBlocks : MonoBehaviour
             List<GamePiece> rowGamePieces = new List<GamePiece>();
 
             // This is what we use in general for the inital query of the ShreddedBlocks before we draw a mark.
-            List<GamePiece> columnGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ bool @in = true; return g.InChain == @in; });
+            List<GamePiece> columnGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ return g.InChain == true; });
 
             // Query that we will use to see if we are in a area with a wall.
             List<GamePiece> originalColumnGamePieces = new List<GamePiece>();
@@ -134,7 +134,7 @@ public class SurroundedBlocks : MonoBehaviour
         GameState.CurrentMovementSituation = GameState.MovementSituation.None;
 
         // Re-queried so the newly enclosed pieces are included in the bonus and the animation.
-        RunGameBoardObjects.LitGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ bool @in = true; return g.InChain == @in; });
+        RunGameBoardObjects.LitGamePieces = RunGameBoardObjects.GamePieces.FindAll(delegate(GamePiece g){ return g.InChain == true; });
 
         if(RunGameBoardObjects.LitGamePieces.Count > 0)
         {
@@ -176,7 +176,7 @@ public class SurroundedBlocks : MonoBehaviour
                 }
 
                 // Pieces that have arrived drop out. The loop ends when none are left.
-                RunGameBoardObjects.LitGamePieces.RemoveAll(delegate(GamePiece g){ bool check = true; return g.RandomizePowerupPositionReached == check; });
+                RunGameBoardObjects.LitGamePieces.RemoveAll(delegate(GamePiece g){ return g.RandomizePowerupPositionReached == true; });
                 yield return null;
             }
 
