@@ -56,7 +56,7 @@ public class RunGameBoardFunctions : MonoBehaviour {
 
         _bombBlock = _transform.GetComponent<BombBlock>();
 
-        _tutorialPopup = GameObject.Find("Achievements").GetComponent<TutorialPopup>();;
+        _tutorialPopup = GameObject.Find("Achievements").GetComponent<TutorialPopup>();
         
         // The Level setter ignores its value, so this assignment has no effect and the level stays
         // at its static initial value of 1.
