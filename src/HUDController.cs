@@ -290,19 +290,19 @@ public class HUDController : MonoBehaviour
 				GameObject tacticMenu = GameObject.Find("Panel (Tactics In Game)");
 				GameObject pauseMenu = GameObject.Find("Panel (Pause)");
 				
-				Vector3 tempPos = tacticMenu.transform.position;
-				Quaternion tempRot = tacticMenu.transform.rotation;
-				Vector3 tempScale =  tacticMenu.transform.localScale;
-				Vector3 tempScale2 =  pauseMenu.transform.localScale;
+				Vector3 tacticPosition = tacticMenu.transform.position;
+				Quaternion tacticRotation = tacticMenu.transform.rotation;
+				Vector3 tacticScale =  tacticMenu.transform.localScale;
+				Vector3 pauseScale =  pauseMenu.transform.localScale;
 				
 				tacticMenu.transform.position = pauseMenu.transform.position;
 				tacticMenu.transform.rotation = pauseMenu.transform.rotation;
 				
-				pauseMenu.transform.position = tempPos;
-				pauseMenu.transform.rotation = tempRot;
+				pauseMenu.transform.position = tacticPosition;
+				pauseMenu.transform.rotation = tacticRotation;
 				
-				tacticMenu.transform.localScale = tempScale2;
-				pauseMenu.transform.localScale = tempScale;
+				tacticMenu.transform.localScale = pauseScale;
+				pauseMenu.transform.localScale = tacticScale;
 				
 			}
 			

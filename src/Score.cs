@@ -54,20 +54,20 @@ public class Score : MonoBehaviour
 		if(GameState.CurrentGameMode != GameState.GameMode.Puzzle)
 		{
 			MultiplierCheck();
-			int tempScore;
+			int chainScore;
 			if (_currentMultiplier == 0)
 			{
-				tempScore = ScorePerBlock * numberOfBlocksInChain;
+				chainScore = ScorePerBlock * numberOfBlocksInChain;
 			}
 			else
 			{
 				// Example: 250 per block, 12 blocks in the chain, power-up 1. The multiplier is
 				// 12/5 = 2, so 250 * 4 * 12 = 12000.
-				tempScore = (ScorePerBlock * (_currentMultiplier * _multiplyingValue)) * numberOfBlocksInChain;
+				chainScore = (ScorePerBlock * (_currentMultiplier * _multiplyingValue)) * numberOfBlocksInChain;
 			}
 
-			tempScore *= GameState.ScoreMultiplierPowerUp;
-			StartCoroutine(CountUpScore(tempScore));
+			chainScore *= GameState.ScoreMultiplierPowerUp;
+			StartCoroutine(CountUpScore(chainScore));
 		}
 	}
 	
