@@ -214,9 +214,9 @@ public class BombBlock : MonoBehaviour
 	
 	        // The explosion object is created at the bomb's position, so the force pushes outward
 	        // from the bomb's cell.
-	        GameObject bb = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
+	        GameObject explosion = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
 	        // explode already does an AddForce, there is no need to sets it's velocity and create a new AddForce
-	        bb.GetComponent<ForceApplication>().Explode();
+	        explosion.GetComponent<ForceApplication>().Explode();
 		}
     }
 }

@@ -429,26 +429,26 @@ public partial class HUDPowerUpController : MonoBehaviour
 			{
 				time -= Time.deltaTime;
 
-				foreach(HUDPowerUp hudPowerUp2 in _HUDPowerUps)
+				foreach(HUDPowerUp powerUpSlot in _HUDPowerUps)
 				{
-					if(hudPowerUp2.PowerUpPiece != null)
+					if(powerUpSlot.PowerUpPiece != null)
 					{
-						if(hudPowerUp2.PowerUpPiece.position != hudPowerUp2.PowerUpBlock.position)
+						if(powerUpSlot.PowerUpPiece.position != powerUpSlot.PowerUpBlock.position)
 						{
-							if(Vector3.Distance(hudPowerUp2.PowerUpPiece.position, hudPowerUp2.PowerUpBlock.position) > 0.1f)
+							if(Vector3.Distance(powerUpSlot.PowerUpPiece.position, powerUpSlot.PowerUpBlock.position) > 0.1f)
 							{
-								hudPowerUp2.PowerUpPiece.position = Vector3.Lerp(hudPowerUp2.PowerUpBlock.position
-								                                                 , hudPowerUp2.StartPosition
+								powerUpSlot.PowerUpPiece.position = Vector3.Lerp(powerUpSlot.PowerUpBlock.position
+								                                                 , powerUpSlot.StartPosition
 								                                                 ,time/originalTime);
 							}
 							else
 							{
-								hudPowerUp2.PowerUpPiece.position = hudPowerUp2.PowerUpBlock.position;
+								powerUpSlot.PowerUpPiece.position = powerUpSlot.PowerUpBlock.position;
 							}
 						}
 						else 
 						{
-							hudPowerUp2.AtSpot = true;
+							powerUpSlot.AtSpot = true;
 						}
 					}
 				}

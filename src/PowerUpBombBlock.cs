@@ -76,8 +76,8 @@ public class PowerUpBombBlock : MonoBehaviour {
 			GameState.CurrentMovementSituation = GameState.MovementSituation.None;
 			GameState.ExplosionOccuring = true;
 			GameState.ExplosionTimer = 1f;
-			GameObject bb = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
-			bb.GetComponent<ForceApplication>().Explode();
+			GameObject explosion = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
+			explosion.GetComponent<ForceApplication>().Explode();
 			_soundController.SoundBombExplode();
 			_runGameBoardUserFunctions.DestroyChain(true,false,true);
 		}

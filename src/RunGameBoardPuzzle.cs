@@ -188,8 +188,8 @@ public class RunGameBoardPuzzle : MonoBehaviour
 			RunGameBoardPuzzle._metalBlocks.Clear();
 			
 			//find the puzzle setup object and get the rows in it
-			string theName = LoadPuzzlePack + "_" + LoadPuzzleNumberOfMoves + "_" + LoadPuzzlePuzzleNumber;
-			_puzzleSetup = GameObject.Find("Game Board Holder/Puzzle/" + theName).GetComponent<PuzzleSetup>();
+			string puzzleName = LoadPuzzlePack + "_" + LoadPuzzleNumberOfMoves + "_" + LoadPuzzlePuzzleNumber;
+			_puzzleSetup = GameObject.Find("Game Board Holder/Puzzle/" + puzzleName).GetComponent<PuzzleSetup>();
 			List<Row> rows = _puzzleSetup.puzzleRows;
 			Transform objType = null;
 			

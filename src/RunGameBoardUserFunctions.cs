@@ -307,10 +307,10 @@ public class RunGameBoardUserFunctions : MonoBehaviour {
 					// A dead block is caught if any lit piece sits in the 3x3 grid cells around
 					// it, diagonals included; for a dead block at row 4 column 7 that is rows 3-5
 					// and columns 6-8.
-					GamePiece t = RunGameBoardObjects.LitGamePieces.Find(g => (g.SnappingBox.Row >= gp.SnappingBox.Row - 1 && g.SnappingBox.Row <= gp.SnappingBox.Row + 1 &&
+					GamePiece litNeighbour = RunGameBoardObjects.LitGamePieces.Find(g => (g.SnappingBox.Row >= gp.SnappingBox.Row - 1 && g.SnappingBox.Row <= gp.SnappingBox.Row + 1 &&
 						g.SnappingBox.Column <= gp.SnappingBox.Column + 1 && g.SnappingBox.Column >= gp.SnappingBox.Column - 1));
 					
-					if(t != null && !t.InSurround)
+					if(litNeighbour != null && !litNeighbour.InSurround)
 					{
 						if(GameState.CurrentGameMode != GameState.GameMode.Puzzle)
 						{

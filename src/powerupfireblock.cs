@@ -58,11 +58,11 @@ public class PowerUpFireBlock : MonoBehaviour {
 			}
 			
 			Quaternion newRotation = Quaternion.Euler(0f,0f, _zRotationGoal);
-			float test = Quaternion.Dot(fireBlockFlame.rotation, newRotation);
+			float dot = Quaternion.Dot(fireBlockFlame.rotation, newRotation);
 			// The orientation counts as reached once the dot product is within a hair of +1 or -1
 			// (q and -q are the same rotation); until then the flame keeps easing by a tenth of the
 			// gap each frame.
-			if(test > 0.999999f || test < -0.999999f) {
+			if(dot > 0.999999f || dot < -0.999999f) {
 				fireBlockFlame.rotation =  newRotation;
 				_currentSetOrientation = GameState.CurrentGameOrientation;
 			} else {
