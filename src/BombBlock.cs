@@ -18,8 +18,7 @@ public class BombBlock : MonoBehaviour
 		_runGameBoardUserFunctions		     = transform.GetComponent<RunGameBoardUserFunctions>();
 		// Bomb pieces are parented under this child so they sit with the other pieces.
 		_gamePieceContainer                  = transform.FindChild("GamePieceContainer");
-		Camera _mainCamera                   = GameObject.FindWithTag("MainCamera").GetComponent<Camera>();
-		_soundController                     = _mainCamera.GetComponent<SoundController>();
+		_soundController                     = GameObject.FindWithTag("MainCamera").GetComponent<Camera>().GetComponent<SoundController>();
 	}
 	
 	// Replace the current game piece with the bomb game piece
@@ -215,9 +214,9 @@ public class BombBlock : MonoBehaviour
 	
 	        // The explosion object is created at the bomb's position, so the force pushes outward
 	        // from the bomb's cell.
-	        GameObject bb = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
+	        GameObject explosion = ObjectPoolManager.CreatePooled(RunGameBoardObjects.bombBlockExplosionPrefab, gamePiece.Piece.position, Quaternion.identity);
 	        // explode already does an AddForce, there is no need to sets it's velocity and create a new AddForce
-	        bb.GetComponent<ForceApplication>().Explode();
+	        explosion.GetComponent<ForceApplication>().Explode();
 		}
     }
 }
